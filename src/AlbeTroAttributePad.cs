@@ -104,6 +104,7 @@ namespace AlbeTro
 				if(AlbeTroService.GetFeatureImagePad() != null) {
 					AlbeTroService.GetFeatureImagePad().PictureBox.Visible = true;
 				}
+				TableEditorControl.DataGridView.SelectionChanged -= new EventHandler(TableEditorControl_SelectionChanged);
 				TableEditorControl.DataGridView.SelectionChanged += new EventHandler(TableEditorControl_SelectionChanged);
 			}
 			else {

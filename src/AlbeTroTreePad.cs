@@ -3,7 +3,6 @@ using ICSharpCode.SharpDevelop.Widgets;
 using AlbeTro.PostGIS;
 using AlbeTro.Resources;
 using AlbeTro.Resources.DialogForm;
-using AlbeTro.Resources.KsForm;
 using System;
 using System.Collections.Generic;
 using System.Data;

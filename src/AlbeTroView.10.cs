@@ -10,23 +10,16 @@ using System.Linq;
 using DotSpatial.Plugins.ShapeEditor;
 using DotSpatial.Topology;
 using DotSpatial.Controls;
-using AlbeTro.ViewContent;
-using AlbeTro.Controls;
 using DotSpatial.Data;
 using NetTopologySuite.Geometries;
-using ogr = OSGeo.OGR;
 using DotSpatial.Symbology;
 using DotSpatial.Controls.Header;
 using DotSpatial.Controls.Docking;
-using AlbeTro.Sdev;
-using AlbeTro.CommonBase.Win32;
 using ICSharpCode.SharpDevelop.Project;
-using QuickGraph;
 using TriangleNet;
 using TriangleNet.Geometry;
 using TriangleNet.Meshing;
 using TriangleNet.Topology;
-using AlbeTro.CommonBase.Utilities;
 
 namespace AlbeTro
 {

@@ -26,7 +26,7 @@ using Vertex = TriangleNet.Geometry.Vertex;
 using Geometry = NetTopologySuite.Geometries.Geometry;
 using GeometryCollection = NetTopologySuite.Geometries.GeometryCollection;
 using GeometryFactory = NetTopologySuite.Geometries.GeometryFactory;
-using IGeometry = GeoAPI.Geometries.IGeometry;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
 using VoronoiDiagramBuilder = NetTopologySuite.Triangulate.VoronoiDiagramBuilder;
 
 
@@ -47,7 +47,7 @@ namespace AlbeTro
 	            }
 	            Control.Cursor = Cursors.WaitCursor;
 
-	            List<GeoAPI.Geometries.Coordinate> bnCoords = new List<GeoAPI.Geometries.Coordinate>();
+	            List<NetTopologySuite.Geometries.Coordinate> bnCoords = new List<NetTopologySuite.Geometries.Coordinate>();
 	            
 	            for (int iLayer = 0; iLayer < _map.Layers.Count; iLayer++)
 	            {
@@ -70,7 +70,7 @@ namespace AlbeTro
 	                                var cc = geoCoords[it];
 	                                double x = cc.X;                             
 	                                double y = cc.Y;                             
-	                                bnCoords.Add(new GeoAPI.Geometries.Coordinate(x, y));
+	                                bnCoords.Add(new NetTopologySuite.Geometries.Coordinate(x, y));
 	                            }
 	                        }
 	                    }
@@ -81,7 +81,7 @@ namespace AlbeTro
 	            // clipping boundary further down. With a single coordinate nothing is added.
 	            if (bnCoords.Count > 1)
 	            {
-	            	bnCoords.Add(new GeoAPI.Geometries.Coordinate(bnCoords[0].X,bnCoords[0].Y));
+	            	bnCoords.Add(new NetTopologySuite.Geometries.Coordinate(bnCoords[0].X,bnCoords[0].Y));
 	            }
 
 	            var layer = _map.Layers.SelectedLayer;
@@ -192,7 +192,7 @@ namespace AlbeTro
 
                         // 收集所有顶点作为泰森多边形的站点
                         List<Vertex> siteVertices = new List<Vertex>();
-                        List<GeoAPI.Geometries.Coordinate> siteCoords = new List<GeoAPI.Geometries.Coordinate>();
+                        List<NetTopologySuite.Geometries.Coordinate> siteCoords = new List<NetTopologySuite.Geometries.Coordinate>();
                         int siteFeatureCount = fsLayer1.FeatureSet.Features.Count;
                         for (int iSiteFeature = 0; iSiteFeature < siteFeatureCount; iSiteFeature++)
                         {
@@ -208,7 +208,7 @@ namespace AlbeTro
                                     double y = partCoords[it].Y;
                                     Debug.WriteLine(x + "\t" + y);
                                     siteVertices.Add(new Vertex(x, y));
-                                    siteCoords.Add(new GeoAPI.Geometries.Coordinate(x, y));
+                                    siteCoords.Add(new NetTopologySuite.Geometries.Coordinate(x, y));
                                 }
                             }
                         }
@@ -224,7 +224,7 @@ namespace AlbeTro
                         // NetTopologySuite gives one polygon cell per distinct site. The diagram
                         // is built without any clip envelope, so the cells along the outside run
                         // past the data extent.
-                        GeoAPI.Geometries.IGeometryCollection diagram = voronoiBuilder.GetDiagram(Geometry.DefaultFactory);
+                        NetTopologySuite.Geometries.GeometryCollection diagram = voronoiBuilder.GetDiagram(Geometry.DefaultFactory);
 
                         FeatureSet cellFS = new FeatureSet(FeatureType.Polygon);
                         cellFS.Projection = siteProjInfo;
@@ -233,7 +233,7 @@ namespace AlbeTro
                         int cellIndex = 0;
                         foreach (IGeometry cellGeometry in diagram.Geometries)
                         {
-                            GeoAPI.Geometries.Coordinate[] cellCoords = ((NetTopologySuite.Geometries.Polygon)cellGeometry).Coordinates;
+                            NetTopologySuite.Geometries.Coordinate[] cellCoords = ((NetTopologySuite.Geometries.Polygon)cellGeometry).Coordinates;
                             var cellVertices = new List<Coordinate>();
                             for (int ic = 0; ic < cellCoords.Length; ic++)
                             {
@@ -251,11 +251,11 @@ namespace AlbeTro
                         SelectLegendAddedItem();
 
                         // 用多边形图层的边界裁剪泰森多边形
-                        GeoAPI.Geometries.IPolygon boundary = Geometry.DefaultFactory.CreatePolygon(bnCoords.ToArray());
+                        NetTopologySuite.Geometries.Polygon boundary = Geometry.DefaultFactory.CreatePolygon(bnCoords.ToArray());
                         List<Geometry> clippedCells = new List<Geometry>();
                         foreach (IGeometry cellGeometry in diagram.Geometries)
                         {
-                            GeoAPI.Geometries.IPolygon cellPolygon = Geometry.DefaultFactory.CreatePolygon(((NetTopologySuite.Geometries.Polygon)cellGeometry).Coordinates);
+                            NetTopologySuite.Geometries.Polygon cellPolygon = Geometry.DefaultFactory.CreatePolygon(((NetTopologySuite.Geometries.Polygon)cellGeometry).Coordinates);
                             Geometry clippedCell;
                             // A cell fully inside the boundary is kept as it is. Only cells that
                             // cross the boundary pay for an Intersection. A result that is empty
@@ -278,7 +278,7 @@ namespace AlbeTro
                         cellIndex = 0;
                         for (int ic = 0; ic < clippedCells.Count; ic++)
                         {
-                            GeoAPI.Geometries.Coordinate[] clippedCoords = clippedCells[ic].Coordinates;
+                            NetTopologySuite.Geometries.Coordinate[] clippedCoords = clippedCells[ic].Coordinates;
                             var clippedVertices = new List<Coordinate>();
                             for (int iv = 0; iv < clippedCoords.Length; iv++)
                             {

@@ -30,10 +30,8 @@ using System.Data.Sql;
 using Newtonsoft.Json.Linq;
 using Npgsql;
 
-using OSGeo.OGR;
 
 using DotSpatial.Controls.Header;
-using Triangle.Data;
 
 using System.Timers;
 

@@ -20,7 +20,6 @@ using DotSpatial.Plugins.ShapeEditor;
 using DotSpatial.Plugins.WebMap;
 using DotSpatial.Serialization;
 
-using IrisSkin4;
 
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop;
@@ -31,14 +30,10 @@ using DotSpatial.Projections;
 using DotSpatial.Symbology;
 using DotSpatial.Topology;
 
-using geo;
 using NetTopologySuite.Noding;
-using PluginLoader;
 
-using TD.SandDockManager;
 using DotSpatial.Data.Forms;
 using System.Net.NetworkInformation;
-using GeoAPI.Features;
 using Point = DotSpatial.Topology.Point;
 namespace AlbeTro
 {
@@ -456,7 +451,7 @@ namespace AlbeTro
         {
             try
             {
-                foreach (IMapLayer layer in _appManager.Map.Layers)
+                foreach (IMapLayer layer in _appManager.Map.Layers.ToList())
                 {
                     if (layer is IFeatureLayer)
                     {

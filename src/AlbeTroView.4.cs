@@ -25,15 +25,8 @@ using DotSpatial.Symbology;
 using DotSpatial.Symbology.Forms;
 using DotSpatial.Projections;
 using DotSpatial.Controls;
-using KUtils.KArcGIS;
 using AlbeTro.WelvaFen;
 
-using DataManager.DataManager.GDALUtils;
-using DataManager.DataManager.DataManagerSources;
-using CRW = AlbeTro.KCache;
-using MOD = AlbeTro.KCache.KModel;
-using KsEdit;
-using AlbeTro.KCache.KView.G2D;
 
 
 namespace AlbeTro
@@ -543,65 +536,6 @@ namespace AlbeTro
             }
         }
 
-        public void ImportProbe()
-        {
-            try
-            {
-                if (_map == null)
-                    return;
-                if (_map.Layers.Count == 0)
-                    return;
-                ImportProbeForm form = new ImportProbeForm();
-                if(form.ShowDialog() == DialogResult.OK)
-                {
-
-                }
-            }
-            catch (System.Exception ex)
-            {
-                MsgBox.Show(ex.Message, Msg.Error);
-            }
-        }
-
-        public void ImportLineProbe()
-        {
-            try
-            {
-                if (_map == null)
-                    return;
-                if (_map.Layers.Count == 0)
-                    return;
-                ImportLineFromCSV form = new ImportLineFromCSV();
-                if (form.ShowDialog() == DialogResult.OK)
-                {
-
-                }
-            }
-            catch (System.Exception ex)
-            {
-                MsgBox.Show(ex.Message, Msg.Error);
-            }
-        }
-
-        public void ImportPointProbe()
-        {
-            try
-            {
-                if (_map == null)
-                    return;
-                if (_map.Layers.Count == 0)
-                    return;
-                ImportPointForm form = new ImportPointForm();
-                if (form.ShowDialog() == DialogResult.OK)
-                {
-
-                }
-            }
-            catch (System.Exception ex)
-            {
-                MsgBox.Show(ex.Message, Msg.Error);
-            }
-        }
         /// <summary>
         /// Puts the map into selection mode so that features can be picked for the split, delete
         /// and cut commands.

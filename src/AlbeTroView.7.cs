@@ -30,10 +30,10 @@ namespace AlbeTro
             try
             {
                 // Only the first polygon in the file is used; any further polygons are ignored.
-                var shapes = TShapeClass.ReadPolygonFromShape(shpfilename);
+                var shapes = WelvaFenClass.ReadPolygonFromShape(shpfilename);
                 if (shapes != null && shapes.Count > 0)
                 {
-                    TShapePolygon polygon = shapes[0];
+                    WelvaFenPolygon polygon = shapes[0];
 
                     // The output holds one line per distinct vertex as "X Y", and four of them get
                     // a trailing marker.
@@ -175,7 +175,7 @@ namespace AlbeTro
                     string[] grids = File.ReadAllLines(gridgenout);
                     if (grids != null && grids.Length > 0)
                     {
-                        List<TShapeLine> lines = new List<TShapeLine>();
+                        List<WelvaFenLine> lines = new List<WelvaFenLine>();
                         string line1 = grids[0];
                         // The header is split on single spaces. Tokens 1 and 3 are taken as the
                         // node counts, so the header needs exactly one space between tokens.
@@ -189,7 +189,7 @@ namespace AlbeTro
                         // 2, node (1, 2) is on line 6.
                         for (int i = 0; i < c2; i++)
                         {
-                            TShapeLine line = new TShapeLine();
+                            WelvaFenLine line = new WelvaFenLine();
                             lines.Add(line);
                             for (int j = 0; j < c1; j++)
                             {
@@ -204,7 +204,7 @@ namespace AlbeTro
                                     double y = Convert.ToDouble(l_subs[1]);
                                     // The point id is the zero-based node index (line number minus
                                     // the header).
-                                    line.Add(new TShapePoint((c - 1).ToString(), x, y, 0));
+                                    line.Add(new WelvaFenPoint((c - 1).ToString(), x, y, 0));
                                 }
                             }
                         }
@@ -213,7 +213,7 @@ namespace AlbeTro
                         // holds c1 + c2 polylines.
                         for (int j = 0; j < c1; j++)
                         {
-                            TShapeLine line = new TShapeLine();
+                            WelvaFenLine line = new WelvaFenLine();
                             lines.Add(line);
                             for (int i = 0; i < c2; i++)
                             {
@@ -224,7 +224,7 @@ namespace AlbeTro
                                     string[] l_subs = l.Split(new char[] { ' ' });
                                     double x = Convert.ToDouble(l_subs[0]);
                                     double y = Convert.ToDouble(l_subs[1]);
-                                    line.Add(new TShapePoint((c - 1).ToString(), x, y, 0));
+                                    line.Add(new WelvaFenPoint((c - 1).ToString(), x, y, 0));
                                 }
                             }
                         }
@@ -237,7 +237,7 @@ namespace AlbeTro
                             // The grid is written next to the source file as <name>_Grid.shp, and
                             // an earlier grid with that name is replaced.
                             string spath = Path.Combine(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path) + "_Grid.shp");
-                            rt = TShapeClass.Line2Shape(spath, epsg, lines, ref error2);
+                            rt = WelvaFenClass.Line2Shape(spath, epsg, lines, ref error2);
                             string oprj = Path.ChangeExtension(path, ".prj");
                             string nprj = Path.Combine(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path) + "_Grid.prj");
                             // The copy overwrites any existing _Grid.prj. When the source has no

@@ -12,10 +12,7 @@ using System.ComponentModel.Design;
 using System.Windows.Forms;
 
 using AlbeTro;
-using AlbeTro.KAttribute;
 using AlbeTro.WelvaFen;
-using AlbeTro.KMap;
-using AlbeTro.KMenu;
 
 
 using ICSharpCode.Core;
@@ -568,8 +565,8 @@ namespace AlbeTro
                 NetTopologySuite.Geometries.GeometryFactory gf = new NetTopologySuite.Geometries.GeometryFactory();
 
                 NetTopologySuite.IO.WKTReader wktReader = new NetTopologySuite.IO.WKTReader(gf);
-                GeoAPI.Geometries.IGeometry point = wktReader.Read(wktA);
-                GeoAPI.Geometries.IGeometry line = wktReader.Read(wktB);
+                NetTopologySuite.Geometries.Geometry point = wktReader.Read(wktA);
+                NetTopologySuite.Geometries.Geometry line = wktReader.Read(wktB);
 
                 NetTopologySuite.Operation.Distance.DistanceOp op = new NetTopologySuite.Operation.Distance.DistanceOp(point, line);
 
@@ -578,10 +575,10 @@ namespace AlbeTro
                 System.Diagnostics.Debug.WriteLine("距离::" + distance.ToString());
 
                 //  See the nearest points
-                GeoAPI.Geometries.Coordinate[] nearestPoints = op.NearestPoints();
+                NetTopologySuite.Geometries.Coordinate[] nearestPoints = op.NearestPoints();
                 System.Diagnostics.Debug.WriteLine("最近点::" + nearestPoints[0].ToString());
 
-                GeoAPI.Geometries.ILineString newLine = gf.CreateLineString(nearestPoints);
+                NetTopologySuite.Geometries.LineString newLine = gf.CreateLineString(nearestPoints);
                 System.Diagnostics.Debug.WriteLine("newAdd::" + newLine.ToString());
             }
             catch (Exception ex)
@@ -651,7 +648,7 @@ namespace AlbeTro
 
                 int index = -1;
                 double distance = double.MaxValue;
-                GeoAPI.Geometries.Coordinate min_C = null;
+                NetTopologySuite.Geometries.Coordinate min_C = null;
                 // Only plain LineString features take part. Each one is converted to an NTS
                 // geometry through its WKT text so that DistanceOp can be used.
                 for (int i = 0; i < route.DataSet.Features.Count; i++)
@@ -661,14 +658,14 @@ namespace AlbeTro
                     {
                         NetTopologySuite.Geometries.GeometryFactory gf = new NetTopologySuite.Geometries.GeometryFactory();
                         NetTopologySuite.IO.WKTReader wktReader = new NetTopologySuite.IO.WKTReader(gf);
-                        GeoAPI.Geometries.IGeometry line = wktReader.Read(ls.ToString());
-                        GeoAPI.Geometries.IGeometry point = gf.CreatePoint(new GeoAPI.Geometries.Coordinate(this.AddPointToLineFlag_route_x1, this.AddPointToLineFlag_route_y1));
+                        NetTopologySuite.Geometries.Geometry line = wktReader.Read(ls.ToString());
+                        NetTopologySuite.Geometries.Geometry point = gf.CreatePoint(new NetTopologySuite.Geometries.Coordinate(this.AddPointToLineFlag_route_x1, this.AddPointToLineFlag_route_y1));
                         NetTopologySuite.Operation.Distance.DistanceOp op = new NetTopologySuite.Operation.Distance.DistanceOp(line, point);
                         if (op.Distance() < distance)
                         {
                             distance = op.Distance();
                             index = i;
-                            GeoAPI.Geometries.Coordinate[] nearestPoints = op.NearestPoints();
+                            NetTopologySuite.Geometries.Coordinate[] nearestPoints = op.NearestPoints();
                             if (nearestPoints.Length != 0)
                             {
                                 // nearestPoints[0] is the point on the line, since the line is the

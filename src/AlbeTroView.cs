@@ -20,38 +20,16 @@ using DotSpatial.Controls.Header;
 using DotSpatial.Controls.Docking;
 using DotSpatial.Projections;
 
-using KRFramework.Services;
 
-using Teigha;
 
-using AlbeTro.WMSView.clsSource;
-using AlbeTro.WMSView.Source1.clsSource;
-using AlbeTro.WMSView.Source2.clsSource;
-using AlbeTro.ImportExport.DXF;
-using AlbeTro.DiagramEditor;
-using AlbeTro.ImportExport.XML;
-using AlbeTro.Analysis;
 using AlbeTro.WelvaFen;
-using AlbeTro.Commands;
-using AlbeTro.Theme;
 using ICSharpCode.SharpDevelop.Internal.Templates;
 using Npgsql;
-using AlbeTro.Service;
 using System.Collections.Generic;
-using AlbeTro.KDataSource;
-using AlbeTro.KDataSource.DB;
-using AlbeTro.KDataSource.TIF;
-using AlbeTro.KDataSource.XML;
-using KRFramework.ViewContent.Form;
-using AlbeTro.EmailwebService;
-using wgsa.NetClient;
 using DotSpatial.Serialization;
-using AlbeTroEditUploadClass;
 using System.Net.Mail;
 using Microsoft.SqlServer.Server;
 using System.Resources;
-using KRFramework.Util;
-using IrisSkin4;
 
 #endregion
 
@@ -150,8 +128,6 @@ namespace AlbeTro
             }
         }
 
-        Teigha.Runtime.Services dwgRuntimeService = null;
-        Teigha.DatabaseServices.Database dwgDatabase = null;
 
         public const string ProjectionFile = @"D:\PipeGIS\examples\CGCS2000\projected\CGCS2000 3 Degree GK CM 117E.prj";
 
@@ -213,18 +189,17 @@ namespace AlbeTro
         LayoutScaleBar lsb = new LayoutScaleBar();
 
         private List<string> layerNameList = new List<string>();
-        private List<Teigha.DatabaseServices.ObjectId> layerIdList = new List<Teigha.DatabaseServices.ObjectId>();
         private List<Color> layerColorList = new List<Color>();
 
 
         //临时储存从DXF实体类提取出的点实体
-        private List<TShapePoint> pointList = null;
+        private List<WelvaFenPoint> pointList = null;
 
         //临时储存从DXF实体类提取出的线实体
-        private List<TShapeLine> lineList = null;
+        private List<WelvaFenLine> lineList = null;
 
         //临时储存从DXF实体类提取出的多边形实体
-        private List<TShapePolygon> polygonList = null;
+        private List<WelvaFenPolygon> polygonList = null;
 
         #region  -注记部分-
         private List<string> objList = new List<string>(); //临时存储，DXF实体中，类型为注释实体的句柄+文本内容
@@ -710,6 +685,8 @@ namespace AlbeTro
             {
                 try
                 {
+                    // OpenFile hooks this handler where NewFile hooks ViewExtentsChanged.
+                    ViewExtentsChanged(sender, e);
                 }
                 catch
                 {

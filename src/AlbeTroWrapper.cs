@@ -476,9 +476,8 @@ namespace AlbeTro
     {
         public override void IvRun()
         {
-        	WelvaFenForm form = new WelvaFenForm();
-        	if(form.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
-        	}
+            AlbeTroView albeTroView = AlbeTroService.GetAlbeTroView();
+            if(albeTroView != null) albeTroView.BatchImportPointLine();
         }
     }
     

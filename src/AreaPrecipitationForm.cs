@@ -1,4 +1,3 @@
-using GeoAPI.Geometries;
 using NetTopologySuite.Triangulate;
 using System;
 using System.IO;
@@ -224,7 +223,7 @@ namespace AlbeTro
             	MsgBox.Show("请选择面类型的Shape文件,并确保有数据.", Msg.Warning);
                 return;
             }
-            List<GeoAPI.Geometries.Coordinate> areaCoords = new List<GeoAPI.Geometries.Coordinate>();
+            List<NetTopologySuite.Geometries.Coordinate> areaCoords = new List<NetTopologySuite.Geometries.Coordinate>();
 
             if (areaShapeFile.FeatureType == FeatureType.Polygon)
             {
@@ -244,7 +243,7 @@ namespace AlbeTro
                             DotSpatial.Topology.Coordinate cord = cordlist[k];
                             double x = cord.X;
                             double y = cord.Y;
-                            areaCoords.Add(new GeoAPI.Geometries.Coordinate(x, y));
+                            areaCoords.Add(new NetTopologySuite.Geometries.Coordinate(x, y));
 
                         }
                     }
@@ -260,13 +259,13 @@ namespace AlbeTro
         	}
             if (!(areaCoords.Count < 3))
             {
-                areaCoords.Add(new GeoAPI.Geometries.Coordinate(areaCoords[0].X, areaCoords[0].Y));
+                areaCoords.Add(new NetTopologySuite.Geometries.Coordinate(areaCoords[0].X, areaCoords[0].Y));
             }
             
             List<TriangleNet.Geometry.Vertex> vertexList = new List<TriangleNet.Geometry.Vertex>();
             FeatureSet fsPoints = new FeatureSet(FeatureType.Point);
 
-            List<GeoAPI.Geometries.Coordinate> coordList = new List<GeoAPI.Geometries.Coordinate>();
+            List<NetTopologySuite.Geometries.Coordinate> coordList = new List<NetTopologySuite.Geometries.Coordinate>();
             for (int i = 0; i < preciptationList.Count; i++)
             {
                 PreciptationStation prect = preciptationList[i];
@@ -278,7 +277,7 @@ namespace AlbeTro
                 DotSpatial.Data.Feature f = new Feature(c);
                 fsPoints.Features.Add(f);
 
-                GeoAPI.Geometries.Coordinate c1 = new GeoAPI.Geometries.Coordinate(prect.x, prect.y);
+                NetTopologySuite.Geometries.Coordinate c1 = new NetTopologySuite.Geometries.Coordinate(prect.x, prect.y);
                 coordList.Add(c1);
             }
 
@@ -294,7 +293,7 @@ namespace AlbeTro
 
 
             voroNoiGenerator.SetSites(coordList.ToArray());
-            GeoAPI.Geometries.IGeometryCollection polyList = (GeoAPI.Geometries.IGeometryCollection)voroNoiGenerator.GetDiagram(NetTopologySuite.Geometries.Geometry.DefaultFactory);
+            NetTopologySuite.Geometries.GeometryCollection polyList = (NetTopologySuite.Geometries.GeometryCollection)voroNoiGenerator.GetDiagram(NetTopologySuite.Geometries.Geometry.DefaultFactory);
 
             FeatureSet fsTin = new FeatureSet(FeatureType.Polygon);
             fsTin.Projection = _projection;
@@ -302,7 +301,7 @@ namespace AlbeTro
             fsTin.DataTable.Columns.Add(new DataColumn("ElementId", typeof(Int32)));
 
             int n = 0;
-            foreach (GeoAPI.Geometries.IGeometry geo in polyList.Geometries)
+            foreach (NetTopologySuite.Geometries.Geometry geo in polyList.Geometries)
             {
                 IList<DotSpatial.Topology.Coordinate> coordArray = new List<DotSpatial.Topology.Coordinate>();
                 for (int i = 0; i < ((NetTopologySuite.Geometries.Geometry)geo).Coordinates.Count() ; i++)
@@ -326,15 +325,15 @@ namespace AlbeTro
             fsTin.SaveAs(newShp, true);
             Log("Voronoi图: " + newShp);
 
-            GeoAPI.Geometries.IGeometryFactory gf = NetTopologySuite.Geometries.Geometry.DefaultFactory;
-            GeoAPI.Geometries.IPolygon poly = gf.CreatePolygon(areaCoords.ToArray());
+            NetTopologySuite.Geometries.GeometryFactory gf = NetTopologySuite.Geometries.Geometry.DefaultFactory;
+            NetTopologySuite.Geometries.Polygon poly = gf.CreatePolygon(areaCoords.ToArray());
                 List<NetTopologySuite.Geometries.Geometry> geoList = new List<NetTopologySuite.Geometries.Geometry>();
                 int id = -1;
                 // dataIdx maps a geoList index to a station index. id rises by one each time a
                 // piece is added to geoList, so the keys always run 0..geoList.Count-1 in order
                 // and dataIdx[i] below always exists.
                 Dictionary<int, int> dataIdx = new Dictionary<int, int>();
-                foreach (GeoAPI.Geometries.IGeometry geo in polyList.Geometries)
+                foreach (NetTopologySuite.Geometries.Geometry geo in polyList.Geometries)
                 {
                      IList<DotSpatial.Topology.Coordinate> coordArray = new List<DotSpatial.Topology.Coordinate>();
                     for (int i = 0; i < ((NetTopologySuite.Geometries.Geometry)geo).Coordinates.Count(); i++)
@@ -345,7 +344,7 @@ namespace AlbeTro
                     
                      // Cell rings from the diagram are closed, so their coordinates build a
                      // polygon directly.
-                     GeoAPI.Geometries.IPolygon poly1 = NetTopologySuite.Geometries.Geometry.DefaultFactory.CreatePolygon(((NetTopologySuite.Geometries.Geometry)geo).Coordinates);
+                     NetTopologySuite.Geometries.Polygon poly1 = NetTopologySuite.Geometries.Geometry.DefaultFactory.CreatePolygon(((NetTopologySuite.Geometries.Geometry)geo).Coordinates);
 
                     // A Voronoi cell contains its own site, so the station inside the cell is its
                     // owner. A cell with no station inside is skipped and adds no area.
@@ -377,10 +376,10 @@ namespace AlbeTro
                         // If the intersection throws, the cell is left out and the run continues.
                         try
                         {
-                            GeoAPI.Geometries.IGeometry geoTest = poly1.Intersection(poly);
+                            NetTopologySuite.Geometries.Geometry geoTest = poly1.Intersection(poly);
                             
                             geoIntesect = (NetTopologySuite.Geometries.Geometry)geoTest;
-                                if (geoTest.OgcGeometryType == GeoAPI.Geometries.OgcGeometryType.Polygon)
+                                if (geoTest.OgcGeometryType == NetTopologySuite.Geometries.OgcGeometryType.Polygon)
                                 {
                                     geoIntesect =(NetTopologySuite.Geometries.Geometry) geoTest;
                                     if (geoIntesect != null && !geoIntesect.IsEmpty)
@@ -391,10 +390,10 @@ namespace AlbeTro
     
                                   } 
                                 }
-                                else if(geoTest.OgcGeometryType == GeoAPI.Geometries.OgcGeometryType.MultiPolygon)
+                                else if(geoTest.OgcGeometryType == NetTopologySuite.Geometries.OgcGeometryType.MultiPolygon)
                                 {
                                     NetTopologySuite.Geometries.MultiPolygon mpoly=(NetTopologySuite.Geometries.MultiPolygon)geoTest;
-                                    foreach(GeoAPI.Geometries.IGeometry g in mpoly.Geometries)
+                                    foreach(NetTopologySuite.Geometries.Geometry g in mpoly.Geometries)
                                     {
                                         NetTopologySuite.Geometries.Polygon p=(NetTopologySuite.Geometries.Polygon)g;
                                             geoIntesect = p;
@@ -638,13 +637,13 @@ namespace AlbeTro
         /// <summary>
         /// Returns the index of the first station lying inside the polygon, or -1 if none does.
         /// </summary>
-        private int FindPrecitationIndex(GeoAPI.Geometries.IPolygon polygon)
+        private int FindPrecitationIndex(NetTopologySuite.Geometries.Polygon polygon)
         {
             int index = -1;
             for (int i = 0; i < preciptationList.Count; i++)
             {
-                GeoAPI.Geometries.Coordinate c = new GeoAPI.Geometries.Coordinate(preciptationList[i].x, preciptationList[i].y);
-                GeoAPI.Geometries.IGeometry g = new NetTopologySuite.Geometries.GeometryFactory().CreatePoint(c);
+                NetTopologySuite.Geometries.Coordinate c = new NetTopologySuite.Geometries.Coordinate(preciptationList[i].x, preciptationList[i].y);
+                NetTopologySuite.Geometries.Geometry g = new NetTopologySuite.Geometries.GeometryFactory().CreatePoint(c);
                 // Contains is false for a point on the cell boundary. Stations sharing a
                 // coordinate resolve to the first one in the list.
                 if (polygon.Contains(g))

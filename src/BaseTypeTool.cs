@@ -1,5 +1,3 @@
-using GeoAPI.Geometries;
-using AlbeTro.RalraLix.Blue;
 using DotSpatial.Projections.Transforms;
 using System.IO;
 

@@ -73,9 +73,9 @@ namespace AlbeTro
             _map = map;
             this.BackColor = Color.Transparent;
             Graphics g = this.CreateGraphics();
-            IntPtr hdc = g.GetHdc();
-            //获取设备的物理宽度，毫米
-            int horizontalDPI = GetDeviceCaps(hdc, 4);//毫米
+            //获取设备的物理宽度，毫米 (from the DPI: gdi32's GetDeviceCaps exists on Windows only, and
+            // the device context it needed was never released)
+            int horizontalDPI = (int)(Screen.PrimaryScreen.Bounds.Width * 25.4 / g.DpiX);//毫米
             //获取屏幕的水平分辨率
             int horizontalResolution = Screen.PrimaryScreen.Bounds.Width;//像素（通常和物理宽度不等 ,屏幕分辨率设置越高，两个值就越相近）
             g.Dispose();

@@ -9,7 +9,6 @@ using System.Drawing.Text;
 using Microsoft.Win32;
 using System.Security.Cryptography;
 using ICSharpCode.Core;
-using unvell.ReoGrid.Actions;
 using Props = ICSharpCode.Core.Properties;
 
 namespace AlbeTro

@@ -10,8 +10,8 @@ namespace AlbeTro
         {
             // The pad is shown even with no current map view, leaving it visible but without a
             // table.
-            AlbeTroView.GetAlbeTroAttributePad().Show();
-            AlbeTroView view = Common.GetAlbeTroView();
+            AlbeTroService.GetAlbeTroAttributePad().Show();
+            AlbeTroView view = AlbeTroService.GetAlbeTroView();
             if (view != null)
             {
                 view.ViewAttributeTable();

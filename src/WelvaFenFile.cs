@@ -477,6 +477,13 @@ namespace AlbeTro
             }
         }
         /// <summary>
+        /// 线型数据保存为SHP，不带属性列
+        /// </summary>
+        static public bool Line2Shape(string filename, string projection, List<WelvaFenLine> lineList, ref string msg)
+        {
+            return Line2Shape(filename, projection, new List<string>(), lineList, out msg);
+        }
+        /// <summary>
         /// 线型数据保存为SHP，需要提供属性列的列名
         /// </summary>
         /// <returns></returns>
