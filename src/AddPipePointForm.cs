@@ -14,6 +14,7 @@ using DotSpatial.Data;
 using DotSpatial.Controls;
 using DotSpatial.Symbology;
 using DotSpatial.Topology;
+using Point = System.Drawing.Point;
 
 namespace AlbeTro
 {

@@ -944,16 +944,6 @@ namespace AlbeTro
             pp.Percent = 50;
             pp.Caption = "OK";
         }
-        private void AddContour()
-        {
-
-            Control.Cursor = Cursors.WaitCursor;
-            AlbeTroContour sc = new AlbeTroContour();
-            sc.TestContour(this._map);
-
-            Control.Cursor = Cursors.Default;
-        }
-
         private void DrawArrow()
         {
             // Each key is an arrow start and its value is the arrow end. Duplicate start points
@@ -964,15 +954,6 @@ namespace AlbeTro
             arrows.Add(new Point(100.0, 40.0), new Point(110.0, 23.0));
             DrawDrainage(14.0, arrows, 10, System.Drawing.Color.Red);
 
-        }
-        private void loadTest()
-        {
-            // This loads a fixed local shapefile and then runs the contour test on the map.
-            string shapeFile = @"d:\PipeGIS\albetro\shape\china\china.shp";
-            AddShapeFile(shapeFile);
-
-
-            AddContour();
         }
         #endregion
         #endregion

@@ -52,7 +52,7 @@ namespace AlbeTro
             List<int> RelativeIndex = new List<int>();
             IFeatureSet  fs = flayer.FeatureSet;
             DataColumn[] columns = fs.GetColumns();
-            AlbeTro.WelvaFen.DupCheckOptionForm f = new AlbeTro.WelvaFen.DupCheckOptionForm((Array)flayer.FeatureSet.GetColumns());
+            AlbeTro.WelvaFen.DupCheckOptionForm f = new AlbeTro.WelvaFen.DupCheckOptionForm(columns);
             {
                 f.StartPosition = FormStartPosition.CenterScreen;
                 f.ShowDialog();

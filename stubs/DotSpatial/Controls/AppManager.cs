@@ -150,10 +150,7 @@ namespace DotSpatial.Controls
     }
 
     /// <summary>A scale bar of a print layout (the program creates one and does not place it).</summary>
-    public class LayoutScaleBar
-    {
-        public IMap Map { get; set; }
-    }
+    public class LayoutScaleBar { }
 }
 
 namespace DotSpatial.Controls.Header

@@ -180,9 +180,6 @@ namespace DotSpatial.Controls
             ViewExtents = new Extent(all.MinX - dx, all.MinY - dy, all.MaxX + dx, all.MaxY + dy);
         }
 
-        public bool CanZoomToPrevious => _back.Count > 0;
-        public bool CanZoomToNext => _forward.Count > 0;
-
         public void ZoomToPrevious()
         {
             if (_back.Count == 0) return;
@@ -203,10 +200,7 @@ namespace DotSpatial.Controls
 
         public List<ILayer> GetAllLayers() => MapFrame.GetAllLayers();
         public IMapPointLayer[] GetPointLayers() => Layers.OfType<IMapPointLayer>().ToArray();
-        public IMapLineLayer[] GetLineLayers() => Layers.OfType<IMapLineLayer>().ToArray();
-        public IMapPolygonLayer[] GetPolygonLayers() => Layers.OfType<IMapPolygonLayer>().ToArray();
         public IMapImageLayer[] GetImageLayers() => Layers.OfType<IMapImageLayer>().ToArray();
-        public IMapFeatureLayer[] GetFeatureLayers() => Layers.OfType<IMapFeatureLayer>().ToArray();
 
         /// <summary>Opens a data file (shapefile or image) and adds it as a layer.</summary>
         public IMapLayer AddLayer(string fileName) => Layers.Add(fileName);

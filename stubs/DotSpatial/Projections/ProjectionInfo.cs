@@ -18,17 +18,14 @@ namespace DotSpatial.Projections
     public class ProjectionInfo
     {
         readonly string _esri;
+        CoordinateSystem _cs;
 
-        ProjectionInfo(string esriWkt)
-        {
-            _esri = esriWkt.Trim();
-            CoordinateSystem = EsriWkt.Parse(_esri);
-        }
+        ProjectionInfo(string esriWkt) { _esri = esriWkt.Trim(); }
 
-        /// <summary>The ProjNET coordinate system that this projection stands for.</summary>
-        public CoordinateSystem CoordinateSystem { get; }
+        /// <summary>The ProjNET coordinate system that this projection stands for (parsed when first needed).</summary>
+        public CoordinateSystem CoordinateSystem => _cs ?? (_cs = EsriWkt.Parse(_esri));
         public string Name => CoordinateSystem.Name;
-        public bool IsLatLon => CoordinateSystem is GeographicCoordinateSystem;
+        public bool IsLatLon => _esri.StartsWith("GEOGCS", StringComparison.OrdinalIgnoreCase);
 
         public LinearUnit Unit =>
             CoordinateSystem is ProjectedCoordinateSystem p

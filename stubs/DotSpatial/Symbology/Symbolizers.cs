@@ -85,7 +85,6 @@ namespace DotSpatial.Symbology
         public IList<ISymbol> Symbols { get; set; } = new List<ISymbol>();
 
         public PointSymbolizer() { Symbols.Add(new SimpleSymbol(NextColor(), PointShape.Ellipse, 6)); }
-        public PointSymbolizer(Color color, PointShape shape, double size) { Symbols.Add(new SimpleSymbol(color, shape, size)); }
 
         public override Color GetFillColor() => Symbols.Count > 0 ? Symbols[0].Color : Color.Empty;
         public override void SetFillColor(Color color) { foreach (var s in Symbols) s.Color = color; }
@@ -107,9 +106,6 @@ namespace DotSpatial.Symbology
         public Color Color { get; set; } = NextColor();
         public double Width { get; set; } = 1.5;
 
-        public LineSymbolizer() { }
-        public LineSymbolizer(Color color, double width) { Color = color; Width = width; }
-
         public override Color GetFillColor() => Color;
         public override void SetFillColor(Color color) { Color = color; }
         public void SetWidth(double width) { Width = width; }
@@ -123,9 +119,6 @@ namespace DotSpatial.Symbology
         public Color FillColor { get; set; } = Color.FromArgb(160, NextColor());
         public Color OutlineColor { get; set; } = Color.DimGray;
         public double OutlineWidth { get; set; } = 1;
-
-        public PolygonSymbolizer() { }
-        public PolygonSymbolizer(Color fillColor) { FillColor = fillColor; }
 
         public override Color GetFillColor() => FillColor;
         public override void SetFillColor(Color color) { FillColor = color; }
