@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using AlbeTro;
+using ICSharpCode.SharpDevelop.Gui;
+using Xunit;
+
+namespace AlbeTro.Tests
+{
+	/// <summary>
+	/// The program as Main joins it: the workbench built from bin/AlbeTro.addin on its own UI thread, its
+	/// autostart command run. Modal dialogs that a test does not answer (OnDialog) are recorded in Dialogs and
+	/// answered No, else OK, else closed.
+	/// </summary>
+	public sealed class WorkbenchFixture : IDisposable
+	{
+		public static readonly List<string> Dialogs = new List<string>();
+		public static Func<Form, bool> OnDialog;
+		static Form main;
+
+		// The program finds its folders (examples, data, temp...) beside the folder of its exe: the test host runs
+		// as bin/AlbeTro.exe, as the README's start command does.
+		[DllImport("__Internal")]
+		static extern int mono_runtime_set_main_args(int argc, string[] argv);
+
+		public WorkbenchFixture()
+		{
+			mono_runtime_set_main_args(1, new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AlbeTro.exe") });
+			var shown = new ManualResetEvent(false);
+			var ui = new Thread(() => {
+				main = WorkbenchSingleton.InitializeWorkbench(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AlbeTro.addin"));
+				var timer = new System.Windows.Forms.Timer { Interval = 200 };
+				timer.Tick += delegate { AnswerDialogs(); };
+				timer.Start();
+				main.Shown += delegate { shown.Set(); };
+				Application.Run(main);
+			});
+			ui.SetApartmentState(ApartmentState.STA);
+			ui.IsBackground = true;
+			ui.Start();
+			shown.WaitOne(TimeSpan.FromMinutes(2));
+			// The start command runs after the form is shown; it ends with the status text "Ready".
+			for (int i = 0; i < 600 && !Run(() => AlbeTroService.GetAlbeTroView() != null && StatusBarService.Control.Items[0].Text == KR.Get("Ready")); i++)
+				Thread.Sleep(100);
+		}
+
+		static void AnswerDialogs()
+		{
+			foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) {
+				if (f == main || !f.Visible || !f.Modal) continue;
+				if (OnDialog != null && OnDialog(f)) continue;
+				var controls = All(f).ToList();
+				lock (Dialogs) Dialogs.Add(f.Text + ": " + string.Join(" ", controls.Select(c => c.Text)));
+				var button = controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.No || b.Text == "No" || b.Text == "否")
+					?? controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.OK || b.Text == "OK" || b.Text == "确定");
+				if (button != null) button.PerformClick(); else f.Close();
+			}
+		}
+
+		public static IEnumerable<Control> All(Control c)
+		{
+			foreach (Control child in c.Controls) {
+				yield return child;
+				foreach (Control d in All(child)) yield return d;
+			}
+		}
+
+		/// <summary>Runs on the UI thread, as a menu click does.</summary>
+		public static T Run<T>(Func<T> f) { return (T)main.Invoke(f); }
+		public static void Run(Action a) { main.Invoke(a); }
+
+		/// <summary>The active project view (the one the commands act on).</summary>
+		public static AlbeTroView View { get { return Run(() => AlbeTroService.GetAlbeTroView()); } }
+
+		public void Dispose() { }
+	}
+
+	[CollectionDefinition("Workbench")]
+	public class WorkbenchCollection : ICollectionFixture<WorkbenchFixture> { }
+}
