@@ -6,7 +6,7 @@ namespace AlbeTro
 
 	/// <summary>
 	/// Shows a message by level: Status in the status bar, Log as a line in the output pad,
-	/// Info/Warning/Error in a message box with the matching icon (titles as KR gives them).
+	/// Info/Warning/Error in a message box with the matching icon.
 	/// </summary>
 	public static class MsgBox
 	{
