@@ -510,11 +510,9 @@ namespace AlbeTro
                                             {
                                                 DataRow dr2 = ls.Features[k2].DataRow;
                                                 IBasicGeometry line = ls.Features[k2].GetBasicGeometryN(0);
-                                                // The logged index is the point index j, not the
-                                                // line index k2.
                                                 if (line.Coordinates.Count < 2)
                                                 {
-                                                    Log("找到无效线段：" + j);
+                                                    Log("找到无效线段：" + k2);
                                                     return;
                                                 }
                                                 Coordinate start = line.Coordinates[0];

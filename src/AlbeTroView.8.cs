@@ -118,8 +118,8 @@ namespace AlbeTro
                             DuplicateCount++;
                         }
                         // DuplicateCount counts groups, not features, so DupNumber caps how many
-                        // duplicate groups are gathered before the scan stops.
-                        if (DuplicateCount >= f.DupNumber)
+                        // duplicate groups are gathered before the scan stops; -1 gathers them all.
+                        if (f.DupNumber >= 0 && DuplicateCount >= f.DupNumber)
                             break;
                     }
                     // The selection is set before the empty check, so the layer stays unselected
@@ -147,7 +147,7 @@ namespace AlbeTro
                             flayer.MapFrame.Invalidate();
                             _map.Invalidate();
 
-                            string s2 = "删除" + DuplicateCount.ToString() + "个重复元素成功！";
+                            string s2 = "删除" + RelativeIndex.Count.ToString() + "个重复元素成功！";
                             MsgBox.Show(KR.Get(s2), Msg.Info);
                         }
                     }
