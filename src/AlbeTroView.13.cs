@@ -220,7 +220,7 @@ namespace AlbeTro
 
         /// <summary>
         /// Adds the shapefile in the projection of the .prj beside it, reprojected to the map
-        /// without asking (the offline world map).
+        /// without asking, under the other layers (the offline world map is a base map).
         /// </summary>
         public IMapFeatureLayer AddShapeFileByPrj(string fileName)
         {
@@ -233,7 +233,14 @@ namespace AlbeTro
                     fs.Projection = ProjectionInfo.Open(prj);
                 if (fs.Projection != null && _map.Projection != null && fs.Projection.ToEsriString() != _map.Projection.ToEsriString())
                     fs.Reproject(_map.Projection);
-                return _map.Layers.Add(fs);
+                IMapFeatureLayer layer = _map.Layers.Add(fs);
+                MapLayerCollection layers = _map.Layers as MapLayerCollection;
+                layers.LockDispose();
+                for (int i = layers.Count - 1; i > 0; i--)
+                    layers[i] = layers[i - 1];
+                layers[0] = layer;
+                layers.UnlockDispose();
+                return layer;
             }
             catch (Exception ex)
             {
@@ -279,11 +286,11 @@ namespace AlbeTro
             }
             if (MessageBox.Show(KR.Get("Delete layer?"), KR.Get("Information"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                 return;
-            // RemoveLayer(string) removes feature layers only (from the overview map too).
-            if (layer is IFeatureLayer)
-                RemoveLayer(layer.LegendText);
-            else
-                _map.Layers.Remove(layer);
+            // Only this layer: RemoveLayer(string) would also remove other layers of the same name.
+            AlbeTroOverviewPad kop = AlbeTroService.GetAlbeTroOverviewPad();
+            if (kop != null && kop._overviewMap != null)
+                kop._overviewMap.Layers.Remove(layer);
+            _map.Layers.Remove(layer);
         }
 
         /// <summary>

@@ -113,8 +113,14 @@ namespace DotSpatial.Symbology
     public abstract class Layer : ILayer
     {
         bool _visible = true;
+        string _legendText;
 
-        public string LegendText { get; set; }
+        /// <summary>The caption in the legend; a new caption shows there at once.</summary>
+        public string LegendText
+        {
+            get => _legendText;
+            set { if (_legendText == value) return; _legendText = value; (MapFrame as Controls.MapFrame)?.Map.Legend?.RefreshNodes(); }
+        }
         public bool IsVisible { get => _visible; set { if (_visible == value) return; _visible = value; Invalidate(); } }
         public bool Checked { get => IsVisible; set => IsVisible = value; }
         public bool IsSelected { get; set; }
