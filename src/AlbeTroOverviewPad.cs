@@ -348,19 +348,13 @@ namespace AlbeTro
                     // units the added layers and this projection give.
                     _overviewMap.Projection = ProjectionInfo.FromEsriString(WGS1984EsriString);
 
-                    // The first two image layers of the main map are shared, not copied. This
-                    // throws if the main view is missing or has fewer than two image layers, and
-                    // the empty catch then leaves the map half set up.
-                    _overviewMap.Layers.Add(AlbeTroService.GetAlbeTroView()._map.GetImageLayers()[0]);
-                    _overviewMap.Layers.Add(AlbeTroService.GetAlbeTroView()._map.GetImageLayers()[1]);
-
                     // Reprojection of added layers is turned off. Layers must already be in this
                     // map's projection, which is why the sync handler reprojects before saving.
                     _overviewMap.MapFrame.ProjectionModeReproject = ActionMode.Never;
                     _overviewMap.FunctionMode = DotSpatial.Controls.FunctionMode.Pan;
                     _overviewMap.ViewExtentsChanged += new System.EventHandler<DotSpatial.Data.ExtentArgs>(_overviewMap_ViewExtentsChanged);
-                    // Start extent, given as lon/lat degree bounds (MinX, MinY, MaxX, MaxY).
-                    _overviewMap.ViewExtents = new Extent(73.66, 3.86, 135.05, 53.55);
+                    // Start extent: China, in the Web Mercator metres of this map.
+                    _overviewMap.ViewExtents = new Extent(5340864.04029079, 66612.4883316858, 17872900.0828575, 7725078.95878914);
                     _overviewMap.Refresh();
                     _overviewMap.GeoMouseMove += map_GeoMouseMove;
                     _overviewMap.MouseClick += new System.Windows.Forms.MouseEventHandler(_overviewMap_MouseClick);
@@ -368,6 +362,12 @@ namespace AlbeTro
                     _overviewMap.MouseDown += new System.Windows.Forms.MouseEventHandler(_overviewMap_MouseDown);
                     _overviewMap.MouseUp += new System.Windows.Forms.MouseEventHandler(_overviewMap_MouseUp);
                     _overviewMap.MouseWheel += _overviewMap_MouseWheel;
+
+                    // The first two image layers of the main map are shared, not copied. This
+                    // throws if the main view is missing or has fewer than two image layers (the
+                    // pad is built at workbench start, before any view), after the wiring above.
+                    _overviewMap.Layers.Add(AlbeTroService.GetAlbeTroView()._map.GetImageLayers()[0]);
+                    _overviewMap.Layers.Add(AlbeTroService.GetAlbeTroView()._map.GetImageLayers()[1]);
 
                     _overviewMap.ResetBuffer();
                 }
@@ -569,10 +569,11 @@ namespace AlbeTro
             double deltaY = newPointY - oldPointY;
 
             // Each 100 ms tick shifts the main map by a tenth of the cursor's pixel movement since
-            // the last tick. Example: a 30 px drag to the right moves X by −3 map units. Screen Y
-            // grows downward, so the Y delta is added.
-            KGV._map.ViewExtents.X = KGV._map.ViewExtents.X - deltaX / 10;
-            KGV._map.ViewExtents.Y = KGV._map.ViewExtents.Y + deltaY / 10;
+            // the last tick, in main-map pixels. Example: a 30 px drag to the right moves X by −3
+            // pixel widths. Screen Y grows downward, so the Y delta is added.
+            double pixel = KGV._map.ViewExtents.Width / KGV._map.Width;
+            KGV._map.ViewExtents.X = KGV._map.ViewExtents.X - deltaX / 10 * pixel;
+            KGV._map.ViewExtents.Y = KGV._map.ViewExtents.Y + deltaY / 10 * pixel;
             Extent e2 = KGV._map.ViewExtents;
             // The extent is assigned back to itself so that the main map sees a ViewExtents set
             // and redraws; changing X and Y alone does not do this.
@@ -705,9 +706,9 @@ namespace AlbeTro
                 String geoX = String.Format("X: {0:.#####}", e.GeographicLocation.X);
                 String geoY = String.Format("Y: {0:.#####}", e.GeographicLocation.Y);
 
-                double[] xy = new Double[] { e.GeographicLocation.X, e.GeographicLocation.Y, 0 };
-                // These are the geographic coordinates from the event. The formatted strings above
-                // are built but not used.
+                // The overview's Web Mercator point, turned into the main map's coordinates for
+                // the double click. The formatted strings above are built but not used.
+                double[] xy = ConvertCoords(e.GeographicLocation.X, e.GeographicLocation.Y, _overviewMap.Projection, AlbeTroService.GetAlbeTroView()._map.Projection);
                 _lon = xy[0];
                 _lat = xy[1];
             }
@@ -779,14 +780,12 @@ namespace AlbeTro
                 AlbeTroView ksView = AlbeTroService.GetAlbeTroView();
                 if (ksView != null)
                 {
-                    // _polygonFeature starts as null and is set only further down in this method,
-                    // so the first call throws here and the empty catch hides it. DrawRectangle2
-                    // has the same dependency on a feature already existing.
-                    _polygonFeature.Coordinates.Clear();
+                    // The main view's corners are turned into this map's projection. DrawRectangle2
+                    // needs the feature that this method sets.
                     _polygonFeatureSet.Features.Clear();
 
-                    double[] xy = ConvertCoords(ksView._map.ViewExtents.MinX, ksView._map.ViewExtents.MinY);
-                    double[] xy2 = ConvertCoords(ksView._map.ViewExtents.MaxX, ksView._map.ViewExtents.MaxY);
+                    double[] xy = ConvertCoords(ksView._map.ViewExtents.MinX, ksView._map.ViewExtents.MinY, ksView._map.Projection, _overviewMap.Projection);
+                    double[] xy2 = ConvertCoords(ksView._map.ViewExtents.MaxX, ksView._map.ViewExtents.MaxY, ksView._map.Projection, _overviewMap.Projection);
 
                     double lon1 = xy[0];
                     double lat1 = xy[1];
@@ -808,6 +807,14 @@ namespace AlbeTro
                     // The vertex cache must be rebuilt after the features change, and ResetBuffer
                     // forces the overview to redraw.
                     _polygonFeatureSet.InitializeVertices();
+                    // The rectangle's layer (outline only) is put on the overview once.
+                    if (_polygonLayer == null)
+                    {
+                        _polygonLayer = new MapPolygonLayer(_polygonFeatureSet);
+                        (_polygonLayer.Symbolizer as PolygonSymbolizer).SetFillColor(Color.Transparent);
+                        (_polygonLayer.Symbolizer as PolygonSymbolizer).SetOutline(Color.Red, 2);
+                        _overviewMap.Layers.Add(_polygonLayer);
+                    }
 
                     _overviewMap.ResetBuffer();
                 }

@@ -639,7 +639,6 @@ namespace AlbeTro
                 AlbeTroOverviewPad overview = AlbeTroService.GetAlbeTroOverviewPad();
                 if (overview != null && overview._overviewMap != null)
                 {
-                    overview.RefreshMap();
                     overview.DrawRectangle();
                 }
             }

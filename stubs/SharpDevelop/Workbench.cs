@@ -146,7 +146,8 @@ namespace ICSharpCode.SharpDevelop.Gui
 					page.Controls.Add(control);
 				}
 				padPages[pad] = page;
-				ShowPad(pad);
+				Area(pad).TabPages.Add(page);
+				UpdateArea(Area(pad));
 			} catch (Exception ex) {
 				pads.Remove(pad.PadClass);
 				CompilerMessageView.AppendLine("Cannot create pad " + pad.PadClass.FullName + ": " + (ex.InnerException ?? ex).Message);
@@ -169,12 +170,16 @@ namespace ICSharpCode.SharpDevelop.Gui
 			return pad != null && padPages.ContainsKey(pad) && padPages[pad].Parent != null;
 		}
 
+		/// <summary>Shows the pad's tab (again, if it was hidden) and brings it to the front of its area.</summary>
 		public void ShowPad(PadDescriptor pad)
 		{
-			if (IsVisible(pad) || !padPages.ContainsKey(pad)) return;
+			if (pad == null || !padPages.ContainsKey(pad)) return;
 			TabControl area = Area(pad);
-			area.TabPages.Add(padPages[pad]);
-			UpdateArea(area);
+			if (!IsVisible(pad)) {
+				area.TabPages.Add(padPages[pad]);
+				UpdateArea(area);
+			}
+			area.SelectedTab = padPages[pad];
 		}
 
 		public void HidePad(PadDescriptor pad)
