@@ -576,6 +576,7 @@ namespace AlbeTro
                         continue;
                     if (myLayer1.IsWithinLegendSelection())
                     {
+                        bSEL = true;
                         string _info = "删除并保存后不可恢复，确定要删除吗？";
                         DialogResult ret = MessageBox.Show(null, _info, KR.Get("Information"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                         if(ret == DialogResult.Yes)
@@ -595,8 +596,7 @@ namespace AlbeTro
                 }
 
 
-                // bSEL is never set to true, so this warning is shown whenever no deletion was
-                // confirmed. That includes the case where the user answered No.
+                // The warning is shown only when no layer is selected in the legend.
                 if (!bOPSEL)
                 {
                     if (!bSEL)
@@ -642,9 +642,9 @@ namespace AlbeTro
             IFeatureLayer destinationLayer = selForm.layer1 as IFeatureLayer;
             if (destinationLayer == null)
                 return;
-            // Both data sets must have the same coordinate type. Without that check, the copied
+            // Both data sets must have the same feature type. Without that check, the copied
             // geometry would not match the layer it lands in.
-            if (destinationLayer.DataSet.CoordinateType != _canCutFeatureLayer.DataSet.CoordinateType)
+            if (destinationLayer.DataSet.FeatureType != _canCutFeatureLayer.DataSet.FeatureType)
             {
                 MsgBox.Show(KR.Get("所选图层类型不一致"), Msg.Warning);
                 return;

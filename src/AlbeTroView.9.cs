@@ -159,9 +159,7 @@ namespace AlbeTro
 
 				IMapLineLayer aLayer = null;
 
-				// This is the layer last used by routing or map matching, not the layer currently
-				// selected in the legend.
-				aLayer = _currentLayer as MapLineLayer;
+				aLayer = _map.Layers.SelectedLayer as IMapLineLayer;
 				if (aLayer == null) {
 					MsgBox.Show(KR.Get("请先在图层窗口选择'线'类型的图层, 如果没有需要创建一个图层!"), Msg.Warning);
 					return;

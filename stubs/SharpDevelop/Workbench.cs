@@ -121,6 +121,10 @@ namespace ICSharpCode.SharpDevelop.Gui
 		/// <summary>The view's Control is detached, not disposed: views may share one control.</summary>
 		internal void CloseWindow(WorkbenchWindow window)
 		{
+			// The focus leaves the page first: a removed page that holds it makes the tab bar take it with no page left.
+			Form form = views.FindForm();
+			if (form != null && form.ActiveControl != null && window.Page.Contains(form.ActiveControl))
+				form.ActiveControl = views;
 			views.TabPages.Remove(window.Page);
 			window.Controls.Remove(window.ActiveViewContent.Control);
 			window.Page.Dispose();

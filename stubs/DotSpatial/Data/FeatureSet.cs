@@ -36,6 +36,8 @@ namespace DotSpatial.Data
         void AddFid();
         void InitializeVertices();
         void InvalidateVertices();
+        /// <summary>Raised by InvalidateVertices: the features changed, so layers drawing them redraw.</summary>
+        event EventHandler VerticesInvalidated;
         void UpdateExtent();
         void Reproject(ProjectionInfo targetProjection);
         void Save();
@@ -107,7 +109,8 @@ namespace DotSpatial.Data
             UpdateExtent();
         }
 
-        public void InvalidateVertices() { _vertex = null; _extent = null; _shapeIndices = null; }
+        public void InvalidateVertices() { _vertex = null; _extent = null; _shapeIndices = null; VerticesInvalidated?.Invoke(this, EventArgs.Empty); }
+        public event EventHandler VerticesInvalidated;
 
         /// <summary>For each feature its parts and their vertex counts; rebuilt from the features after it is set to null.</summary>
         public List<ShapeRange> ShapeIndices

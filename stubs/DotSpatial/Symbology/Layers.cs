@@ -113,8 +113,14 @@ namespace DotSpatial.Symbology
     public abstract class Layer : ILayer
     {
         bool _visible = true;
+        string _legendText;
 
-        public string LegendText { get; set; }
+        /// <summary>The caption in the legend; a new caption shows there at once.</summary>
+        public string LegendText
+        {
+            get => _legendText;
+            set { if (_legendText == value) return; _legendText = value; (MapFrame as Controls.MapFrame)?.Map.Legend?.RefreshNodes(); }
+        }
         public bool IsVisible { get => _visible; set { if (_visible == value) return; _visible = value; Invalidate(); } }
         public bool Checked { get => IsVisible; set => IsVisible = value; }
         public bool IsSelected { get; set; }
@@ -173,8 +179,20 @@ namespace DotSpatial.Symbology
             }
         }
 
-        public IFeatureSet DataSet { get; set; }
+        IFeatureSet _dataSet;
+        public IFeatureSet DataSet
+        {
+            get => _dataSet;
+            set
+            {
+                if (_dataSet != null) _dataSet.VerticesInvalidated -= DataSetChanged;
+                _dataSet = value;
+                if (_dataSet != null) _dataSet.VerticesInvalidated += DataSetChanged;
+            }
+        }
         public IFeatureSet FeatureSet { get => DataSet; set => DataSet = value; }
+
+        void DataSetChanged(object sender, EventArgs e) => Invalidate();
 
         public IFeatureScheme Symbology
         {
