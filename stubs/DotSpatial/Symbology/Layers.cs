@@ -179,8 +179,20 @@ namespace DotSpatial.Symbology
             }
         }
 
-        public IFeatureSet DataSet { get; set; }
+        IFeatureSet _dataSet;
+        public IFeatureSet DataSet
+        {
+            get => _dataSet;
+            set
+            {
+                if (_dataSet != null) _dataSet.VerticesInvalidated -= DataSetChanged;
+                _dataSet = value;
+                if (_dataSet != null) _dataSet.VerticesInvalidated += DataSetChanged;
+            }
+        }
         public IFeatureSet FeatureSet { get => DataSet; set => DataSet = value; }
+
+        void DataSetChanged(object sender, EventArgs e) => Invalidate();
 
         public IFeatureScheme Symbology
         {
