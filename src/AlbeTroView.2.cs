@@ -616,13 +616,14 @@ namespace AlbeTro
         }
 
         /// <summary>
-        /// Returns false after showing the error. OpenFile continues regardless of the result.
+        /// Returns false after showing the error, or when the user cancels the save question (the
+        /// project then stays open). OpenFile continues regardless of the result.
         /// </summary>
         public bool CloseFile()
         {
             try
             {
-                CloseProject();
+                if (!CloseProject()) return false;
                 if (_map != null)
                 {
                     // Skipped when no map exists yet, as on the first open.

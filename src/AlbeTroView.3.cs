@@ -97,16 +97,17 @@ namespace AlbeTro
                             fileNamePath = (featureLayer.DataSet.Filename);
                             if (bCopyFile)
                             {
-                                // The copy lands in a "shapefiles" subfolder next to the source
-                                // file, for example D:\data\pipe.shp is copied to
-                                // D:\data\shapefiles\pipe.shp. Only the main file named by the
-                                // dataset is copied here.
-                                string newFileNamePath = Path.Combine(Path.GetDirectoryName(fileNamePath), "shapefiles\\" + fileName);
+                                // The copy lands in a "shapefiles" subfolder next to the exported
+                                // project, for example D:\data\pipe.shp is copied to
+                                // <export folder>\shapefiles\pipe.shp. The layer is then saved and
+                                // recorded there, and the source files are left as they are.
+                                string newFileNamePath = Path.Combine(Path.GetDirectoryName(_FileName), "shapefiles\\" + fileName);
                                 string newPath = Path.GetDirectoryName(newFileNamePath);
                                 if (!Directory.Exists(newPath))
                                     Directory.CreateDirectory(newPath);
 
                                 File.Copy(fileNamePath, newFileNamePath, true);
+                                fileNamePath = newFileNamePath;
                             }
 
                             string sPath = Path.GetDirectoryName(fileNamePath);

@@ -674,6 +674,8 @@ namespace AlbeTro
             {
                 if (PrimaryFile != null)
                 {
+                    // The workbench file follows the map's dirty flag, so CloseProject asks to save.
+                    PrimaryFile.IsDirty = _appManager.SerializationManager.IsDirty;
                 }
             }
         }

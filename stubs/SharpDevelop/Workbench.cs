@@ -121,6 +121,9 @@ namespace ICSharpCode.SharpDevelop.Gui
 		/// <summary>The view's Control is detached, not disposed: views may share one control.</summary>
 		internal void CloseWindow(WorkbenchWindow window)
 		{
+			// Under Mono, removing the last page while it holds the focus moves the focus into the empty tab control,
+			// which throws: the focus leaves the page first.
+			views.Focus();
 			views.TabPages.Remove(window.Page);
 			window.Controls.Remove(window.ActiveViewContent.Control);
 			window.Page.Dispose();

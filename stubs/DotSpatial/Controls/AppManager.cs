@@ -55,10 +55,11 @@ namespace DotSpatial.Controls
 
         public event EventHandler IsDirtyChanged;
 
+        /// <summary>IsDirtyChanged is raised on every set: each added or removed layer marks the project again.</summary>
         public bool IsDirty
         {
             get => _dirty;
-            set { if (_dirty == value) return; _dirty = value; IsDirtyChanged?.Invoke(this, EventArgs.Empty); }
+            set { _dirty = value; IsDirtyChanged?.Invoke(this, EventArgs.Empty); }
         }
 
         public string CurrentProjectFile { get; private set; }
