@@ -64,8 +64,7 @@ namespace AlbeTro.Tests
 				T t = f as T;
 				if (t != null && fill != null) { fill(t); return true; }
 				if (f.GetType().Name == "MessageBoxForm")
-					lock (Messages) Messages.Add(string.Join(" ", f.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
-						.Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(f))));
+					lock (Messages) Messages.Add(WorkbenchFixture.TextOf(f));
 				return false;
 			};
 			try { WorkbenchFixture.Run(command); }

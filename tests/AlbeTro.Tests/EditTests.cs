@@ -39,8 +39,7 @@ namespace AlbeTro.Tests
 		static void Record(Form f)
 		{
 			if (!f.GetType().FullName.Contains("MessageBox")) return;
-			foreach (var field in f.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(x => x.FieldType == typeof(string)))
-				lock (said) said.Add(field.GetValue(f) as string ?? "");
+			lock (said) said.Add(WorkbenchFixture.TextOf(f));
 		}
 
 		public void Dispose()
@@ -105,8 +104,7 @@ namespace AlbeTro.Tests
 		{
 			WorkbenchFixture.Run(() => {
 				System.Drawing.Point p = MapOf.ProjToPixel(new Coordinate(x, y));
-				typeof(Control).GetMethod("On" + evt, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)
-					.Invoke(MapOf, new object[] { new MouseEventArgs(button, 1, p.X, p.Y, 0) });
+				WorkbenchFixture.Mouse(MapOf, evt, new MouseEventArgs(button, 1, p.X, p.Y, 0));
 			});
 		}
 

@@ -88,8 +88,7 @@ namespace AlbeTro.Tests
 		/// <summary>Moves the mouse over the map as the user does (the map's own mouse-move handling).</summary>
 		static void MouseMove(Map map, System.Drawing.Point p)
 		{
-			typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance)
-				.Invoke(map, new object[] { new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0) });
+			WorkbenchFixture.Mouse(map, "MouseMove", new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
 		}
 
 		static Extent View(AlbeTroView view)

@@ -104,11 +104,6 @@ namespace AlbeTro.Tests
 			lock (WorkbenchFixture.Dialogs) return string.Join("\n", WorkbenchFixture.Dialogs);
 		}
 
-		static void Mouse(Control control, string on, MouseEventArgs e)
-		{
-			typeof(Control).GetMethod(on, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
-		}
-
 		// Job 14
 		[Fact]
 		public void SelectPutsTheMapInSelectModeAndDeselectAllClearsEveryLayer()
@@ -325,8 +320,8 @@ namespace AlbeTro.Tests
 			WorkbenchFixture.Run(() => {
 				overview.ViewExtents = new Extent(13360000, 3520000, 13390000, 3550000);
 				var at = new MouseEventArgs(MouseButtons.None, 0, overview.Width / 2, overview.Height / 2, 0);
-				Mouse(overview, "OnMouseMove", at);
-				Mouse(overview, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, at.X, at.Y, 0));
+				WorkbenchFixture.Mouse(overview, "MouseMove", at);
+				WorkbenchFixture.Mouse(overview, "MouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, at.X, at.Y, 0));
 			});
 			double[] expected = WorkbenchFixture.Run(() => {
 				Coordinate c = overview.PixelToProj(new System.Drawing.Point(overview.Width / 2, overview.Height / 2));
@@ -339,7 +334,7 @@ namespace AlbeTro.Tests
 
 			// Wheel forward zooms the main map in.
 			double width = main.Width;
-			WorkbenchFixture.Run(() => Mouse(overview, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 10, 10, 120)));
+			WorkbenchFixture.Run(() => WorkbenchFixture.Mouse(overview, "MouseWheel", new MouseEventArgs(MouseButtons.None, 0, 10, 10, 120)));
 			Assert.InRange(WorkbenchFixture.Run(() => view._map.ViewExtents.Width), width * 0.4, width * 0.6);
 		}
 	}

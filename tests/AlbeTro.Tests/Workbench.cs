@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -54,11 +55,29 @@ namespace AlbeTro.Tests
 				if (f == main || !f.Visible || !f.Modal) continue;
 				if (OnDialog != null && OnDialog(f)) continue;
 				var controls = All(f).ToList();
-				lock (Dialogs) Dialogs.Add(f.Text + ": " + string.Join(" ", controls.Select(c => c.Text)));
+				lock (Dialogs) Dialogs.Add(TextOf(f));
 				var button = controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.No || b.Text == "No" || b.Text == "否")
 					?? controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.OK || b.Text == "OK" || b.Text == "确定");
 				if (button != null) button.PerformClick(); else f.Close();
 			}
+		}
+
+		/// <summary>What a dialog says: its title and controls' texts; a message box's text is drawn by Mono, so it
+		/// is read from the box's own string fields.</summary>
+		public static string TextOf(Form f)
+		{
+			var texts = All(f).Select(c => c.Text);
+			if (f.GetType().Name.Contains("MessageBox"))
+				texts = texts.Concat(f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+					.Where(x => x.FieldType == typeof(string)).Select(x => (string)x.GetValue(f)));
+			return f.Text + ": " + string.Join(" ", texts);
+		}
+
+		/// <summary>A mouse event on a control as the user's mouse gives it (evt: MouseMove, MouseDown, ...).</summary>
+		public static void Mouse(Control control, string evt, MouseEventArgs e)
+		{
+			typeof(Control).GetMethod("On" + evt, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
+				.Invoke(control, new object[] { e });
 		}
 
 		public static IEnumerable<Control> All(Control c)
