@@ -731,7 +731,8 @@ namespace AlbeTro
                 if (postgisForm.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     string name = "数据库连接 [" + postgisForm.txtServer.Text + "]";
-                    LinkDbNode linkDbNode = new LinkDbNode(name);
+                    // The tag's name is the node text with the database name, which Save writes.
+                    LinkDbNode linkDbNode = new LinkDbNode(name + postgisForm.txtDatabase.Text);
                     linkDbNode.Server = postgisForm.txtServer.Text;
                     linkDbNode.Port = postgisForm.txtPort.Text;
                     linkDbNode.User = postgisForm.txtUsername.Text;
@@ -778,15 +779,15 @@ namespace AlbeTro
                     // 移除节点
                     if (treeNode.Tag is GroupNode)
                     {
-                        _treeview.Nodes.Remove(treeNode);
+                        treeNode.Remove();
                     }
                     if (treeNode.Tag is LinkDirNode)
                     {
-                        _treeview.Nodes.Remove(treeNode);
+                        treeNode.Remove();
                     }
                     if (treeNode.Tag is LinkDbNode)
                     {
-                        _treeview.Nodes.Remove(treeNode);
+                        treeNode.Remove();
                     }
 
                     // 删除表
@@ -794,7 +795,7 @@ namespace AlbeTro
                     {
                         bool b = DropTable(treeNode);
                         if (b)
-                            _treeview.Nodes.Remove(treeNode);
+                            treeNode.Remove();
                     }
                 }
             }

@@ -189,6 +189,11 @@ namespace AlbeTro
 				string shapeDir = Path.GetDirectoryName(shpFile);
 				string shapeTable = Path.GetFileNameWithoutExtension(shpFile);
 				string binDir = Path.Combine(AlbeTroGlobal.PostGisDir, "bin");
+				// A .cpg beside the file names the code page its .dbf is written in; it wins over the
+				// given encoding (shp2pgsql itself does not read it).
+				string cpgFile = Path.ChangeExtension(shpFile, ".cpg");
+				if(File.Exists(cpgFile) && File.ReadAllText(cpgFile).Trim().Length > 0)
+					encoding = File.ReadAllText(cpgFile).Trim();
 				
 				string CRCU = "set PGHOME=" + EscapeBatch(AlbeTroGlobal.PostGisDir) + System.Environment.NewLine +
 					"set PATH=" + EscapeBatch(binDir) + ";%path%" + System.Environment.NewLine +
@@ -213,11 +218,25 @@ namespace AlbeTro
 				int exitCode = Helper.RunCommand(tmpbat, out retStr, shapeDir);
 				File.Delete(tmpbat);
 				Log(retStr);
-				return exitCode == 0;
+				// psql ends with 0 even when shp2pgsql stops half way (its open transaction is rolled
+				// back), so the import counts only when the table is there afterwards.
+				return exitCode == 0 && TableExists(shapeTable);
 			}
 			catch(Exception ex){
 				Log(ex.Message);
 				return false;
+			}
+		}
+		
+		private bool TableExists(string table)
+		{
+			string conn = "User ID=" + user + ";Password=" + pwd + ";Server=" + server + ";Port=" + port + ";Database=" + database + ";";
+			using (NpgsqlConnection connection = new NpgsqlConnection(conn))
+			using (NpgsqlCommand command = new NpgsqlCommand("select count(*) from pg_tables where schemaname = 'public' and tablename = @table", connection))
+			{
+				command.Parameters.AddWithValue("table", table);
+				connection.Open();
+				return Convert.ToInt32(command.ExecuteScalar()) > 0;
 			}
 		}
 		

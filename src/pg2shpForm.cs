@@ -37,8 +37,8 @@ namespace AlbeTro
 		{
 			InitializeComponent();
 			
-			// Pg2ShpForm_Load later replaces this text with the temp folder beside the startup
-			// folder.
+			// Pg2ShpForm_Load keeps this folder; it falls back to the temp folder beside the
+			// startup folder only when no folder is given.
 			txtShp.Text = AlbeTroView.AppTempDir;
 			if (!Directory.Exists(AlbeTroView.AppTempDir))
 				Directory.CreateDirectory(AlbeTroView.AppTempDir);
@@ -54,7 +54,8 @@ namespace AlbeTro
 		{
 			DirectoryInfo info = new DirectoryInfo(Application.StartupPath);
 			string temp = info.Parent.FullName + @"\temp";
-			txtShp.Text = temp;
+			if (string.IsNullOrEmpty(txtShp.Text))
+				txtShp.Text = temp;
 			
 			FetchPostGisTableNames();
 		}
@@ -66,14 +67,15 @@ namespace AlbeTro
 			// again.
 			string path = Environment.GetEnvironmentVariable("PATH");
 			string bin = Path.Combine(AlbeTroGlobal.PostGisDir , @"bin");
-			path = bin + ";" + path;
+			path = bin + Path.PathSeparator + path;
 			
 			//环境设置
 			Environment.SetEnvironmentVariable("PATH", path);
 			Environment.SetEnvironmentVariable("PGHOME", AlbeTroGlobal.PostGisDir);
 			Environment.SetEnvironmentVariable("PGHOST", AlbeTroGlobal.PostGisServer);
 			Environment.SetEnvironmentVariable("PGPASSWORD", AlbeTroGlobal.PostGisPwd);
-			Environment.SetEnvironmentVariable("PGCLIENTENCODING", "GBK");		
+			// PGCLIENTENCODING is set by the batch file only: Npgsql would take it for every
+			// connection of this process and send GBK text as UTF-8.
 		}
 		
 		void Log(string s)
@@ -284,8 +286,8 @@ namespace AlbeTro
 
 		/// <summary>
 		/// Exports using the global connection settings, without a port argument. conStr is used
-		/// only when adding the layer to the map. Returns false and logs the message on any
-		/// exception.
+		/// only when adding the layer to the map. Returns false when pgsql2shp fails, and logs the
+		/// message on any exception.
 		/// </summary>
 		public bool PostGisToShape(string conStr, string shapeOutputDir, string shapeTableName, bool addShapeToMap = true)
 		{
@@ -328,6 +330,9 @@ namespace AlbeTro
 				int exitCode = Helper.RunCommand(tmpbat, out retStr, dir);
 				Log(retStr);
 				File.Delete(tmpbat);
+				// A failed export stops here: no .prj is copied and no layer is added.
+				if(exitCode != 0)
+					return false;
 
 				DirectoryInfo info = new DirectoryInfo(Application.StartupPath);
 				
@@ -516,6 +521,8 @@ namespace AlbeTro
 			this.outputRichTextBox.Font = new System.Drawing.Font("SimSun", 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
 			this.outputRichTextBox.Location = new System.Drawing.Point(9, 72);
 			this.outputRichTextBox.Name = "outputRichTextBox";
+			// The batch file is saved from this box: wrapped lines must not be saved as separate lines.
+			this.outputRichTextBox.WordWrap = false;
 			this.outputRichTextBox.Size = new System.Drawing.Size(603, 326);
 			this.outputRichTextBox.TabIndex = 31;
 			this.outputRichTextBox.Text = "";

@@ -171,6 +171,8 @@ namespace ICSharpCode.SharpDevelop.Gui
 
 		public void ShowPad(PadDescriptor pad)
 		{
+			// A pad already shown is brought to the front of its area, as a View menu item expects.
+			if (IsVisible(pad)) Area(pad).SelectedTab = padPages[pad];
 			if (IsVisible(pad) || !padPages.ContainsKey(pad)) return;
 			TabControl area = Area(pad);
 			area.TabPages.Add(padPages[pad]);
