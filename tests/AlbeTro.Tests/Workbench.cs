@@ -37,7 +37,8 @@ namespace AlbeTro.Tests
 				var timer = new System.Windows.Forms.Timer { Interval = 200 };
 				timer.Tick += delegate { AnswerDialogs(); };
 				timer.Start();
-				main.Shown += delegate { shown.Set(); };
+				// The X pointer is put in a corner, off the map: real pointer events would move the map's mouse position.
+				main.Shown += delegate { Cursor.Position = new System.Drawing.Point(Screen.PrimaryScreen.Bounds.Right - 1, Screen.PrimaryScreen.Bounds.Bottom - 1); shown.Set(); };
 				Application.Run(main);
 			});
 			ui.SetApartmentState(ApartmentState.STA);
