@@ -191,8 +191,8 @@ namespace AlbeTro
                         }
                     }
                 }
-                // 相邻小块的公共边按同一精度取整后合并
-                Nts.PrecisionModel pm = new Nts.PrecisionModel(1e9 / Math.Max(right - left, top - bottom));
+                // 相邻小块的公共边按同一精度（范围的百万分之一）取整后合并，几乎重合的点取整到一起，不留细缝
+                Nts.PrecisionModel pm = new Nts.PrecisionModel(1e6 / Math.Max(right - left, top - bottom));
                 FeatureSet polygonFs = new FeatureSet(FeatureType.Polygon);
                 polygonFs.DataTable.Columns.Add("min", typeof(double));
                 polygonFs.DataTable.Columns.Add("max", typeof(double));
@@ -279,8 +279,15 @@ namespace AlbeTro
                     res.Add(a);
                 if (ina != inb)
                 {
-                    double s = (t - a[2]) / (b[2] - a[2]);
-                    res.Add(new double[] { a[0] + s * (b[0] - a[0]), a[1] + s * (b[1] - a[1]), t });
+                    // 总是从坐标小的一端插值，相邻小块在公共边上得到同一个点（否则合并后留下细缝）
+                    double[] p = a, q = b;
+                    if (b[0] < a[0] || (b[0] == a[0] && b[1] < a[1]))
+                    {
+                        p = b;
+                        q = a;
+                    }
+                    double s = (t - p[2]) / (q[2] - p[2]);
+                    res.Add(new double[] { p[0] + s * (q[0] - p[0]), p[1] + s * (q[1] - p[1]), t });
                 }
             }
             return res;

@@ -259,7 +259,7 @@ namespace AlbeTro
                     if (fl.FeatureSet.FeatureType == FeatureType.Line || fl.FeatureSet.FeatureType == FeatureType.Point || fl.FeatureSet.FeatureType == FeatureType.MultiPoint)
                     {
                         TriangleNet.Topology.Otri otri = new TriangleNet.Topology.Otri();
-                        var saveFs = new DotSpatial.Data.FeatureSet(fl.FeatureSet.FeatureType);
+                        var saveFs = new DotSpatial.Data.FeatureSet(FeatureType.Polygon);
                         saveFs.Projection = prj;
                         saveFs.DataTable.Columns.Add(new System.Data.DataColumn("FeatureId", typeof(int)));
                         saveFs.DataTable.Columns.Add(new System.Data.DataColumn("ElementId", typeof(int)));

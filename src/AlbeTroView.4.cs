@@ -502,14 +502,16 @@ namespace AlbeTro
                     MessageBox.Show(null, _info, KR.Get("Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     return;
                 }
-                // Import is only offered for a point layer or a line layer. Any other selected
+                // Import is only offered for a point, line or polygon layer. Any other selected
                 // layer gets the message below.
                 IFeatureLayer selLayer = _map.Layers.SelectedLayer as MapPointLayer;
                 if(selLayer == null)
                     selLayer = _map.Layers.SelectedLayer as MapLineLayer;
+                if(selLayer == null)
+                    selLayer = _map.Layers.SelectedLayer as MapPolygonLayer;
                 if (selLayer == null)
                 {
-                    string _info = "请选择一个节点/管段图层。";
+                    string _info = "请选择一个节点/管段/面图层。";
                     MessageBox.Show(null, _info, KR.Get("Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     return;
                 }

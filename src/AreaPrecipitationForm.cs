@@ -130,10 +130,6 @@ namespace AlbeTro
 	                    //从点图形里面抽取顶点
 	                    for (int i = 0; i < shapefilePoint.Features.Count; i++)
 	                    {
-	                        // Only the first 11 point features (i = 0..10) become stations, and
-	                        // the rest of the file is ignored.
-	                        if (i > 10)
-	                            break;
 	                        PreciptationStation prect = new PreciptationStation();
 	                        // Column 0 is read as the station id and column 1 as its rainfall. A
 	                        // non-numeric rainfall, or a table with a single column, leaves those

@@ -198,9 +198,10 @@ namespace AlbeTro
 
         private void ReadCVSData(string aFile)
         {
-            // The table is decoded as UTF-16. The first line is a header and is dropped. An empty
-            // file throws here, and the caller's catch reports it.
-            StreamReader sr = new StreamReader(aFile, System.Text.Encoding.Unicode);
+            // The table is decoded as the preview reads it (a byte order mark, if any, decides).
+            // The first line is a header and is dropped. An empty file throws here, and the
+            // caller's catch reports it.
+            StreamReader sr = new StreamReader(aFile, System.Text.Encoding.Default);
             string[] items;
             List<string[]> dataLst = new List<string[]>();
             
@@ -281,6 +282,9 @@ namespace AlbeTro
                                     if (pointShapeFile.DataTable.Columns.Count>1)
                                     {
                                         obj.id = pointShapeFile.Features[i].DataRow[0].ToString();
+                                        double v;
+                                        if (double.TryParse(pointShapeFile.Features[i].DataRow[1].ToString(), out v))
+                                            obj.preciptation = v;
                                     }   
 
                                     for (int did = 0; did < pointShapeFile.Features[i].NumGeometries; did++)
@@ -379,7 +383,7 @@ namespace AlbeTro
                     return;
                 }
 
-                if (ext == ".csv" || ext == ".txt")
+                if (ext == ".csv" || ext == ".txt" || ext == ".shp")
                 {
                     string[] ss = txtIsoline.Text.Split(new char[] { ',' });
                     if (ss.Length < 1)
@@ -406,22 +410,14 @@ namespace AlbeTro
                         MsgBox.Show("preciptationStationList is null.", Msg.Error);
                         return;
                     }
-                    Random rom = new Random();
                     //站点数据组织成double类型的二维数组
                     _discreteData = new double[3, preciptationStationList.Count];
                     for (int i = 0; i < preciptationStationList.Count; i++)
                     {
-                        preciptationStationList[i].preciptation = rom.Next(1, 9);		// 随机降雨值
                         _discreteData[0, i] = preciptationStationList[i].x;
                         _discreteData[1, i] = preciptationStationList[i].y;
                         _discreteData[2, i] = preciptationStationList[i].preciptation;
 
-                    }
-
-                    isolineValues = new double[10];
-                    for (int i = 0; i < 10; i++)
-                    {
-                        isolineValues[i] = i;
                     }
 
                     if (txtIsoline.Text.Trim() == string.Empty)

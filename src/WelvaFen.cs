@@ -39,6 +39,7 @@ namespace AlbeTro
     {
         private MapPointLayer pointlayer;        //点图层
         private MapLineLayer linelayer;          //线图层        
+        private MapPolygonLayer polygonlayer;    //面图层
         private Button btnImport;
         private Label label1;
         private TextBox txtInputFile;
@@ -64,15 +65,16 @@ namespace AlbeTro
         private string outputfile = string.Empty;
 
         /// <summary>
-        /// 0 means point layer and 1 means line layer. It is set only in the constructor and
-        /// selects both the parse layout and the batch call.
+        /// 0 means point layer, 1 line layer and 2 polygon layer. It is set only in the
+        /// constructor and selects both the parse layout and the batch call.
         /// </summary>
-        private int topo = 0;//importshape  0:点 1:线 
+        private int topo = 0;//importshape  0:点 1:线 2:面
         List<string> HeaderList = new List<string>();    //属性
         IFeatureSet featureset = null; //Shape文件节点数据
 
         List<WelvaFenPoint> kPointList = new List<WelvaFenPoint>();
         List<WelvaFenLine> kLineList = new List<WelvaFenLine>();  //带NODEID线集  
+        List<WelvaFenPolygon> kPolygonList = new List<WelvaFenPolygon>();  //面集
 
         public ImportShapeForm(IMapLayer layer)
         {
@@ -80,8 +82,8 @@ namespace AlbeTro
 
             //点图层            
             pointlayer = layer as MapPointLayer;
-            // The layer must be a MapPointLayer or MapLineLayer. Otherwise featureset stays null,
-            // and GetColumns below throws from the constructor.
+            // The layer must be a MapPointLayer, MapLineLayer or MapPolygonLayer. Otherwise
+            // featureset stays null, and GetColumns below throws from the constructor.
             if (pointlayer != null)
             {
                 topo = 0;
@@ -94,6 +96,13 @@ namespace AlbeTro
             {
                 topo = 1;
                 featureset = linelayer.FeatureSet;        
+            }
+            //面图层：每行一个顶点，面之间用空行隔开
+            polygonlayer = layer as MapPolygonLayer;
+            if (polygonlayer != null)
+            {
+                topo = 2;
+                featureset = polygonlayer.FeatureSet;
             }
 
             richTextBox1.LanguageOption = RichTextBoxLanguageOptions.UIFonts;
@@ -205,6 +214,7 @@ namespace AlbeTro
 
                 kPointList = new List<WelvaFenPoint>();
                 kLineList = new List<WelvaFenLine>();
+                kPolygonList = new List<WelvaFenPolygon>();
                 WelvaFenLine item = new WelvaFenLine();
                 WelvaFenPolygon poly = new WelvaFenPolygon();
 
@@ -215,6 +225,11 @@ namespace AlbeTro
                     //是空行了
                     if (line.Trim() == string.Empty)
                     {
+                        if (topo == 2 && poly.Count > 0)
+                        {
+                            kPolygonList.Add(poly);
+                            poly = new WelvaFenPolygon();
+                        }
                         if (i == richTextBox1.Lines.Length - 1)
                         {
                             break;
@@ -277,7 +292,7 @@ namespace AlbeTro
                             attr2.Add(lin[j]);
                         }                        
                     }
-                    if (topo == 0)
+                    if (topo == 0 || topo == 2)
                     {
                         for (int j = 2; j < lin.Length; j++)//点第三列开始才是属性
                         {
@@ -304,7 +319,16 @@ namespace AlbeTro
                         item = new WelvaFenLine();
                         nod++;
                     }
+                    if (topo == 2)
+                    {
+                        poly.Add(new WelvaFenPoint(nod.ToString(), lon1, lat1, 0.0, attr));
+                        nod++;
+                    }
                 }              
+                if (poly.Count > 0)
+                {
+                    kPolygonList.Add(poly);
+                }
                 Log("读取数据");
                 this.Cursor = Cursors.WaitCursor;
                 string errMsg = string.Empty;
@@ -319,6 +343,10 @@ namespace AlbeTro
                 else if (topo == 1)
                 {
                     ok = WelvaFenClass.BatchLine2Shape(featureset as FeatureSet, kLineList, out errMsg);
+                }
+                else if (topo == 2)
+                {
+                    ok = WelvaFenClass.BatchPolygon2Shape(featureset as FeatureSet, kPolygonList, out errMsg);
                 }
                 if (!ok)
                 {

@@ -351,7 +351,8 @@ namespace AlbeTro
                         Coordinate q = new Coordinate(v[0], v[1], line[i].Z);
                         c.Add(q);
                     }
-                    LineString t = new LineString(c);
+                    // 面图层：首尾相连的点组成面
+                    IBasicGeometry t = featureSet.FeatureType == FeatureType.Polygon ? (IBasicGeometry)new Polygon(new LinearRing(c)) : new LineString(c);
 
                     IFeature f = featureSet.AddFeature(t);
 
@@ -425,6 +426,21 @@ namespace AlbeTro
                 msg = ex.Message;
                 return false;
             }
+        }
+        /// <summary>
+        /// 批量面要素：每个面的点首尾相连后按线的方式加入面图层，属性取自第一个点
+        /// </summary>
+        static public bool BatchPolygon2Shape(FeatureSet featureSet, List<WelvaFenPolygon> polygonList, out string msg)
+        {
+            List<WelvaFenLine> rings = new List<WelvaFenLine>();
+            foreach (WelvaFenPolygon poly in polygonList)
+            {
+                WelvaFenLine ring = new WelvaFenLine();
+                ring.AddRange(poly);
+                ring.Add(poly[0]);
+                rings.Add(ring);
+            }
+            return BatchLine2Shape(featureSet, rings, out msg);
         }
         /// <summary>
         /// 线型数据保存为SHP，需要提供属性列的列名
