@@ -199,7 +199,6 @@ namespace DotSpatial.Controls
         #region layers
 
         public List<ILayer> GetAllLayers() => MapFrame.GetAllLayers();
-        public IMapPointLayer[] GetPointLayers() => Layers.OfType<IMapPointLayer>().ToArray();
         public IMapImageLayer[] GetImageLayers() => Layers.OfType<IMapImageLayer>().ToArray();
 
         /// <summary>Opens a data file (shapefile or image) and adds it as a layer.</summary>

@@ -36,19 +36,6 @@ namespace DotSpatial.Projections
         public static ProjectionInfo FromEsriString(string esriString) => new ProjectionInfo(esriString);
         public string ToEsriString() => _esri;
 
-        public static ProjectionInfo FromEpsgCode(int code)
-        {
-            switch (code)
-            {
-                case 4326: return KnownCoordinateSystems.Geographic.World.WGS1984;
-                case 3857: return KnownCoordinateSystems.Projected.World.WebMercator;
-                case 4490: return FromEsriString(EsriWkt.Cgcs2000);
-            }
-            throw new NotSupportedException("EPSG:" + code);
-        }
-
-        public static ProjectionInfo FromProj4String(string proj4) => FromEsriString(EsriWkt.FromProj4(proj4));
-
         /// <summary>True when both stand for the same coordinate system (names aside).</summary>
         public bool Matches(ProjectionInfo other) => other != null && CoordinateSystem.EqualParams(other.CoordinateSystem);
 
