@@ -221,7 +221,8 @@ namespace AlbeTro
 
             // Drawn after the map image so the bar and text sit on top.
             g.DrawLines(new Pen(Color.Black, 2), scaleLinePoints.ToArray());
-            g.DrawString(sDynamicScaleString, new Font("微软雅黑", 10), Brushes.Black, new PointF(12, 10));
+            using (Font font = new Font("微软雅黑", 10))
+                g.DrawString(sDynamicScaleString, font, Brushes.Black, new PointF(12, 10));
         }
         protected override void OnPaint(PaintEventArgs e)
         {
