@@ -37,8 +37,15 @@ namespace ICSharpCode.SharpDevelop.Gui
 					CompilerMessageView.AppendLine("Cannot load assembly " + path + ": " + ex.Message);
 				}
 			}
-			foreach (XElement e in root.Elements("MenuBar").Elements())
-				wb.Menu.Items.Add(MenuEntry(e));
+			foreach (XElement e in root.Elements("MenuBar").Elements()) {
+				ToolStripItem menu = MenuEntry(e);
+				// Under Mono a tool bar below an open menu takes the clicks meant for the menu's first item.
+				if (menu is ToolStripMenuItem) {
+					((ToolStripMenuItem)menu).DropDownOpened += delegate { wb.ToolBar.Enabled = false; };
+					((ToolStripMenuItem)menu).DropDownClosed += delegate { wb.ToolBar.Enabled = true; };
+				}
+				wb.Menu.Items.Add(menu);
+			}
 			foreach (XElement e in root.Elements("ToolBar").Elements())
 				wb.ToolBar.Items.Add(ToolEntry(e));
 			foreach (XElement e in root.Elements("Pad")) {
