@@ -77,47 +77,6 @@ namespace AlbeTro
 			catch{}
 		}
 		
-		// EscapeBatch and QuoteArg are copies of Pg2ShpForm's private helpers (same batch quoting).
-		private static string EscapeBatch(string value)
-		{
-			StringBuilder sb = new StringBuilder();
-			foreach (char c in value ?? string.Empty)
-			{
-				if (c == '\r' || c == '\n')
-					continue;
-				if (c == '%')
-					sb.Append("%%");
-				else if ("^&|<>()\"".IndexOf(c) >= 0)
-					sb.Append('^').Append(c);
-				else
-					sb.Append(c);
-			}
-			return sb.ToString();
-		}
-		
-		private static string QuoteArg(string value)
-		{
-			StringBuilder sb = new StringBuilder("\"");
-			int backslashes = 0;
-			foreach (char c in value ?? string.Empty)
-			{
-				if (c == '\\')
-				{
-					backslashes++;
-					continue;
-				}
-				if (c == '"')
-					sb.Append('\\', backslashes * 2 + 1);
-				else
-					sb.Append('\\', backslashes);
-				backslashes = 0;
-				sb.Append(c);
-			}
-			sb.Append('\\', backslashes * 2);
-			sb.Append('"');
-			return EscapeBatch(sb.ToString());
-		}
-		
 		void shpFileButton_Click(object sender, EventArgs e)
 		{
 			OpenFileDialog ofd = new OpenFileDialog();
@@ -195,20 +154,20 @@ namespace AlbeTro
 				if(File.Exists(cpgFile) && File.ReadAllText(cpgFile).Trim().Length > 0)
 					encoding = File.ReadAllText(cpgFile).Trim();
 				
-				string CRCU = "set PGHOME=" + EscapeBatch(AlbeTroGlobal.PostGisDir) + System.Environment.NewLine +
-					"set PATH=" + EscapeBatch(binDir) + ";%path%" + System.Environment.NewLine +
-					"set PGHOST=" + EscapeBatch(server) + System.Environment.NewLine +
-					"set PGPASSWORD=" + EscapeBatch(pwd) + System.Environment.NewLine;
+				string CRCU = "set PGHOME=" + Pg2ShpForm.EscapeBatch(AlbeTroGlobal.PostGisDir) + System.Environment.NewLine +
+					"set PATH=" + Pg2ShpForm.EscapeBatch(binDir) + ";%path%" + System.Environment.NewLine +
+					"set PGHOST=" + Pg2ShpForm.EscapeBatch(server) + System.Environment.NewLine +
+					"set PGPASSWORD=" + Pg2ShpForm.EscapeBatch(pwd) + System.Environment.NewLine;
 				
 				// -k keeps the case of the table name, so the table is named exactly as the file.
-				string sqlscript = "shp2pgsql -c -k -W " + QuoteArg(encoding) +
-					" " + QuoteArg(shpFile) +
-					" " + QuoteArg("public." + shapeTable) +
+				string sqlscript = "shp2pgsql -c -k -W " + Pg2ShpForm.QuoteArg(encoding) +
+					" " + Pg2ShpForm.QuoteArg(shpFile) +
+					" " + Pg2ShpForm.QuoteArg("public." + shapeTable) +
 					" | psql -q -v ON_ERROR_STOP=1" +
-					" -h " + QuoteArg(server) +
-					" -p " + QuoteArg(port) +
-					" -U " + QuoteArg(user) +
-					" -d " + QuoteArg(database);
+					" -h " + Pg2ShpForm.QuoteArg(server) +
+					" -p " + Pg2ShpForm.QuoteArg(port) +
+					" -U " + Pg2ShpForm.QuoteArg(user) +
+					" -d " + Pg2ShpForm.QuoteArg(database);
 				string retStr = string.Empty;
 				string tmpbat = Path.Combine(shapeDir, "s2p.bat");
 				// Only the command is logged; the set lines hold the password.

@@ -96,7 +96,7 @@ namespace AlbeTro
 		/// <summary>
 		/// 转义批处理文件中的文本，使cmd按字面处理其中的字符。
 		/// </summary>
-		private static string EscapeBatch(string value)
+		internal static string EscapeBatch(string value)
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach (char c in value ?? string.Empty)
@@ -120,7 +120,7 @@ namespace AlbeTro
 		/// <summary>
 		/// 将值作为单个命令行参数加引号，并转义后写入批处理文件。
 		/// </summary>
-		private static string QuoteArg(string value)
+		internal static string QuoteArg(string value)
 		{
 			StringBuilder sb = new StringBuilder("\"");
 			int backslashes = 0;
