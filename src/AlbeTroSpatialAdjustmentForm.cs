@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using DotSpatial.Controls;
 using DotSpatial.Data;
+using DotSpatial.Projections;
 using DotSpatial.Symbology;
 using DotSpatial.Topology;
 
@@ -10,7 +14,7 @@ namespace AlbeTro
 {
     /// <summary>
     /// 空间校准：成对输入（或在地图上拾取）源点和目标点，把选中图层的全部要素变换到目标位置。
-    /// 1-2 对控制点做平移（平均位移），3 对以上做最小二乘仿射变换。
+    /// 1-2 对控制点做平移（平均位移），3 对以上做最小二乘仿射变换。选中图像图层时（地理配准）改写图像的世界文件。
     /// 拾取时窗体隐藏并置 hideStu，地图单击把坐标复制到剪贴板并重新显示窗体，窗体从剪贴板读取坐标。
     /// </summary>
     public class AlbeTroSpatialAdjustmentForm : Form
@@ -67,13 +71,15 @@ namespace AlbeTro
             try
             {
                 AlbeTroView view = AlbeTroService.GetAlbeTroView();
-                IFeatureLayer layer = view == null || view._map == null ? null : view._map.Layers.SelectedLayer as IFeatureLayer;
-                if (layer == null)
+                IMapLayer selected = view == null || view._map == null ? null : view._map.Layers.SelectedLayer;
+                IFeatureLayer layer = selected as IFeatureLayer;
+                MapRasterLayer image = selected as MapRasterLayer;
+                if (layer == null && image == null)
                 {
                     MsgBox.Show(KR.Get("Please select a feature layer."), Msg.Warning);
                     return;
                 }
-                IFeatureSet fs = layer.DataSet;
+                ProjectionInfo prj = layer != null ? layer.DataSet.Projection : image.DataSet.Projection;
 
                 // 控制点换算到图层坐标系
                 List<Coordinate> src = new List<Coordinate>();
@@ -91,8 +97,8 @@ namespace AlbeTro
                             return;
                         }
                     }
-                    src.Add(AddPointByCoordForm.LonLatToLayer(v[0], v[1], fs.Projection));
-                    dst.Add(AddPointByCoordForm.LonLatToLayer(v[2], v[3], fs.Projection));
+                    src.Add(AddPointByCoordForm.LonLatToLayer(v[0], v[1], prj));
+                    dst.Add(AddPointByCoordForm.LonLatToLayer(v[2], v[3], prj));
                 }
                 int n = src.Count;
                 if (n == 0)
@@ -127,6 +133,15 @@ namespace AlbeTro
                     f = (svy * suu - suy * suv) / det;
                 }
 
+                if (image != null)
+                {
+                    string world = WriteWorldFile(image, a, b, d, f, tx - a * mx - b * my, ty - d * mx - f * my);
+                    view._map.ResetBuffer();
+                    view._map.Refresh();
+                    MsgBox.Show(this.Text + "完成（" + (n >= 3 ? "仿射变换" : "平移") + "，" + Path.GetFileName(world) + "）", Msg.Info);
+                    return;
+                }
+                IFeatureSet fs = layer.DataSet;
                 // 先按原值算出全部新坐标再写回，多个要素共用的坐标对象也只变换一次
                 List<Coordinate> all = new List<Coordinate>();
                 foreach (IFeature feature in fs.Features)
@@ -158,6 +173,26 @@ namespace AlbeTro
             }
         }
 
+        /// <summary>
+        /// 把变换 X' = a*x + b*y + c, Y' = d*x + f*y + g 作用于图像的世界文件（像元中心 x = A*列 + B*行 + C,
+        /// y = D*列 + E*行 + F，按 A D B E C F 每行一个数）。没有世界文件时新建一个，扩展名取图像扩展名的
+        /// 首尾字母加 w（.pgw/.tfw/.jgw），与读图时的查找顺序相同。写完重新打开图像，返回世界文件名。
+        /// </summary>
+        private static string WriteWorldFile(MapRasterLayer image, double a, double b, double d, double f, double c, double g)
+        {
+            IRaster r = image.DataSet;
+            double pw = (r.Extent.MaxX - r.Extent.MinX) / r.NumColumns, ph = (r.Extent.MinY - r.Extent.MaxY) / r.NumRows;
+            double cx = r.Extent.MinX + pw / 2, cy = r.Extent.MaxY + ph / 2;
+            double[] w = { a * pw, d * pw, b * ph, f * ph, a * cx + b * cy + c, d * cx + f * cy + g };
+            string ext = Path.GetExtension(r.Filename), own = "." + ext[1] + ext[ext.Length - 1] + "w";
+            string world = new[] { own, ext + "w", ".wld" }.Select(e => Path.ChangeExtension(r.Filename, e)).FirstOrDefault(File.Exists)
+                ?? Path.ChangeExtension(r.Filename, own);
+            File.WriteAllLines(world, w.Select(v => v.ToString("R", CultureInfo.InvariantCulture)));
+            r.Close();
+            image.DataSet = Raster.OpenFile(r.Filename);
+            return world;
+        }
+
         private void AlbeTroSpatialAdjustmentForm_FormClosed(object sender, FormClosedEventArgs e)
         {
             AlbeTroView view = AlbeTroService.GetAlbeTroView();
@@ -175,7 +210,7 @@ namespace AlbeTro
             this.btnClose = new Button();
             this.SuspendLayout();
 
-            this.label1.Text = "控制点（经纬度）：源点为图层中的位置，目标点为正确位置。\r\n1-2 对控制点做平移，3 对以上做仿射变换，作用于选中图层的全部要素。";
+            this.label1.Text = "控制点（经纬度）：源点为图层中的位置，目标点为正确位置。\r\n1-2 对控制点做平移，3 对以上做仿射变换，作用于选中图层的要素或图像。";
             this.label1.Location = new System.Drawing.Point(12, 9);
             this.label1.Size = new System.Drawing.Size(440, 32);
 

@@ -193,6 +193,15 @@ namespace AlbeTro
 			try
 			{
 				if (_map == null) return;
+				
+				// 空间校准的控制点窗体，校准时改写选中图像图层的世界文件
+				if (!(_map.Layers.SelectedLayer is MapRasterLayer))
+				{
+					MsgBox.Show(KR.Get("Please select a feature layer."), Msg.Warning);
+					return;
+				}
+				SpatialAdjustment();
+				sa.Text = "地理配准";
 			}
 			catch (Exception ex)
 			{

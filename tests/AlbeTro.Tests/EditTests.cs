@@ -440,9 +440,11 @@ namespace AlbeTro.Tests
 
 		// ---- job 28: spatial adjustment; georeference
 
-		static void Adjust(params double[][] rows)
+		static void Adjust(params double[][] rows) { Adjust(() => new SpatialAdjustmentCommand(), rows); }
+
+		static void Adjust(Func<ICSharpCode.Core.AbstractCommand> command, params double[][] rows)
 		{
-			WorkbenchFixture.Run(() => new SpatialAdjustmentCommand().Run());
+			WorkbenchFixture.Run(() => command().Run());
 			var form = OpenForm<AlbeTroSpatialAdjustmentForm>();
 			WorkbenchFixture.Run(() => {
 				var grid = WorkbenchFixture.All(form).OfType<DataGridView>().First();
@@ -452,7 +454,7 @@ namespace AlbeTro.Tests
 		}
 
 		[Fact]
-		public void SpatialAdjustmentShiftsTheSelectedLayerByOnePairAndGeoreferenceChangesNothing()
+		public void SpatialAdjustmentShiftsTheSelectedLayerByOnePairAndGeoreferenceWantsAnImageLayer()
 		{
 			var layer = NewLayer(() => new NewPointShapeCommand(), "shifted");
 			Add(layer, new DotSpatial.Topology.Point(100, 30));
@@ -468,7 +470,24 @@ namespace AlbeTro.Tests
 			Assert.False(WorkbenchFixture.View.AlbeTroSAM);
 
 			WorkbenchFixture.Run(() => new GeoreferenceCommand().Run());
-			Assert.Equal(105, WorkbenchFixture.Run(() => layer.DataSet.Features[1].Coordinates[0].X), 6);
+			Assert.Contains(Messages, m => m.Contains("请从图层窗口选择一个图层"));
+			Assert.Null(OpenForm<AlbeTroSpatialAdjustmentForm>());
+		}
+
+		[Fact]
+		public void GeoreferenceWritesTheWorldFileOfThePickedImageFromThreePairs()
+		{
+			// 20 x 10 像元，世界文件把它放在 x 99..103、y 29..31；正确位置是 x 100..102、y 29..30
+			string png = Path.Combine(dir, "scan.png"), pgw = Path.ChangeExtension(png, ".pgw");
+			using (var bmp = new Bitmap(20, 10)) bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+			File.WriteAllLines(pgw, new[] { "0.2", "0", "0", "-0.2", "99.1", "30.9" });
+			WorkbenchFixture.Run(() => WorkbenchFixture.View.AddLayer(png, ""));
+			Adjust(() => new GeoreferenceCommand(), new double[] { 99, 31, 100, 30 }, new double[] { 103, 31, 102, 30 }, new double[] { 99, 29, 100, 29 });
+
+			double[] w = File.ReadAllLines(pgw).Select(l => double.Parse(l, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+			Assert.Equal(new[] { 0.1, 0, 0, -0.1, 100.05, 29.95 }, w.Select(v => Math.Round(v, 9)));
+			var e = WorkbenchFixture.Run(() => ((MapRasterLayer)MapOf.Layers.SelectedLayer).DataSet.Extent);
+			Assert.Equal(new[] { 100.0, 29, 102, 30 }, new[] { e.MinX, e.MinY, e.MaxX, e.MaxY }.Select(v => Math.Round(v, 9)));
 		}
 
 		[Fact]
