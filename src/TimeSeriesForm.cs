@@ -64,7 +64,16 @@ namespace AlbeTro
                 {
                     if (row.IsNewRow)
                         continue;
-                    lines.Add(Convert.ToString(row.Cells[0].Value) + "," + Convert.ToString(row.Cells[1].Value));
+                    string line = Convert.ToString(row.Cells[0].Value) + "," + Convert.ToString(row.Cells[1].Value);
+                    string[] items = line.Split(new char[] { ',', '\t' });
+                    double v;
+                    // 打开时读不回的行（值不是数字，或时间中有分隔符）不保存
+                    if (items.Length != 2 || !double.TryParse(items[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+                    {
+                        MsgBox.Show("第" + (row.Index + 1) + "行：" + KR.Get("Format not correct."), Msg.Warning);
+                        return;
+                    }
+                    lines.Add(line);
                 }
                 File.WriteAllLines(sfd.FileName, lines.ToArray());
                 MsgBox.Show("已保存到 " + sfd.FileName, Msg.Status);

@@ -311,6 +311,25 @@ namespace AlbeTro.Tests
 			Assert.Equal(new[] { "time,value", "2024-07-01 08:00,1.5", "2024-07-01 09:00,4.5" }, File.ReadAllLines(output));
 		}
 
+		[Fact]
+		public void TimeSeriesSavesNoValueThatItCannotReadBackAndNamesTheRow()
+		{
+			string output = Path.Combine(dir, "bad.csv");
+			string said = null;
+			RunForm(() => new Cmd(() => new TimeSeriesEditorCommand().Run()), "时间序列", f => {
+				var grid = WorkbenchFixture.All(f).OfType<DataGridView>().Single();
+				grid.Rows.Add("2024-07-01 08:00", "1.5");
+				grid.Rows.Add("2024-07-01 09:00", "abc");
+				Nested(Find<Button>(f, "保存...").PerformClick, d => {
+					var name = WorkbenchFixture.All(d).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+					if (name != null) { name.Text = output; Find<Button>(d, "Save").PerformClick(); }
+					else { said = WorkbenchFixture.TextOf(d); d.Close(); }
+				});
+			});
+			Assert.Contains("第2行：格式不正确", said);
+			Assert.False(File.Exists(output));
+		}
+
 		/// <summary>Imports text into the selected layer through the point/line/polygon import dialog.</summary>
 		static List<string> Import(string text)
 		{
@@ -358,6 +377,26 @@ namespace AlbeTro.Tests
 			Assert.Equal("l1", l.DataRow["NAME"]);
 			Assert.Equal(2, l.Coordinates.Count);
 			Assert.Equal(40.05, l.Coordinates[1].Y, 6);
+		}
+
+		[Fact]
+		public void PointsImportedIntoA2DPointLayerAreSavedAsZPointsThatReadBack()
+		{
+			string file = Points("wells", Stations);
+			AddLayer(file);
+			Import("经度 纬度 ID RAIN\n116.1 39.9 S9 12.5\n");
+			WorkbenchFixture.OnDialog = f => {
+				var name = WorkbenchFixture.All(f).OfType<ComboBox>().FirstOrDefault(c => c.Text.EndsWith(".map"));
+				if (name == null) return false;
+				name.Text = Path.Combine(dir, "wells.map");
+				Find<Button>(f, "Save").PerformClick();
+				return true;
+			};
+			WorkbenchFixture.Run(() => new SaveFileCommand().Run());
+			IFeatureSet fs = AddLayer(file).DataSet;
+			Assert.Equal(6, fs.Features.Count);
+			Assert.Equal(new[] { 116.05, 39.85, 0 }, new[] { fs.Features[0].Coordinates[0].X, fs.Features[0].Coordinates[0].Y, fs.Features[0].Coordinates[0].Z });
+			Assert.Equal(116.1, fs.Features[5].Coordinates[0].X, 6);
 		}
 
 		[Fact]

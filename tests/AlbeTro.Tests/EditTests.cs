@@ -157,6 +157,15 @@ namespace AlbeTro.Tests
 			Assert.Equal(WorkbenchFixture.Run(() => MapOf.Projection.ToEsriString()), DotSpatial.Projections.ProjectionInfo.Open(Path.ChangeExtension(file, ".prj")).ToEsriString());
 		}
 
+		[Fact]
+		public void ANewLayerSavedEmptyHasTheHeaderAloneAsItsFileLength()
+		{
+			NewLayer(() => new NewPointShapeCommand(), "empty");
+			// The file length (bytes 24-27, big-endian, in 16-bit words) of an empty .shp and .shx: the 100-byte header.
+			foreach (string ext in new[] { ".shp", ".shx" })
+				Assert.Equal(new byte[] { 0, 0, 0, 50 }, File.ReadAllBytes(Path.Combine(dir, "empty" + ext)).Skip(24).Take(4).ToArray());
+		}
+
 		// ---- job 22: new point or line layer from the template
 
 		[Fact]

@@ -87,7 +87,7 @@ namespace DotSpatial.Data
             {
                 foreach (var f in fs.Features)
                 {
-                    writer.Geometry = ToNts(f, type);
+                    writer.Geometry = ToNts(f, type, z);
                     for (int i = 0; i < columns.Count; i++)
                     {
                         object v = f.DataRow != null && f.DataRow.Table.Columns.Contains(columns[i].ColumnName)
@@ -97,6 +97,10 @@ namespace DotSpatial.Data
                     writer.Write();
                 }
             }
+            // The writer puts the file length into the headers only after a record: an empty file holds its 100-byte header (50 words).
+            if (fs.Features.Count == 0)
+                foreach (var ext in new[] { ".shp", ".shx" })
+                    using (var s = File.OpenWrite(Path.ChangeExtension(fileName, ext))) { s.Position = 24; s.Write(new byte[] { 0, 0, 0, 50 }, 0, 4); }
         }
 
         static byte LanguageDriverId(string dbf)
@@ -143,12 +147,14 @@ namespace DotSpatial.Data
             return Topology.Geometry.FromNts(g);
         }
 
-        static Nts.Geometry ToNts(IFeature f, FeatureType type)
+        static Nts.Geometry ToNts(IFeature f, FeatureType type, bool z)
         {
             if (f.BasicGeometry == null || f.Coordinates.Count == 0) return null;
             var g = Topology.Geometry.NtsOf(f.BasicGeometry);
             var fac = g.Factory;
             if (type == FeatureType.MultiPoint && g is Nts.Point p) return fac.CreateMultiPoint(new[] { p });
+            // A point record is written with its own ordinates: under a Z type each point carries Z (0 where it has none) and M.
+            if (z && g is Nts.Point pz) return fac.CreatePoint(new Nts.CoordinateZM(pz.X, pz.Y, pz.Coordinate.Z, double.NaN));
             if (type == FeatureType.Line && g is Nts.LineString l) return fac.CreateMultiLineString(new[] { l });
             if (type == FeatureType.Polygon && g is Nts.Polygon pg) return fac.CreateMultiPolygon(new[] { pg });
             return g;

@@ -47,10 +47,11 @@ namespace DotSpatial.Projections
         static readonly Dictionary<Tuple<ProjectionInfo, ProjectionInfo>, MathTransform> Cache =
             new Dictionary<Tuple<ProjectionInfo, ProjectionInfo>, MathTransform>();
 
-        /// <summary>Reprojects numPoints x,y pairs of xy from startIndex in place (z is left as it is).</summary>
+        /// <summary>Reprojects numPoints x,y pairs of xy from startIndex in place (z is left as it is); a null projection fails, as in DotSpatial.</summary>
         public static void ReprojectPoints(double[] xy, double[] z, ProjectionInfo source, ProjectionInfo dest, int startIndex, int numPoints)
         {
-            if (source == null || dest == null || ReferenceEquals(source, dest)) return;
+            if (source == null || dest == null) throw new ArgumentNullException(source == null ? nameof(source) : nameof(dest));
+            if (ReferenceEquals(source, dest)) return;
             MathTransform mt;
             var key = Tuple.Create(source, dest);
             lock (Cache)
