@@ -616,8 +616,8 @@ namespace AlbeTro
         }
 
         /// <summary>
-        /// Returns false after showing the error, or when the user cancels the save question (the
-        /// project then stays open). OpenFile continues regardless of the result.
+        /// Returns false after showing the error, or when the user cancels the save question or its
+        /// Save As dialog (the project then stays open). OpenFile continues regardless of the result.
         /// </summary>
         public bool CloseFile()
         {

@@ -419,16 +419,16 @@ namespace AlbeTro
                 {
                     case DialogResult.Yes:
                         // A project that has never been saved to an existing file goes through
-                        // Save As. Closing still proceeds even if that dialog is cancelled.
+                        // Save As. Cancelling that dialog keeps the view open.
                         if (File.Exists(this._FileName))
                             SaveProject(true, false);
                         else
-                            SaveProjectAs();
+                            bClose = SaveProjectAs();
                         break;
                     case DialogResult.No:
                         break;
                     case DialogResult.Cancel:
-                        // Only Cancel keeps the view open.
+                        // Cancel keeps the view open.
                         bClose = false;
                         break;
                     default:

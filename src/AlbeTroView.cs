@@ -331,12 +331,14 @@ namespace AlbeTro
 
         /// <summary>
         /// The data tree is saved to the data folder every time the parent window closes, whatever
-        /// the closing reason, and whether or not the close is later cancelled.
+        /// the closing reason, and whether or not the close is later cancelled. A changed project
+        /// gets the save question of CloseProject; Cancel there keeps the window open.
         /// </summary>
         void AlbeTroView_FormClosing(object sender, FormClosingEventArgs e)
         {
             string fileName = Path.Combine(AppDataDir, "DataTree.xml");
             AlbeTroTreePad.Instance.Save(fileName);
+            if (!e.Cancel && !CloseProject()) e.Cancel = true;
         }
 
         private void _map_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)

@@ -45,10 +45,11 @@ namespace AlbeTro
     {  
         public override void IvRun()
         {
-        	// The current file is closed first. The new file is still created whatever CloseFile
-        	// returns.
+        	// The current file is closed first. When it stays open (Cancel at the save question),
+        	// no new file is created.
         	CloseFileCommand closeCommand = new CloseFileCommand();
 			closeCommand.Run();	
+			if (AlbeTroService.GetAlbeTroView() != null) return;
         		
             // The AlbeTroPad is shown if hidden and then activated before the new view is created.
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroPad));
@@ -86,9 +87,11 @@ namespace AlbeTro
         public override void IvRun()
         {
 	        // The open file is closed before the dialog appears, so cancelling the dialog can
-	        // leave no project open.
+	        // leave no project open. When it stays open (Cancel at the save question), no dialog
+	        // appears.
 	        CloseFileCommand closeCommand = new CloseFileCommand();
 			closeCommand.Run();	
+			if (AlbeTroService.GetAlbeTroView() != null) return;
 			
         	// Only .map project files can be chosen here.
         	string strFilter = "PipeGIS files (*.map)|*.map";

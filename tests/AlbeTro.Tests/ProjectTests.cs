@@ -190,6 +190,92 @@ namespace AlbeTro.Tests
 			Assert.Equal(saved, File.ReadAllText(map));
 		}
 
+		[Fact]
+		public void NewOrOpenCancelledAtTheSaveQuestionKeepsTheProjectAndOpensNothing()
+		{
+			AlbeTroView view = MakeProject(NewDir());
+			lock (WorkbenchFixture.Dialogs) WorkbenchFixture.Dialogs.Clear();
+			AnswerSaveQuestion("Cancel", "取消");
+			try {
+				WorkbenchFixture.Run(() => new CreateNewFileCommand().Run());
+				WorkbenchFixture.Run(() => new OpenFileCommand().Run());
+			}
+			finally { WorkbenchFixture.OnDialog = null; }
+			Assert.Same(view, WorkbenchFixture.View);
+			Assert.Contains("pipes", Legends(view));
+			// No file dialog came up for Open.
+			Assert.Empty(WorkbenchFixture.Dialogs);
+		}
+
+		[Fact]
+		public void CloseOfANewProjectAnsweredYesThenSaveAsCancelledKeepsIt()
+		{
+			AlbeTroView view = MakeProject(NewDir());
+			var answered = new List<string>();
+			WorkbenchFixture.OnDialog = f => {
+				Button b = WorkbenchFixture.All(f).OfType<Button>().FirstOrDefault(x => x.Text == (f.Text == KR.Get("Save changes") ? "Yes" : "Cancel"));
+				if (b != null) { answered.Add(f.Text); b.PerformClick(); }
+				return b != null;
+			};
+			try { WorkbenchFixture.Run(() => new CloseFileCommand().Run()); }
+			finally { WorkbenchFixture.OnDialog = null; }
+			Assert.Equal(2, answered.Count);
+			Assert.Same(view, WorkbenchFixture.View);
+			Assert.Contains("pipes", Legends(view));
+		}
+
+		[Fact]
+		public void ClosingTheMainWindowAsksToSaveCancelKeepsItYesSaves()
+		{
+			string dir = NewDir();
+			AlbeTroView view = MakeProject(dir);
+			string map = SaveAs(Path.Combine(dir, "p.map"));
+			string saved = File.ReadAllText(map);
+			WorkbenchFixture.Run(() => view.AddLayer(Path.Combine(dir, "data", "zones.shp"), ""));
+			Func<bool> close = () => WorkbenchFixture.Run(() => {
+				// As the window's close button raises it.
+				var e = new FormClosingEventArgs(CloseReason.UserClosing, false);
+				typeof(Form).GetMethod("OnFormClosing", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+					.Invoke(WorkbenchSingleton.MainForm, new object[] { e });
+				return e.Cancel;
+			});
+			AnswerSaveQuestion("Cancel", "取消");
+			try { Assert.True(close()); }
+			finally { WorkbenchFixture.OnDialog = null; }
+			Assert.Equal(saved, File.ReadAllText(map));
+
+			AnswerSaveQuestion("Yes", "是");
+			try { Assert.False(close()); }
+			finally { WorkbenchFixture.OnDialog = null; }
+			Assert.Equal(2, File.ReadAllText(map).Split(new[] { "<LegendText>zones</LegendText>" }, StringSplitOptions.None).Length - 1);
+		}
+
+		[Fact]
+		public void VisibilitySymbologyAndBaseMapChangesMarkTheProjectChanged()
+		{
+			string dir = NewDir();
+			MakeProject(dir);
+			AlbeTroView view = Open(SaveAs(Path.Combine(dir, "p.map")));
+			var changes = new Action[] {
+				() => WorkbenchFixture.All(view._legend).OfType<TreeView>().First().Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "zones").Checked = false,
+				() => {
+					view._map.Layers.SelectedLayer = Layer(view, "pipes");
+					new ViewSymbologyCommand().Run();
+					Control pad = AlbeTroService.GetAlbeTroSymbologyPad().Control;
+					WorkbenchFixture.All(pad).OfType<NumericUpDown>().First().Value = 6;
+					pad.Controls.OfType<Button>().First(b => b.Text == KR.Get("Apply")).PerformClick();
+				},
+				() => view.SwitchWebMap(3),
+			};
+			// Offline there is no web base map to switch.
+			foreach (Action change in changes.Take(view._webMapPlugin != null ? 3 : 2)) {
+				Assert.False(view.PrimaryFile.IsDirty);
+				WorkbenchFixture.Run(change);
+				Assert.True(view.PrimaryFile.IsDirty);
+				WorkbenchFixture.Run(() => new SaveFileCommand().Run());
+			}
+		}
+
 		// Job 5 -------------------------------------------------------------------------------------------
 
 		[Fact]

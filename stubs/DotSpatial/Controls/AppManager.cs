@@ -23,13 +23,14 @@ namespace DotSpatial.Controls
             get => _map;
             set
             {
-                if (_map != null) { _map.Layers.LayerAdded -= MarkDirty; _map.Layers.LayerRemoved -= MarkDirty; }
+                if (_map != null) { _map.Layers.LayerAdded -= MarkDirty; _map.Layers.LayerRemoved -= MarkDirty; _map.MapFrame.ItemChanged -= MarkDirty; }
                 _map = value;
-                if (_map != null) { _map.Layers.LayerAdded += MarkDirty; _map.Layers.LayerRemoved += MarkDirty; }
+                if (_map != null) { _map.Layers.LayerAdded += MarkDirty; _map.Layers.LayerRemoved += MarkDirty; _map.MapFrame.ItemChanged += MarkDirty; }
             }
         }
 
-        void MarkDirty(object sender, LayerEventArgs e) => SerializationManager.IsDirty = true;
+        /// <summary>The project changes when a layer is added or removed, or changes and redraws (its visibility, symbology, labels).</summary>
+        void MarkDirty(object sender, EventArgs e) => SerializationManager.IsDirty = true;
 
         public Legend Legend { get; set; }
         public SerializationManager SerializationManager { get; }

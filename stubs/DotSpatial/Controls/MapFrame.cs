@@ -16,6 +16,8 @@ namespace DotSpatial.Controls
         IMapLayerCollection Layers { get; }
         ActionMode ProjectionModeReproject { get; set; }
         event EventHandler ChinaRayAddLayer;
+        /// <summary>Raised when a layer redraws after a change (visibility, symbology, labels, features, selection).</summary>
+        event EventHandler ItemChanged;
         List<ILayer> GetAllLayers();
         List<ILayer> GetLayers();
         bool ClearSelection(out IEnvelope affectedArea);
@@ -52,7 +54,8 @@ namespace DotSpatial.Controls
         public List<ILayer> GetAllLayers() => Layers.Cast<ILayer>().ToList();
         public List<ILayer> GetLayers() => Layers.Cast<ILayer>().ToList();
 
-        public void Invalidate() => _map.ResetBuffer();
+        public event EventHandler ItemChanged;
+        public void Invalidate() { _map.ResetBuffer(); ItemChanged?.Invoke(this, EventArgs.Empty); }
         public Extent ViewExtents { get => _map.ViewExtents; set => _map.ViewExtents = value; }
 
         public bool ClearSelection(out IEnvelope affectedArea)

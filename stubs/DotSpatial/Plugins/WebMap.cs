@@ -29,7 +29,8 @@ namespace DotSpatial.Plugins.WebMap
             IsActive = false;
         }
 
-        public void SwitchWebMap(int webMapType) { ChinaRayWebMapType = webMapType; }
+        /// <summary>Another base map is a change of the project.</summary>
+        public void SwitchWebMap(int webMapType) { ChinaRayWebMapType = webMapType; if (App != null) App.SerializationManager.IsDirty = true; }
 
         /// <summary>Would fetch the tiles of the view; there is no server to fetch them from.</summary>
         public void RunOrCancelBW() { }
