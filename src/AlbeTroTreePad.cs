@@ -1064,15 +1064,17 @@ namespace AlbeTro
                 TreeNode treeNode = _treeview.SelectedNode;
                 if (treeNode == null) return;
 
-                // On a folder node, a table is exported into that folder and the resulting
-                // shapefile is listed under it.
+                // On a folder node or a linked folder, a table is exported into that folder and the
+                // resulting shapefile is listed under it.
                 FolderNode folderNode = treeNode.Tag as FolderNode;
-                if (folderNode != null)
+                LinkDirNode linkDirNode = treeNode.Tag as LinkDirNode;
+                if (folderNode != null || linkDirNode != null)
                 {
-                    Pg2ShpForm pg2shp = new Pg2ShpForm(folderNode.Directory);
+                    Pg2ShpForm pg2shp = new Pg2ShpForm(folderNode != null ? folderNode.Directory : linkDirNode.Directory);
                     if (pg2shp.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
-                        if (!string.IsNullOrEmpty(pg2shp.shapeFileName))
+                        // A linked folder not opened yet lists the file with the rest on its first click.
+                        if (!string.IsNullOrEmpty(pg2shp.shapeFileName) && (folderNode != null || treeNode.Nodes.Count > 0))
                         {
                             string name = Path.GetFileNameWithoutExtension(pg2shp.shapeFileName);
                             FileNode fileNode = new FileNode(name, pg2shp.shapeFileName, NodeType.File);

@@ -409,7 +409,7 @@ namespace AlbeTro
         }
 
         /// <summary>
-        /// The attribute and symbology pads show this layer (or are cleared for null).
+        /// The attribute, symbology and property pads show this layer (or are cleared for null).
         /// </summary>
         private void ShowLayerInPads(ILayer layer)
         {
@@ -419,6 +419,8 @@ namespace AlbeTro
                     AlbeTroService.GetAlbeTroAttributePad().SetContent(layer as IFeatureLayer);
                 if (AlbeTroService.GetAlbeTroSymbologyPad() != null)
                     AlbeTroService.GetAlbeTroSymbologyPad().SetContent(layer);
+                if (AlbeTroService.GetAlbeTroPropertyPad() != null)
+                    AlbeTroService.GetAlbeTroPropertyPad().PropertyGrid.SelectedObject = layer;
             }
             catch (Exception ex)
             {
@@ -539,13 +541,14 @@ namespace AlbeTro
 
         /// <summary>
         /// Starts the shape editor's add-shape function on the layer; a null layer shows the
-        /// warning instead.
+        /// warning instead and ends the running tool.
         /// </summary>
         private void StartAddShape(IMapFeatureLayer layer, string warning)
         {
             if (layer == null)
             {
                 MsgBox.Show(warning, Msg.Warning);
+                if (_map != null) _map.FunctionMode = FunctionMode.None;
                 return;
             }
             layer.EditMode = true;

@@ -485,6 +485,11 @@ namespace AlbeTro
                 AlbeTroService.GetFeaturePropertyPad().PropertyGrid.SelectedObject = null;
             }
 
+            if (AlbeTroService.GetAlbeTroPropertyPad() != null)
+            {
+                AlbeTroService.GetAlbeTroPropertyPad().PropertyGrid.SelectedObject = null;
+            }
+
             if (AlbeTroService.GetFeatureImagePad() != null)
             {
                 AlbeTroService.GetFeatureImagePad().PictureBox.Image = null;

@@ -32,9 +32,10 @@ namespace AlbeTro
             return GetProperties(null);
         }
 
+        // The adapter itself: Mono's grid keeps the owner as its selected object.
         public object GetPropertyOwner(PropertyDescriptor pd)
         {
-            return _dictionary;
+            return this;
         }
 
         public AttributeCollection GetAttributes() { return TypeDescriptor.GetAttributes(this, true); }

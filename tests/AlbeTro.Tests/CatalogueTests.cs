@@ -232,7 +232,7 @@ namespace AlbeTro.Tests
 		}
 
 		[Fact]
-		public void Job43_ExportFormFromAFolderNodeWritesTheTableIntoThatFolder()
+		public void Job43_ExportFormFromAFolderOrLinkedFolderNodeWritesTheTableIntoThatFolder()
 		{
 			Sql("drop table if exists cat43");
 			string src = Directory.CreateDirectory(Path.Combine(dir, "src")).FullName;
@@ -251,8 +251,10 @@ namespace AlbeTro.Tests
 				Press(f, "关闭");
 				return true;
 			};
-			try { Menu(Node("sub"), "加载到图层"); } finally { WorkbenchFixture.OnDialog = null; }
+			try { Menu(link, "加载到图层"); Menu(Node("sub"), "加载到图层"); } finally { WorkbenchFixture.OnDialog = null; }
 
+			Assert.True(File.Exists(Path.Combine(dir, "cat43.shp")));
+			Assert.Contains("cat43.shp", WorkbenchFixture.Run(() => link.Nodes.Cast<TreeNode>().Select(n => n.Text).ToList()));
 			Assert.Equal(sub, shown);
 			Assert.True(File.Exists(Path.Combine(sub, "cat43.shp")));
 			Assert.True(File.Exists(Path.Combine(sub, "cat43.prj")));

@@ -246,6 +246,8 @@ namespace AlbeTro.Tests
 		{
 			var layer = NewLayer(() => new NewPointShapeCommand(), "wells");
 			View(100, 20, 120, 40);
+			// The point tool that runs before the warnings ends with them.
+			WorkbenchFixture.Run(() => new AddShapeCommand().Run());
 			WorkbenchFixture.Run(() => new AddPolygonShapeCommand().Run());
 			WorkbenchFixture.Run(() => new AddLineShapeCommand().Run());
 			Click(105, 25);

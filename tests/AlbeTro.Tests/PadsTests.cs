@@ -214,12 +214,9 @@ namespace AlbeTro.Tests
 		static string GridValue(string name)
 		{
 			return WorkbenchFixture.Run(() => {
+				// What the grid lists: the properties of its selected object.
 				object shown = AlbeTroService.GetFeaturePropertyPad().PropertyGrid.SelectedObject;
-				if (shown == null) return null;
-				// Mono's grid hands back the adapter's property owner, the dictionary itself.
-				var values = shown as Dictionary<string, string>;
-				if (values != null) return values.ContainsKey(name) ? values[name] : null;
-				PropertyDescriptor p = ((ICustomTypeDescriptor)shown).GetProperties()[name];
+				PropertyDescriptor p = shown == null ? null : TypeDescriptor.GetProperties(shown)[name];
 				return p == null ? null : Convert.ToString(p.GetValue(shown));
 			});
 		}
@@ -262,6 +259,21 @@ namespace AlbeTro.Tests
 			Assert.True(InFront(typeof(AlbeTroPropertyPad)));
 			WorkbenchFixture.Run(() => new ViewOutputCommand().Run());
 			Assert.True(InFront(typeof(CompilerMessageView)));
+		}
+
+		[Fact]
+		public void PropertyPadShowsTheLayerPickedInTheLegendAndIsClearedWithoutOne()
+		{
+			AlbeTroView view = NewProjectWith("points", "lines");
+			IMapFeatureLayer points = Layer(view, "points");
+			PropertyGrid grid = WorkbenchFixture.Run(() => AlbeTroService.GetAlbeTroPropertyPad().PropertyGrid);
+			WorkbenchFixture.Run(() => view._map.Layers.SelectedLayer = points);
+			Assert.Same(points, WorkbenchFixture.Run(() => grid.SelectedObject));
+			WorkbenchFixture.Run(() => view._map.Layers.Remove(points));
+			Assert.Null(WorkbenchFixture.Run(() => grid.SelectedObject));
+			WorkbenchFixture.Run(() => view._map.Layers.SelectedLayer = Layer(view, "lines"));
+			NewProjectWith();
+			Assert.Null(WorkbenchFixture.Run(() => grid.SelectedObject));
 		}
 
 		// Job 19
