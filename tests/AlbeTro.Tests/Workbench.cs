@@ -52,6 +52,8 @@ namespace AlbeTro.Tests
 
 		static void AnswerDialogs()
 		{
+			// A form whose Load pumps messages (a log line with DoEvents) is answered once its Load has ended.
+			if (new System.Diagnostics.StackTrace().GetFrames().Any(fr => fr.GetMethod().Name == "OnLoad")) return;
 			foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) {
 				if (f == main || !f.Visible || !f.Modal) continue;
 				if (OnDialog != null && OnDialog(f)) continue;
