@@ -381,13 +381,17 @@ namespace AlbeTro.Tests
 		{
 			string dir = NewDir();
 			MakeProject(dir);
-			string shp = Path.Combine(dir, "data", "pipes.shp");
-
-			WorkbenchFixture.Run(() => {
-				AlbeTroGlobal.ShapeFileName = shp;
-				AlbeTroStartPageCommand.FirstRun = false;
-				new AlbeTroStartPageCommand().Run();
-			});
+			string cwd = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = dir;
+			try {
+				// As typed in dir: a path relative to the working folder.
+				WorkbenchFixture.Run(() => {
+					AlbeTroGlobal.ShapeFileName = Path.Combine("data", "pipes.shp");
+					AlbeTroStartPageCommand.FirstRun = false;
+					new AlbeTroStartPageCommand().Run();
+				});
+			}
+			finally { Environment.CurrentDirectory = cwd; }
 
 			AlbeTroView view = WorkbenchFixture.View;
 			Assert.Equal("New1.map", Path.GetFileName(view.PrimaryFileName));
@@ -395,6 +399,10 @@ namespace AlbeTro.Tests
 			Assert.DoesNotContain("valves", Legends(view));
 			Assert.Equal("pipes", WorkbenchFixture.Run(() => view._map.Layers.SelectedLayer.LegendText));
 			Assert.Equal(string.Empty, AlbeTroGlobal.ShapeFileName);
+			// The project keeps the full path, so it opens from any working folder.
+			var doc = new XmlDocument();
+			doc.Load(SaveAs(Path.Combine(dir, "q.map")));
+			Assert.Equal(Path.Combine(dir, "data", "pipes.shp"), doc.SelectSingleNode("//layer[LegendText='pipes']/file").InnerText);
 		}
 
 		// The rules the jobs rest on ----------------------------------------------------------------------

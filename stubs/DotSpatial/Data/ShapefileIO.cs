@@ -41,7 +41,7 @@ namespace DotSpatial.Data
                 var fs = reader.ShapeType.IsPolygon() ? new PolygonShapefile() : new Shapefile();
                 fs.FeatureType = ToFeatureType(reader.ShapeType);
                 fs.CoordinateType = reader.ShapeType.HasZ() ? CoordinateType.Z : reader.ShapeType.HasM() ? CoordinateType.M : CoordinateType.Regular;
-                fs.Filename = fileName;
+                fs.Filename = Path.GetFullPath(fileName);
                 fs.Name = Path.GetFileNameWithoutExtension(fileName);
                 if (!string.IsNullOrWhiteSpace(reader.Projection)) fs.Projection = ProjectionInfo.FromEsriString(reader.Projection);
 
