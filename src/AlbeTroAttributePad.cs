@@ -134,15 +134,17 @@ namespace AlbeTro
 					// Add throw and end the handler.
 					for(int col = 0; col < grid.ColumnCount; col++) {
 						string name = grid.Columns[col].Name;
-						string value = grid[col, rowIndex].Value.ToString();
+						string value = Convert.ToString(grid[col, rowIndex].Value);
 						values.Add(name, value);
 					}
 					AlbeTroService.GetFeaturePropertyPad().PropertyGrid.SelectedObject = new DictionaryPropertyGridAdapter(values);
 
-					// The photo is hidden and cleared before the search. A row with no matching
-					// column or file therefore ends with no picture.
+					// The photo is hidden, released and cleared before the search. A row with no
+					// matching column or file therefore ends with no picture.
 					if(AlbeTroService.GetFeatureImagePad() != null) {
 						AlbeTroService.GetFeatureImagePad().PictureBox.Visible = false;
+						if(AlbeTroService.GetFeatureImagePad().PictureBox.Image != null)
+							AlbeTroService.GetFeatureImagePad().PictureBox.Image.Dispose();
 						AlbeTroService.GetFeatureImagePad().PictureBox.Image = null;
 					}
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using DotSpatial.Controls;
 using DotSpatial.Data;
@@ -156,8 +157,7 @@ namespace AlbeTro
     {
         /// <summary>
         /// The panel is static and shared by every instance of this pad, and Dispose disposes it
-        /// for all of them. The constructor rebuilds it only when the field is null, which Dispose
-        /// does not set.
+        /// for all of them. Dispose also clears the field, so the next instance builds a new one.
         /// </summary>
         private static Panel _panel = new Panel();
 
@@ -228,6 +228,7 @@ namespace AlbeTro
         {
             if (_components != null) _components.Dispose();
             if (_panel != null) _panel.Dispose();
+            _panel = null;
         }
 
         /// <summary>
@@ -279,8 +280,8 @@ namespace AlbeTro
             try
             {
                 if (_panel == null) return;
-                // The toolbar is added only once to the shared static panel, so a second pad
-                // instance does not get duplicate buttons.
+                // The toolbar is added once to the panel. toolStrip belongs to this instance, so a
+                // second live instance would add its own toolbar (and map) to the shared panel.
                 if (!(_panel.Controls.Contains(toolStrip)))
                 {
                     // toolStrip
@@ -383,13 +384,12 @@ namespace AlbeTro
             {
                 if (AlbeTroService.GetAlbeTroView()._map != null)
                 {
-                    // The main extent is copied into the overview's extent object field by field,
-                    // without assigning ViewExtents. The overview may not redraw until something
-                    // else refreshes it.
-                    this._overviewMap.ViewExtents.MinX = AlbeTroService.GetAlbeTroView()._map.ViewExtents.MinX;
-                    this._overviewMap.ViewExtents.MinY = AlbeTroService.GetAlbeTroView()._map.ViewExtents.MinY;
-                    this._overviewMap.ViewExtents.MaxX = AlbeTroService.GetAlbeTroView()._map.ViewExtents.MaxX;
-                    this._overviewMap.ViewExtents.MaxY = AlbeTroService.GetAlbeTroView()._map.ViewExtents.MaxY;
+                    // The main extent's corners are turned into the overview's projection and
+                    // assigned as a new ViewExtents, so the overview redraws at once.
+                    Map map = AlbeTroService.GetAlbeTroView()._map;
+                    double[] xy = ConvertCoords(map.ViewExtents.MinX, map.ViewExtents.MinY, map.Projection, _overviewMap.Projection);
+                    double[] xy2 = ConvertCoords(map.ViewExtents.MaxX, map.ViewExtents.MaxY, map.Projection, _overviewMap.Projection);
+                    this._overviewMap.ViewExtents = new Extent(xy[0], xy[1], xy2[0], xy2[1]);
                 }
             }
         }
@@ -444,7 +444,11 @@ namespace AlbeTro
                         // is added as a new overview layer, so repeated syncs stack layers.
                         featureLayer.Reproject(_overviewMap.Projection);
                         string savePath = System.IO.Path.Combine(AlbeTroView.AppTempDir, "overview.shp");
+                        string oldFile = featureLayer.DataSet.Filename;
                         featureLayer.DataSet.SaveAs(savePath, true);
+                        // SaveAs points the data set at the copy; the main layer stays on its own file.
+                        if (!string.IsNullOrEmpty(oldFile))
+                            featureLayer.DataSet.Filename = oldFile;
                         IMapLayer newlayer = _overviewMap.Layers.Add(savePath);
                         this.ZoomToOverviewLayer(newlayer);
                         this.DrawRectangle2(newlayer as ILayer);
@@ -484,9 +488,9 @@ namespace AlbeTro
                 IMapFeatureLayer ml = AlbeTroService.GetAlbeTroOverviewPad().GetMap().AddFeatureLayer();
                 if (ml != null)
                 {
-                    // The layer returned by AddFeatureLayer is added again here, so it may show up
-                    // twice in the layer list.
-                    AlbeTroService.GetAlbeTroOverviewPad().GetMap().Layers.Add(ml);
+                    // AddFeatureLayer has already added the layer; it is added here only if not.
+                    if (!AlbeTroService.GetAlbeTroOverviewPad().GetMap().Layers.Contains(ml))
+                        AlbeTroService.GetAlbeTroOverviewPad().GetMap().Layers.Add(ml);
                     AlbeTroService.GetAlbeTroOverviewPad().ZoomToOverviewLayer(ml);
                     this.DrawRectangle2(ml as ILayer);
                 }
@@ -537,10 +541,8 @@ namespace AlbeTro
         {
             try
             {
-                // Removing a layer inside this foreach changes the collection being enumerated.
-                // The resulting exception is swallowed, so at most the first matching layer is
-                // reliably removed.
-                foreach (IMapLayer layer in _overviewMap.Layers)
+                // A copy of the list is enumerated, so every matching layer can be removed.
+                foreach (IMapLayer layer in _overviewMap.Layers.ToList())
                 {
                     if (layer is IFeatureLayer)
                     {
@@ -832,6 +834,8 @@ namespace AlbeTro
                 AlbeTroView ksView = AlbeTroService.GetAlbeTroView();
                 if (ksView != null)
                 {
+                    // The rectangle's feature and layer are made by DrawRectangle.
+                    if (_polygonFeature == null) DrawRectangle();
                     _polygonFeature.Coordinates.Clear();
 
                     double[] xy = ConvertCoords(layer.Extent.MinX, layer.Extent.MinY);

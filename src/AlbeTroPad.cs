@@ -41,6 +41,8 @@ namespace AlbeTro
         {
             if (_components != null) _components.Dispose();
             if (_panel != null) _panel.Dispose();
+            // The static panel is cleared too, so the next instance builds a new one.
+            _panel = null;
         }
         #endregion Destructor
 

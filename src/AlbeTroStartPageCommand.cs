@@ -72,7 +72,7 @@ namespace AlbeTro
 				}
 			}
 			catch(Exception ex) {
-				string tmp = ex.Message;
+				MsgBox.Show(ex.Message, Msg.Error);
 			}
 		}
 

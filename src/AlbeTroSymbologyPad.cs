@@ -48,9 +48,12 @@ namespace AlbeTro
         public void SetContent(ILayer layer)
         {
             // Failures while building or initializing an editor are passed to MsgBox.Show and not
-            // thrown to the caller.
+            // thrown to the caller; the layout suspended below is resumed there.
             try
             {
+                // The previous editor and button are disposed before they are replaced.
+                for (int i = _panel.Controls.Count - 1; i >= 0; i--) _panel.Controls[i].Dispose();
+
                 // Feature layers are tested first, so a layer that is both IFeatureLayer and
                 // IRasterLayer gets the feature editor.
                 if (layer is IFeatureLayer)
@@ -61,6 +64,8 @@ namespace AlbeTro
 
                     _panel.Controls.Clear();
 
+                    // The raster editor of an earlier layer no longer applies.
+                    _rasterCategoryControl = null;
                     _featureCategoryControl = new FeatureCategoryControl();
                     _featureCategoryControl.Initialize(layer);
                     _featureCategoryControl.Dock = DockStyle.Fill;
@@ -75,7 +80,7 @@ namespace AlbeTro
                     _applyButton.Text = KR.Get("Apply");
                     _applyButton.Dock = DockStyle.Bottom;
                     // Each new button gets its own handler. The previous button was removed from
-                    // the panel by Clear above.
+                    // the panel and disposed above.
                     _applyButton.Click += new System.EventHandler(_applyButton_Click);
                     _panel.Controls.Add(_applyButton);
 
@@ -88,6 +93,7 @@ namespace AlbeTro
 
                     _panel.Controls.Clear();
 
+                    _featureCategoryControl = null;
                     _rasterCategoryControl = new RasterCategoryControl();
                     _rasterCategoryControl.Initialize(layer);
                     _rasterCategoryControl.Dock = DockStyle.Fill;
@@ -109,10 +115,10 @@ namespace AlbeTro
                     _panel.Controls.Clear();
                 }
             }
-            catch (Exception ex) { MsgBox.Show(ex.Message,Msg.Log); }
+            catch (Exception ex) { _panel.ResumeLayout(); MsgBox.Show(ex.Message,Msg.Log); }
         }
         /// <summary>
-        /// Applies changes from whichever editors have been created. Exceptions are caught here, so
+        /// Applies changes from the editor of the layer shown. Exceptions are caught here, so
         /// a failed apply does not escape the click handler.
         /// </summary>
         void _applyButton_Click(object sender, EventArgs e)

@@ -665,12 +665,14 @@ namespace AlbeTro
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {
                     // The node text includes the full path. Linking the same folder twice under
-                    // one parent hits the duplicate-name check, and node is then null.
+                    // one parent hits the duplicate-name check, and node is then null: the
+                    // folder is already listed, so nothing more is done.
                     string name = "文件夹 [" + dlg.SelectedPath + "]";
                     LinkDirNode linkDirNode = new LinkDirNode(name);
                     linkDirNode.Directory = dlg.SelectedPath;
                     TreeNode node = AddTreeNode(_treeview.SelectedNode, name, IconKeyList[2],
                         linkDirNode, dlg.SelectedPath);
+                    if (node == null) return;
                     _prevNode = node;
                     _treeview.SelectedNode = node;
 
@@ -695,12 +697,22 @@ namespace AlbeTro
         /// <summary>
         /// Lists one level only: subfolders become Folder nodes and fill in on their own click.
         /// Folders are added before files. Only .shp files are listed, and the extension check
-        /// ignores case (".SHP" matches).
+        /// ignores case (".SHP" matches). A folder that cannot be read (removed since it was listed,
+        /// or without rights) is reported and lists nothing.
         /// </summary>
         private void LoadDirFileRecursively(string path, TreeNodeCollection treeNodeCollection)
         {
-            string[] files = Directory.GetFiles(path);
-            string[] dirs = Directory.GetDirectories(path);
+            string[] files, dirs;
+            try
+            {
+                files = Directory.GetFiles(path);
+                dirs = Directory.GetDirectories(path);
+            }
+            catch (Exception ex)
+            {
+                MsgBox.Show(ex.Message, Msg.Error);
+                return;
+            }
 
             foreach (string d in dirs)
             {
@@ -830,7 +842,8 @@ namespace AlbeTro
 
                 string s = PgForm.RunPostGisSql(constr, sql);
                 MsgBox.Show(s, Msg.Log);
-                return true;
+                // A failed drop (its reason is in the log line) keeps the node.
+                return s.StartsWith("执行成功");
             }
             catch (Exception ex)
             {
@@ -1198,11 +1211,17 @@ namespace AlbeTro
                 XmlDocument xmldoc = new XmlDocument();
                 XmlReaderSettings settings = new XmlReaderSettings();
                 // The reader closes the underlying file when it closes, so the file is not left
-                // locked after loading.
+                // locked after loading, even when it is not well-formed XML.
                 settings.CloseInput = true;
                 XmlReader reader = XmlReader.Create(_xmlFile, settings);
-                xmldoc.Load(reader);
-                reader.Close();
+                try
+                {
+                    xmldoc.Load(reader);
+                }
+                finally
+                {
+                    reader.Close();
+                }
 
                 // Layout is paused while the whole tree is rebuilt and resumed after it.
                 _treeview.SuspendLayout();
@@ -1310,11 +1329,9 @@ namespace AlbeTro
                 SaveTreeNodeRecursively(treeNode, sb);
 
                 string xml = sb.ToString();
-                // WriteFormatXmlFile handles its own errors, so a write error shows there and this
-                // method still returns true.
-                WriteFormatXmlFile(xml, _xmlFile);
-
-                return true;
+                // WriteFormatXmlFile handles its own errors: a write error shows there and this
+                // method returns false.
+                return WriteFormatXmlFile(xml, _xmlFile);
             }
             catch (Exception)
             {
@@ -1322,12 +1339,12 @@ namespace AlbeTro
             }
         }
 
-        public void WriteFormatXmlFile(string xml, string filename)
+        public bool WriteFormatXmlFile(string xml, string filename)
         {
             try
             {
                 // An empty string leaves any existing file untouched.
-                if (string.IsNullOrEmpty(xml)) return;
+                if (string.IsNullOrEmpty(xml)) return false;
 
                 XmlDocument doc = new XmlDocument();
                 // The string is parsed first, so text that is not well-formed XML never reaches
@@ -1345,10 +1362,12 @@ namespace AlbeTro
                 doc.WriteContentTo(writer);
                 writer.Flush();
                 writer.Close();
+                return true;
             }
             catch (Exception ex)
             {
                 MsgBox.Show(ex.StackTrace, Msg.Error);
+                return false;
             }
         }
 

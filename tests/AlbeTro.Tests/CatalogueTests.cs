@@ -387,6 +387,41 @@ namespace AlbeTro.Tests
 		}
 
 		[Fact]
+		public void AFolderRemovedSinceItWasListedIsReportedWhenClicked()
+		{
+			string gone = Directory.CreateDirectory(Path.Combine(dir, "gone")).FullName;
+			LoadTree("<group name='G' type='Group'><LinkDir name='L39' type='LinkDir' path='" + dir + "'></LinkDir></group>");
+			TreeNode link = Node("L39");
+			WorkbenchFixture.Run(() => Click(link));
+			TreeNode folder = Node("gone");
+			Directory.Delete(gone);
+			lock (WorkbenchFixture.Dialogs) WorkbenchFixture.Dialogs.Clear();
+			WorkbenchFixture.Run(() => Click(folder));
+			Assert.Equal(1, Errors());
+			Assert.Equal(0, WorkbenchFixture.Run(() => folder.Nodes.Count));
+		}
+
+		[Fact]
+		public void ATableTheDropCannotRemoveKeepsItsNode()
+		{
+			Sql("drop view if exists cat27_v; drop table if exists cat27_t");
+			Sql("create table cat27_t (id int); create view cat27_v as select * from cat27_t");
+			try {
+				LoadTree(DbLink);
+				TreeNode link = Node("数据库连接 [localhost]pipe");
+				WorkbenchFixture.Run(() => Click(link));
+				// A view rests on the table, so DROP TABLE fails.
+				WorkbenchFixture.OnDialog = f => { if (!f.Text.Contains(KR.Get("Information"))) return false; Press(f, "Yes"); return true; };
+				try { Menu(Node("cat27_t"), "删除"); } finally { WorkbenchFixture.OnDialog = null; }
+				Assert.True(TableExists("cat27_t"));
+				Assert.NotNull(Node("cat27_t"));
+			}
+			finally {
+				Sql("drop view if exists cat27_v; drop table if exists cat27_t");
+			}
+		}
+
+		[Fact]
 		public void ImportTakesTheCodePageFromTheCpgAndReportsAnImportThatNeverReachedTheTable()
 		{
 			Sql("drop table if exists cat_cpg");

@@ -318,9 +318,35 @@ namespace AlbeTro.Tests
 			WorkbenchFixture.Run(() => pad.Control.Controls.OfType<ToolStrip>().First().Items[0].PerformClick());
 
 			Assert.Equal(120.10, WorkbenchFixture.Run(() => Layer(view, "points").DataSet.Features[0].Coordinates[0].X), 6);
+			// The main layer stays on its own file: a project saved now keeps it there, not in temp\overview.shp.
+			Assert.Equal(MakeData("points"), WorkbenchFixture.Run(() => Layer(view, "points").DataSet.Filename));
 			Extent synced = WorkbenchFixture.Run(() => pad.GetMap().Layers.OfType<IMapFeatureLayer>().First(l => l.DataSet.FeatureType == FeatureType.Point).DataSet.Extent);
 			Assert.InRange(synced.MinX, 1.33e7, 1.34e7);
 			Assert.InRange(WorkbenchFixture.Run(() => pad.GetMap().ViewExtents.MinX), 1.33e7, 1.34e7);
+		}
+
+		[Fact]
+		public void OverviewImportAddsTheChosenShapefileOnce()
+		{
+			NewProjectWith();
+			string file = MakeData("lines");
+			AlbeTroOverviewPad pad = WorkbenchFixture.Run(() => AlbeTroService.GetAlbeTroOverviewPad());
+			Func<int> count = () => WorkbenchFixture.Run(() => pad.GetMap().Layers.OfType<IMapFeatureLayer>().Count(l => l.DataSet.Filename == file));
+			int before = count();
+			WorkbenchFixture.OnDialog = f => {
+				ComboBox name = WorkbenchFixture.All(f).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+				Button open = WorkbenchFixture.All(f).OfType<Button>().FirstOrDefault(b => b.Text == "Open");
+				if (name == null || open == null) return false;
+				name.Text = file;
+				open.PerformClick();
+				return true;
+			};
+			try {
+				WorkbenchFixture.Run(() => pad.Control.Controls.OfType<ToolStrip>().First().Items[4].PerformClick());
+			} finally {
+				WorkbenchFixture.OnDialog = null;
+			}
+			Assert.Equal(before + 1, count());
 		}
 
 		[Fact]
