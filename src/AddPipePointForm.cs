@@ -113,6 +113,7 @@ namespace AlbeTro
 			{
 				// On a load failure the panel stays empty, and OK then adds nothing.
 				MessageBox.Show("读取表格失败！");
+				gridControl.Dispose();
 				return;
 			}
 			//获取第二个sheet表
@@ -180,8 +181,10 @@ namespace AlbeTro
 											
 											// The attribute's data type is read from the cell
 											// directly below its name, in the same column; an
-											// empty cell there gives a string column.
-											if(worksheet.GetCell(k+1,i).Data!=null){
+											// empty or missing cell there, or a next row that is
+											// the next type's own row, gives a string column.
+											if(worksheet.GetCell(k+1,i)!=null && worksheet.GetCell(k+1,i).Data!=null &&
+											   (worksheet.GetCell(k+1,0)==null || worksheet.GetCell(k+1,0).Data==null)){
 												pColumn.DataType=GetType(trimString((worksheet.GetCell(k+1,i).Data).ToString()));
 											}
 											else{
@@ -211,6 +214,7 @@ namespace AlbeTro
 					}
 				}
 			}
+			gridControl.Dispose();
 		}
 		#endregion
 		

@@ -271,10 +271,10 @@ namespace AlbeTro
 			}
 			catch (Exception)
 			{
+				return false;
 			}
 
-			// Always true: serialization and write errors are swallowed, so the result does not
-			// show whether the file was saved.
+			// False when the file could not be written.
 			return true;
 		}
 	}

@@ -162,6 +162,25 @@ namespace AlbeTro
                         // unchanged. NumPoints counts the points of all parts together.
                         if(num_pt > 2)
                         {
+                            // The length of the whole line over all its parts, and the sum of each
+                            // part's first segment, which the original keeps. 勘测长度 is shared out
+                            // over the whole line, so every part takes its share of the same total.
+                            double lenAll = 0.0;
+                            double lenFirst = 0.0;
+                            for (int loop2 = 0; loop2 < selFe.NumGeometries; loop2++)
+                            {
+                                IList<Coordinate> partPoints = selFe.GetBasicGeometryN(loop2).Coordinates;
+                                for (int loop3 = 0; loop3 < partPoints.Count - 1; loop3++)
+                                {
+                                    double dist = GetDist(partPoints[loop3], partPoints[loop3 + 1]);
+                                    lenAll += dist;
+                                    if (loop3 == 0) lenFirst += dist;
+                                }
+                            }
+                            System.Type lenType = typeof(double);
+                            System.Type lenType_map = typeof(double);
+                            bool useLenth = false;
+                            bool useLentMap = false;
                             for (int loop2 = 0; loop2 < selFe.NumGeometries; loop2++)
                             {
                                 IBasicGeometry bg = selFe.GetBasicGeometryN(loop2);
@@ -169,17 +188,12 @@ namespace AlbeTro
 
                                 double lenTotal = 0.0;
                                 double lenTotal_map = 0.0;
-                                System.Type lenType = typeof(double);
-                                System.Type lenType_map = typeof(double);
                                 List<double> seglineArr = new List<double>();
 
-                                bool useLenth = false;
-                                bool useLentMap = false;
-
                                 #region //统计总长
-                                // The per-segment lengths and their total are collected first.
-                                // Both the new features and the shortened original take their
-                                // share from these values.
+                                // The part's per-segment lengths and their total are collected
+                                // first. The new features take their share of the whole line's
+                                // length (lenAll) from these values.
                                 for (int loop3 = 0; loop3 < arrPoint.Count - 1; loop3++)
                                 {
                                     double dist = GetDist(arrPoint[loop3], arrPoint[loop3 + 1]);
@@ -262,7 +276,8 @@ namespace AlbeTro
                                                 feature.DataRow[curLayer.DataSet.DataTable.Columns[iColumn].ColumnName] = Math.Round((decimal)seglineArr[loop3], 3, MidpointRounding.AwayFromZero).ToString();
                                             }
                                         }
-                                        else if (curLayer.DataSet.DataTable.Columns[iColumn].ColumnName.Contains("勘测长度"))
+                                        else if (curLayer.DataSet.DataTable.Columns[iColumn].ColumnName.Contains("勘测长度") &&
+                                            selFe.DataRow[curLayer.DataSet.DataTable.Columns[iColumn].ColumnName].ToString() != "")
                                         {
                                             lenType_map = curLayer.DataSet.DataTable.Columns[iColumn].DataType;
                                             useLentMap = true;
@@ -270,15 +285,16 @@ namespace AlbeTro
                                             // length. With segments 3 and 6 (total 9) and a
                                             // surveyed 90, the parts get 30 and 60. The value is
                                             // read from the original's row, which is still
-                                            // unchanged at this point.
-                                            double value_map = Convert.ToDouble(selFe.DataRow[curLayer.DataSet.DataTable.Columns[iColumn].ColumnName]) * (seglineArr[loop3] / lenTotal);
+                                            // unchanged at this point. An empty 勘测长度 is
+                                            // copied as it is (the branch below).
+                                            double value_map = Convert.ToDouble(selFe.DataRow[curLayer.DataSet.DataTable.Columns[iColumn].ColumnName]) * (seglineArr[loop3] / lenAll);
                                             value_map = (double)Math.Round((decimal)value_map, 3, MidpointRounding.AwayFromZero);
 
                                             if (curLayer.DataSet.DataTable.Columns[iColumn].DataType == typeof(double) ||
                                                 curLayer.DataSet.DataTable.Columns[iColumn].DataType == typeof(float))
                                             {
                                                 feature.DataRow[curLayer.DataSet.DataTable.Columns[iColumn].ColumnName] = value_map;
-                                                lenTotal_map = Convert.ToDouble(selFe.DataRow[curLayer.DataSet.DataTable.Columns[iColumn].ColumnName]) * (seglineArr[loop3] / lenTotal);
+                                                lenTotal_map = Convert.ToDouble(selFe.DataRow[curLayer.DataSet.DataTable.Columns[iColumn].ColumnName]) * (seglineArr[loop3] / lenAll);
                                             }
                                             else if (curLayer.DataSet.DataTable.Columns[iColumn].DataType == typeof(string))
                                             {
@@ -294,13 +310,14 @@ namespace AlbeTro
                                     
                                     curLayer.AddFeature(feature);
                                 }
-                                // The original's lengths are rewritten only after all new features
-                                // are built. Writing them first would make the later segments take
-                                // their share of an already reduced 勘测长度. The lenTotal > 0 check
-                                // avoids dividing by zero on a line of zero length.
-                                if (useLenth && lenTotal > 0)
+                                // The original's lengths are rewritten only after the new features
+                                // of every part are built, at the last part. Writing them first
+                                // would make the later segments take their share of an already
+                                // reduced 勘测长度. The lenAll > 0 check avoids dividing by zero on a
+                                // line of zero length.
+                                if (useLenth && lenAll > 0 && loop2 == selFe.NumGeometries - 1)
                                 {
-                                    double value = (double)Math.Round((decimal)seglineArr[0], 3, MidpointRounding.AwayFromZero);
+                                    double value = (double)Math.Round((decimal)lenFirst, 3, MidpointRounding.AwayFromZero);
                                     if (lenType == typeof(double) || lenType == typeof(float))
                                     {
                                         selFe.DataRow["图纸长度"] = value;
@@ -310,11 +327,11 @@ namespace AlbeTro
                                         selFe.DataRow["图纸长度"] = value.ToString();
                                     }
                                 }
-                                if (useLentMap && lenTotal > 0)
+                                if (useLentMap && lenAll > 0 && loop2 == selFe.NumGeometries - 1)
                                 {
-                                    // The original keeps the first segment's share. With the
+                                    // The original keeps the first segments' share. With the
                                     // example above, that is 90 × 3 / 9 = 30.
-                                    double value = Convert.ToDouble(selFe.DataRow["勘测长度"]) * (seglineArr[0] / lenTotal);
+                                    double value = Convert.ToDouble(selFe.DataRow["勘测长度"]) * (lenFirst / lenAll);
                                     value = (double)Math.Round((decimal)value, 3, MidpointRounding.AwayFromZero);
                                     if (lenType_map == typeof(double) || lenType_map == typeof(float))
                                     {
@@ -327,9 +344,11 @@ namespace AlbeTro
                                 }
 
                                 //移除多余点
+                                // Removed by position from the part's own list: removal by value
+                                // would take the first of equal points, as on a closed line.
                                 for (int loop3 = arrPoint.Count - 1; loop3 >= 2; loop3--)
                                 {
-                                    selFe.Coordinates.Remove(arrPoint[loop3]);
+                                    arrPoint.RemoveAt(loop3);
                                 }
                             }
                         }
@@ -667,7 +686,9 @@ namespace AlbeTro
             for (int i = 0; i < sels.Count; i++)
             {
                 listIndex.Add(sels[i].Fid);
-                IFeature selFe = new Feature(sels[i].FeatureType, sels[i].Coordinates);
+                // A copy of the whole geometry keeps the holes of a polygon and the parts of a
+                // multi-part feature apart.
+                IFeature selFe = sels[i].Copy();
                 // AddFeature appends a new row at the end of the attribute table. The loop below
                 // therefore writes into the last row.
                 destinationLayer.DataSet.AddFeature(selFe.BasicGeometry);

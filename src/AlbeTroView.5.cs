@@ -334,9 +334,10 @@ namespace AlbeTro
 			{
 				if (Map.Projection.IsLatLon) // geographic
 				{
-					// Degrees squared are converted with a fixed factor that does not depend on
-					// latitude, so the scale is set by the meters per degree at the equator.
-					area *= 12392.03108025;  // (111319.5 ^ 2) / 1000000
+					// Degrees squared are converted to square meters, as the projected branch
+					// gives, with a fixed factor that does not depend on latitude, so the scale
+					// is set by the meters per degree at the equator.
+					area *= RadiusOfEarth * RadiusOfEarth;  // 111319.5 ^ 2
 				}
 				else
 					area *= Map.Projection.Unit.Meters * Map.Projection.Unit.Meters;
@@ -424,9 +425,8 @@ namespace AlbeTro
             _map.Layers.Add(lineSet);
 			
 			if (AlbeTroService.GetAlbeTroOverviewPad ()!=null) {
-				// Mirrors the last image layer of the main map into the overview map. Indexing
-				// Length-1 requires at least one image layer.
-				AlbeTroService.GetAlbeTroOverviewPad()._overviewMap.Layers.Add(_map.GetImageLayers()[_map.GetImageLayers().Length-1]);
+				// The drawn line is shown in the overview map as well.
+				AlbeTroService.GetAlbeTroOverviewPad()._overviewMap.Layers.Add(lineSet);
 			}
 		}
 		

@@ -706,15 +706,17 @@ namespace AlbeTro
                     {
                         double x = 0;
                         double y = 0;
-                        // If the extents cannot be computed, the exception is swallowed and the
-                        // point stays at (0,0) in the hatch's layer.
+                        // If the extents cannot be computed, the error is logged and the hatch is
+                        // skipped, so no point is added.
                         try
                         {
                             x = entity.GeometricExtents.MinPoint.X + (entity.GeometricExtents.MaxPoint.X - entity.GeometricExtents.MinPoint.X) / 2;
                             y = entity.GeometricExtents.MinPoint.Y + (entity.GeometricExtents.MaxPoint.Y - entity.GeometricExtents.MinPoint.Y) / 2;
                         }
-                        catch
+                        catch (System.Exception ex)
                         {
+                            Log("\tHatch Exception: " + ex.Message);
+                            return;
                         }
 
                         TShapePoint pt1 = new TShapePoint(entity.Layer, x, y, 0);

@@ -398,6 +398,15 @@ namespace AlbeTro
                     continue;                    
                 }
                 GetLine(ft, i);
+                // Touching features are followed through the work list igNext rather than by
+                // recursion, so a long chain cannot overflow the stack. ig is unchanged until the
+                // list is empty, so the stored indices still hold.
+                while (igNext.Count > 0)
+                {
+                    KeyValuePair<IFeature, int> next = igNext[igNext.Count - 1];
+                    igNext.RemoveAt(igNext.Count - 1);
+                    GetLine(next.Key, next.Value);
+                }
                 foreach (var t in ig1)
                 {
                     if (ig.Contains(t))
@@ -426,8 +435,8 @@ namespace AlbeTro
 
         /// <summary>
         /// Treats each feature as the straight segment from its first to its last coordinate;
-        /// middle vertices are ignored. Touching features are followed recursively, so recursion
-        /// depth grows with the length of a connected chain.
+        /// middle vertices are ignored. Touching features not yet in ig1 are added to it and put
+        /// on igNext, which IsolatedLine works through.
         /// </summary>
         private void GetLine(IFeature ft, int i)
         {
@@ -444,7 +453,7 @@ namespace AlbeTro
                 IFeature ft2 = ig[j];
                 IBasicGeometry gt2 = ft2.GetBasicGeometryN(0);
                 // Features already placed in either result list are not revisited, which stops the
-                // recursion from looping on cycles.
+                // walk from looping on cycles.
                 if (ig1.Contains(gt2) || ig2.Contains(gt2))
                 {
                     continue;
@@ -462,7 +471,7 @@ namespace AlbeTro
                     if (!ig1.Contains(ft2))
                     {
                         ig1.Add(ft2);
-                        GetLine(ft2, j);
+                        igNext.Add(new KeyValuePair<IFeature, int>(ft2, j));
                     }
                 }
             }
@@ -689,19 +698,16 @@ namespace AlbeTro
                 //找到 min_C 所在线段
                 int idx = -1;
                 double min_distance = double.MaxValue;
-                // Picks the segment whose slopes from c1 to min_C and from min_C to c2 differ
-                // least, meaning min_C sits most nearly on that segment's straight line. For
-                // example, with c1 (0,0), c2 (2,2) and min_C (1,1), both slopes are 1 and the
-                // difference is 0.
+                // Picks the segment nearest to min_C, the one it lies on. For example, with c1
+                // (0,0), c2 (2,2) and min_C (1,1), the distance is 0.
                 for (int i = 0; i < ls1.Coordinates.Count() - 1; i++)
                 {
                     Coordinate c1 = ls1.Coordinates[i];
                     Coordinate c2 = ls1.Coordinates[i + 1];
-                    double k1 = (min_C.Y - c1.Y) / (min_C.X - c1.X);
-                    double k2 = (c2.Y - min_C.Y) / (c2.X - min_C.X);
-                    if (Math.Abs(k1 - k2) < min_distance)
+                    double d = new NetTopologySuite.Geometries.LineSegment(c1.X, c1.Y, c2.X, c2.Y).Distance(min_C);
+                    if (d < min_distance)
                     {
-                        min_distance = Math.Abs(k1 - k2);
+                        min_distance = d;
                         idx = i;
                     }
                 }

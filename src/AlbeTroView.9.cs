@@ -189,8 +189,10 @@ namespace AlbeTro
 							{
 								for (int j = 0; j < selectedFL[loop1].BasicGeometry.Coordinates.Count; j ++)
 								{
+									// A copy is kept: the vertex itself is moved below, and later
+									// features that shared its position must still match it.
 									if (Map.RaySelectionRegion.Contains(selectedFL[loop1].BasicGeometry.Coordinates[j])) {
-										cEnds.Add(selectedFL[loop1].BasicGeometry.Coordinates[j]);
+										cEnds.Add(new Coordinate(selectedFL[loop1].BasicGeometry.Coordinates[j].X, selectedFL[loop1].BasicGeometry.Coordinates[j].Y));
 									}
 								}
 							}

@@ -209,6 +209,7 @@ namespace AlbeTro
         private List<IFeature> ig = new List<IFeature>();
         private List<IFeature> ig1 = new List<IFeature>();
         private List<IFeature> ig2 = new List<IFeature>();
+        private List<KeyValuePair<IFeature, int>> igNext = new List<KeyValuePair<IFeature, int>>();
 
         private bool AddPointToLineFlag = false;
 
@@ -592,8 +593,8 @@ namespace AlbeTro
                 DirectoryInfo dir = new DirectoryInfo(Application.StartupPath);
                 // The map projection is read from a .prj file in the examples folder next to the
                 // executable's parent directory. If that file is missing, ProjectionInfo.Open
-                // throws, and the empty catch below silently skips the web map, panning, zooming
-                // and event wiring that follow.
+                // throws, and the catch below shows the error; the web map, panning, zooming and
+                // event wiring that follow are skipped.
                 string filename = dir.Parent.FullName + @"\examples\CGCS2000\geographic\China Geodetic Coordinate System 2000.prj"; 
 
                 _appManager.Map.Projection = ProjectionInfo.Open(filename);
@@ -607,7 +608,8 @@ namespace AlbeTro
 
 
                 //使图层控制窗口置于最前
-                AlbeTroService.GetAlbeTroLayerPad().BringToFront();
+                if (AlbeTroService.GetAlbeTroLayerPad() != null)
+                    AlbeTroService.GetAlbeTroLayerPad().BringToFront();
 
                 //平移地图
                 Pan();
@@ -630,8 +632,9 @@ namespace AlbeTro
 
                 MsgBox.Show(KR.Get("Ready"), Msg.Status);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MsgBox.Show(ex.Message, Msg.Error);
             }
             finally
             {
@@ -643,8 +646,7 @@ namespace AlbeTro
         /// <summary>
         /// Builds _FileName from the opened file's path. When the file's folder no longer exists,
         /// the file name is kept and placed in the user's Documents folder. When the path has no
-        /// folder part, the Documents path is joined by plain concatenation, with no separator
-        /// added.
+        /// folder part, the name is placed in the Documents folder too.
         /// </summary>
         private void setFileName()
         {
@@ -668,7 +670,7 @@ namespace AlbeTro
                 }
                 else
                 {
-                    _FileName = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + PrimaryFileName;
+                    _FileName = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal), PrimaryFileName);
                 }
             }
         }
@@ -727,10 +729,9 @@ namespace AlbeTro
                 // An empty or null name returns an empty string, and so does any exception.
                 if (string.IsNullOrEmpty(filename)) return string.Empty;
                 string ext = Path.GetExtension(filename);
-                // Every occurrence of the extension text is replaced, not just the last one. For
-                // example, D:\a.map\b.map becomes D:\aTree.xml\bTree.xml. With no extension, ext
-                // is empty and String.Replace throws, which the catch turns into an empty string.
-                ext = filename.Replace(ext, "Tree.xml");
+                // Only the extension at the end is replaced, so D:\a.map\b.map becomes
+                // D:\a.map\bTree.xml. With no extension, Tree.xml is appended to the name.
+                ext = filename.Substring(0, filename.Length - ext.Length) + "Tree.xml";
                 return ext;
             }
             catch

@@ -20,7 +20,7 @@ namespace AlbeTro
 			
 		#region URL格式
 		
-		private string urlFormat = "http://api.map.baidu.com/staticimage/v2?ak=<span style='color:#ff0000;'><您申请的AK密钥></span>￠er={0},{1}&width={2}&height={3}&zoom={4}";
+		private string urlFormat = "http://api.map.baidu.com/staticimage/v2?ak=<span style='color:#ff0000;'><您申请的AK密钥></span>&center={0},{1}&width={2}&height={3}&zoom={4}";
 		
 		public override string UrlFormat
 		{

@@ -21,7 +21,8 @@ namespace AlbeTro
 		#region URL格式
 		
 		/// <summary>
-		/// Google expects the center followed by zoom, then size as width x height.
+		/// Google expects the center as latitude,longitude followed by zoom, then size as width x
+		/// height.
 		/// </summary>
 		public string urlFormat = "http://maps.google.cn/maps/api/staticmap?center={0},{1}&zoom={2}&size={3}x{4}&format=png&maptype=roadmap&sensor=false";
 		ProjectionInfo googleProj;
@@ -29,11 +30,11 @@ namespace AlbeTro
 		protected override string GetURL(Extent e)
 		{
 			double[] lonLat = { e.Center.X, e.Center.Y };// 中心点所在的经纬度坐标
-            double[] xy = new double[1];
+            double[] xy = { lonLat[0], lonLat[1] };
             // The projected output goes to xy, so lonLat keeps the original center coordinates
-            // that the URL then uses.
-            Reproject.ReprojectPoints(lonLat, xy, wgs84Proj, googleProj, 0, 1);
-			return string.Format(urlFormat, lonLat[0], lonLat[1], ZoomLevel, WindowSize.Width, WindowSize.Height);
+            // that the URL then uses, latitude first.
+            Reproject.ReprojectPoints(xy, new double[1], wgs84Proj, googleProj, 0, 1);
+			return string.Format(urlFormat, lonLat[1], lonLat[0], ZoomLevel, WindowSize.Width, WindowSize.Height);
 		}
 		
 		public override string UrlFormat

@@ -32,6 +32,8 @@ namespace AlbeTro
             int physicalWidth = GetDeviceCaps(hdc, 8);
 
             graphics.ReleaseHdc(hdc);
+            graphics.Dispose();
+            panel.Dispose();
 
             return (double)physicalWidth / (double)h * (double)length;
         }
@@ -191,11 +193,16 @@ namespace AlbeTro
             }
         }
         /// <summary>
-        /// obj is ignored. Recalculation runs on the calling thread; Invoke waits, so g is disposed
-        /// only after drawing.
+        /// obj is ignored. Called from another thread, the whole update runs on the UI thread
+        /// through Invoke, so it never reads the map or rewrites the scale while OnPaint draws.
         /// </summary>
         public void OnMainMapExtentChanged(object obj)//委托处理主界面地图改变，传递相关参数，进行比例尺绘制
         {
+            if (InvokeRequired)
+            {
+                Invoke(new Action(() => OnMainMapExtentChanged(obj)));
+                return;
+            }
 
             DotSpatial.Controls.Map mapCtrl = _map;
             Graphics g = this.CreateGraphics();
@@ -216,13 +223,18 @@ namespace AlbeTro
             StringFormat sf = new StringFormat(StringFormatFlags.NoWrap);
             FontFamily ff = new FontFamily(System.Drawing.Text.GenericFontFamilies.SansSerif);
 
-            g.Clip = new Region(this.ClientRectangle);//!!!关键必须要加的裁剪区域
+            using (Region clip = new Region(this.ClientRectangle))
+                g.Clip = clip;//!!!关键必须要加的裁剪区域
             g.DrawImage(mapCtrl.BufferedImage, new Point(-vec.Left, -vec.Top));//将地图画进主视口里面
 
             // Drawn after the map image so the bar and text sit on top.
-            g.DrawLines(new Pen(Color.Black, 2), scaleLinePoints.ToArray());
+            using (Pen pen = new Pen(Color.Black, 2))
+                g.DrawLines(pen, scaleLinePoints.ToArray());
             using (Font font = new Font("微软雅黑", 10))
                 g.DrawString(sDynamicScaleString, font, Brushes.Black, new PointF(12, 10));
+            gp.Dispose();
+            sf.Dispose();
+            ff.Dispose();
         }
         protected override void OnPaint(PaintEventArgs e)
         {

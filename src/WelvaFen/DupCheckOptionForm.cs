@@ -58,6 +58,7 @@ namespace AlbeTro.WelvaFen
                     if (this.DupNumber > 300)
                     {
                         MessageBox.Show("在删除模式下，删除操作较耗时，请输入小于300的整数进行删除!");
+                        return;
                     }
                     this.isDeleted = true;
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -230,6 +231,38 @@ namespace AlbeTro.Tests
 			Assert.DoesNotContain(Messages, m => m.Contains("读取表格失败"));
 		}
 
+		[Fact]
+		public void PipePointTemplateWhoseLastTypeHasNoRowOfDataTypesGivesStringColumns()
+		{
+			string template = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GIS相关模板.xlsx");
+			string kept = Path.Combine(dir, "kept.xlsx");
+			File.Copy(template, kept);
+			try {
+				// The last type, 废弃构筑物 (row 68), loses its row of data types below it.
+				using (var zip = new ZipArchive(File.Open(template, FileMode.Open), ZipArchiveMode.Update)) {
+					ZipArchiveEntry sheet = zip.GetEntry("xl/worksheets/sheet2.xml");
+					string xml;
+					using (var r = new StreamReader(sheet.Open())) xml = r.ReadToEnd();
+					sheet.Delete();
+					using (var w = new StreamWriter(zip.CreateEntry("xl/worksheets/sheet2.xml").Open()))
+						w.Write(System.Text.RegularExpressions.Regex.Replace(xml, "<row r=\"69\">.*?</row>", ""));
+				}
+				answer = f => {
+					if (!(f is AddPipePointForm)) return false;
+					WorkbenchFixture.All(f).OfType<RadioButton>().First(r => r.Text == "废弃构筑物").Checked = true;
+					ButtonOf(f, "确定").PerformClick();
+					return true;
+				};
+				WorkbenchFixture.Run(() => new NewPipePointShapeCommand().Run());
+				answer = null;
+			} finally {
+				File.Copy(kept, template, true);
+			}
+			var layer = WorkbenchFixture.Run(() => MapOf.Layers.SelectedLayer as IMapPointLayer);
+			Assert.Equal("废弃构筑物", layer.LegendText);
+			Assert.Equal(typeof(string), layer.DataSet.DataTable.Columns["地面高程"].DataType);
+		}
+
 		// ---- job 24: draw shapes into the selected layer with the mouse
 
 		[Fact]
@@ -398,6 +431,24 @@ namespace AlbeTro.Tests
 		}
 
 		[Fact]
+		public void CutShapeKeepsTheHoleOfAPolygon()
+		{
+			var target = NewLayer(() => new NewPolygonShapeCommand(), "ztarget");
+			var source = NewLayer(() => new NewPolygonShapeCommand(), "zsource");
+			Add(source, new Polygon(new LinearRing(Line(100, 30, 110, 30, 110, 40, 100, 40, 100, 30).Coordinates),
+				new[] { new LinearRing(Line(103, 33, 103, 37, 107, 37, 107, 33, 103, 33).Coordinates) }));
+			WorkbenchFixture.Run(() => source.Select(0));
+			AnswerSelectLayer("ztarget");
+			WorkbenchFixture.Run(() => new CutShapeToOtherLayerCommand().Run());
+			answer = null;
+
+			var moved = Assert.Single(WorkbenchFixture.Run(() => target.DataSet.Features.ToList()));
+			var polygon = Assert.IsType<Polygon>(moved.BasicGeometry);
+			Assert.Equal(5, polygon.Shell.Coordinates.Count);
+			Assert.Equal(103, Assert.Single(polygon.Holes).Coordinates[0].X);
+		}
+
+		[Fact]
 		public void CutShapeRefusesALayerOfAnotherFeatureType()
 		{
 			var points = NewLayer(() => new NewPointShapeCommand(), "points");
@@ -432,6 +483,31 @@ namespace AlbeTro.Tests
 			Assert.Equal(115, fs[1].Coordinates[1].X);
 			Assert.Equal(118, fs[2].Coordinates[0].X);
 			Assert.Empty(Messages);
+		}
+
+		[Fact]
+		public void PointEqualizeAlsoMovesAnUnselectedLineThatSharedAMovedVertex()
+		{
+			var layer = NewLayer(() => new NewLineShapeCommand(), "branches");
+			Add(layer, Line(100, 30, 110, 30));
+			Add(layer, Line(110.4, 30.3, 115, 35));
+			Add(layer, Line(110.4, 30.3, 112, 20));
+			View(100, 20, 120, 40);
+			SelectBox(109.5, 29.5, 111, 31);
+			// Rows picked in the attribute table leave the third line out; the box stays the region.
+			WorkbenchFixture.Run(() => {
+				DataGridView grid = AlbeTroService.GetAlbeTroAttributePad().TableEditorControl.DataGridView;
+				grid.ClearSelection();
+				grid.Rows[0].Selected = true;
+				grid.Rows[1].Selected = true;
+			});
+			Assert.Equal(2, WorkbenchFixture.Run(() => layer.Selection.Count));
+			WorkbenchFixture.Run(() => new PointEqualizeCommand().Run());
+
+			var fs = WorkbenchFixture.Run(() => layer.DataSet.Features.ToList());
+			Assert.Equal(110, fs[1].Coordinates[0].X);
+			Assert.Equal(110, fs[2].Coordinates[0].X);
+			Assert.Equal(30, fs[2].Coordinates[0].Y);
 		}
 
 		[Fact]
