@@ -193,7 +193,10 @@ namespace AlbeTro
                             for (int j = 0; j < fl.FeatureSet.Features[i].NumGeometries; j++)
                             {
                                 IBasicGeometry geo = fl.FeatureSet.Features[i].GetBasicGeometryN(j);
-                                IList<Coordinate> coordlist = geo.Coordinates;
+                                // The contour is the part's shell; its holes are added as holes
+                                // below (Coordinates would join all rings into one).
+                                DotSpatial.Topology.Polygon part = (DotSpatial.Topology.Polygon)geo;
+                                IList<Coordinate> coordlist = part.Shell.Coordinates;
                                 TriangleNet.Geometry.Polygon geoPolygon = new TriangleNet.Geometry.Polygon(coordlist.Count);
 
                                 List<TriangleNet.Geometry.Vertex> list_pt2da = new List<TriangleNet.Geometry.Vertex>();
@@ -212,8 +215,11 @@ namespace AlbeTro
 
                                 var con = new TriangleNet.Geometry.Contour(list_pt2da);
                                 // The ring is added as a boundary constraint, so the mesh keeps to
-                                // the polygon outline instead of filling its convex hull.
+                                // the polygon outline instead of filling its convex hull; each hole,
+                                // less its closing point, is left out of the mesh.
                                 geoPolygon.Add(con, false);
+                                foreach (var hole in part.Holes)
+                                    geoPolygon.Add(new TriangleNet.Geometry.Contour(hole.Coordinates.Take(hole.Coordinates.Count - 1).Select(h => new TriangleNet.Geometry.Vertex(h.X, h.Y))), true);
                                 var cOptions = new TriangleNet.Meshing.ConstraintOptions();
                                 var qOptions = new TriangleNet.Meshing.QualityOptions();
                                 // A quality mesh adds Steiner points until every angle is at least
@@ -378,7 +384,10 @@ namespace AlbeTro
                             for (int j = 0; j < fl.FeatureSet.Features[i].NumGeometries; j++)
                             {
                                 IBasicGeometry geo = fl.FeatureSet.Features[i].GetBasicGeometryN(j);
-                                IList<Coordinate> coordlist = geo.Coordinates;
+                                // The contour is the part's shell; its holes are added as holes
+                                // below (Coordinates would join all rings into one).
+                                DotSpatial.Topology.Polygon part = (DotSpatial.Topology.Polygon)geo;
+                                IList<Coordinate> coordlist = part.Shell.Coordinates;
                                 TriangleNet.Geometry.Polygon geoPolygon = new TriangleNet.Geometry.Polygon(coordlist.Count);
 
                                 List<TriangleNet.Geometry.Vertex> list_pt2da = new List<TriangleNet.Geometry.Vertex>();
@@ -393,6 +402,8 @@ namespace AlbeTro
 
                                 var con = new TriangleNet.Geometry.Contour(list_pt2da);
                                 geoPolygon.Add(con, false);
+                                foreach (var hole in part.Holes)
+                                    geoPolygon.Add(new TriangleNet.Geometry.Contour(hole.Coordinates.Take(hole.Coordinates.Count - 1).Select(h => new TriangleNet.Geometry.Vertex(h.X, h.Y))), true);
                                 var cOptions = new TriangleNet.Meshing.ConstraintOptions();
                                 var qOptions = new TriangleNet.Meshing.QualityOptions();
                                 qOptions.MinimumAngle = minAngle;

@@ -67,7 +67,10 @@ namespace AlbeTro
                             for (int j = 0; j < geomCount; j++)
                             {
                                 IBasicGeometry geom = shapeLayer.FeatureSet.Features[i].GetBasicGeometryN(j);
-                                IList<DotSpatial.Topology.Coordinate> polyPoints = geom.Coordinates;
+                                // The contour is the part's shell; its holes are added as holes
+                                // below (Coordinates would join all rings into one).
+                                DotSpatial.Topology.Polygon part = (DotSpatial.Topology.Polygon)geom;
+                                IList<DotSpatial.Topology.Coordinate> polyPoints = part.Shell.Coordinates;
                                 TriangleNet.Geometry.Polygon poly = new TriangleNet.Geometry.Polygon(polyPoints.Count);
                                 List<TriangleNet.Geometry.Vertex> vertex = new List<TriangleNet.Geometry.Vertex>();
                                 // The last coordinate is skipped because a polygon ring repeats
@@ -83,11 +86,13 @@ namespace AlbeTro
                                     vertex.Add(pt);
                                 }
 
-                                // Holes and extra parts are not given to the mesher: each part
-                                // returned by GetBasicGeometryN is meshed from its own coordinate
-                                // list as one contour.
+                                // Each part returned by GetBasicGeometryN is meshed on its own: its
+                                // shell is the contour, and each hole, less its closing point, is
+                                // left out of the mesh.
                                 var c = new TriangleNet.Geometry.Contour(vertex);
                                 poly.Add(c);
+                                foreach (var hole in part.Holes)
+                                    poly.Add(new TriangleNet.Geometry.Contour(hole.Coordinates.Take(hole.Coordinates.Count - 1).Select(h => new TriangleNet.Geometry.Vertex(h.X, h.Y))), true);
                                 ConstraintOptions constrained = new ConstraintOptions();
                                 // SegmentSplitting 1 and MinimumAngle 0 keep the mesher from
                                 // adding quality points, so triangles use only the input vertices
@@ -233,6 +238,7 @@ namespace AlbeTro
             {
 
             }
+            form.Dispose();
         }
     }
 }

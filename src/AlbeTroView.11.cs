@@ -47,7 +47,7 @@ namespace AlbeTro
 	            }
 	            Control.Cursor = Cursors.WaitCursor;
 
-	            List<NetTopologySuite.Geometries.Coordinate> bnCoords = new List<NetTopologySuite.Geometries.Coordinate>();
+	            List<Geometry> bnPolygons = new List<Geometry>();
 	            
 	            for (int iLayer = 0; iLayer < _map.Layers.Count; iLayer++)
 	            {
@@ -61,28 +61,16 @@ namespace AlbeTro
 	                    {
 	                        for (int ig = 0; ig < fsLayer.FeatureSet.Features[iFeatureIndex].NumGeometries; ig++)
 	                        {
-	                            IBasicGeometry geoPart = fsLayer.FeatureSet.Features[iFeatureIndex].GetBasicGeometryN(ig);
-	                            IList<Coordinate> geoCoords = geoPart.Coordinates;
-	                            // Count-1 skips the last coordinate, which repeats the first one
-	                            // to close each ring.
-	                            for (int it = 0; it < geoCoords.Count-1; it++)
-	                            {
-	                                var cc = geoCoords[it];
-	                                double x = cc.X;                             
-	                                double y = cc.Y;                             
-	                                bnCoords.Add(new NetTopologySuite.Geometries.Coordinate(x, y));
-	                            }
+	                            Polygon geoPart = (Polygon)fsLayer.FeatureSet.Features[iFeatureIndex].GetBasicGeometryN(ig);
+	                            // Each part keeps its own shell and holes as closed rings.
+	                            var rings = new[] { geoPart.Shell }.Concat(geoPart.Holes).Select(r => Geometry.DefaultFactory.CreateLinearRing(r.Coordinates.Select(cc => new NetTopologySuite.Geometries.Coordinate(cc.X, cc.Y)).ToArray())).ToList();
+	                            bnPolygons.Add(Geometry.DefaultFactory.CreatePolygon(rings[0], rings.Skip(1).ToArray()));
 	                        }
 	                    }
 	                }
 	            }
-	            // bnCoords collects the vertices of every polygon layer in layer order. It is then
-	            // closed by repeating its first point so it can be used as one ring for the
-	            // clipping boundary further down. With a single coordinate nothing is added.
-	            if (bnCoords.Count > 1)
-	            {
-	            	bnCoords.Add(new NetTopologySuite.Geometries.Coordinate(bnCoords[0].X,bnCoords[0].Y));
-	            }
+	            // bnPolygons holds the parts of every polygon layer; their union is the clipping
+	            // boundary further down. With no polygon layer it is empty and nothing is clipped.
 
 	            var layer = _map.Layers.SelectedLayer;
                 var fsLayer1 = layer as FeatureLayer;
@@ -102,8 +90,10 @@ namespace AlbeTro
                         {
                             for (int ig = 0; ig < fsLayer1.FeatureSet.Features[iFeatureIndex].NumGeometries; ig++)
                             {
-                                 IBasicGeometry geoPart = fsLayer1.FeatureSet.Features[iFeatureIndex].GetBasicGeometryN(ig);
-                                 IList<Coordinate> geoCoords = geoPart.Coordinates;
+                                 // The contour is the part's shell; its holes are added as holes
+                                 // below (Coordinates would join all rings into one).
+                                 Polygon geoPart = (Polygon)fsLayer1.FeatureSet.Features[iFeatureIndex].GetBasicGeometryN(ig);
+                                 IList<Coordinate> geoCoords = geoPart.Shell.Coordinates;
                                  TriangleNet.Geometry.Polygon polygon = new TriangleNet.Geometry.Polygon(geoCoords.Count);
                                  List<Vertex> Vertices = new List<Vertex>();
                                 // The closing coordinate is left out, because Triangle.NET's
@@ -118,6 +108,8 @@ namespace AlbeTro
                                 }
                                 Contour cntur = new Contour(Vertices);
                                 polygon.Add(cntur);
+                                foreach (var hole in geoPart.Holes)
+                                    polygon.Add(new Contour(hole.Coordinates.Take(hole.Coordinates.Count - 1).Select(h => new Vertex(h.X, h.Y))), true);
                                 ConstraintOptions optCons = new ConstraintOptions();
                                 // Segment splitting and the 30° minimum angle make Triangle.NET
                                 // add Steiner points. The Voronoi cells therefore come from the
@@ -251,16 +243,17 @@ namespace AlbeTro
                         SelectLegendAddedItem();
 
                         // 用多边形图层的边界裁剪泰森多边形
-                        NetTopologySuite.Geometries.Polygon boundary = Geometry.DefaultFactory.CreatePolygon(bnCoords.ToArray());
+                        Geometry boundary = Geometry.DefaultFactory.BuildGeometry(bnPolygons).Union();
                         List<Geometry> clippedCells = new List<Geometry>();
                         foreach (IGeometry cellGeometry in diagram.Geometries)
                         {
                             NetTopologySuite.Geometries.Polygon cellPolygon = Geometry.DefaultFactory.CreatePolygon(((NetTopologySuite.Geometries.Polygon)cellGeometry).Coordinates);
                             Geometry clippedCell;
-                            // A cell fully inside the boundary is kept as it is. Only cells that
-                            // cross the boundary pay for an Intersection. A result that is empty
-                            // because the cell lies outside the boundary is not kept.
-                            if (boundary.Contains(cellPolygon))
+                            // A cell fully inside the boundary, or any cell when there is no
+                            // boundary, is kept as it is. Only cells that cross the boundary pay
+                            // for an Intersection. A result that is empty because the cell lies
+                            // outside the boundary is not kept.
+                            if (boundary.IsEmpty || boundary.Contains(cellPolygon))
                                 clippedCell = (Geometry)cellPolygon;
                             else
                                 clippedCell = (Geometry)cellPolygon.Intersection(boundary);
@@ -330,10 +323,9 @@ namespace AlbeTro
 
                                 var edgeFeature = new Feature(FeatureType.Line, edgeVertices);
                                 siteVoronoiFS.Features.Add(edgeFeature);
-                                // i counts Voronoi edges, not features. Once i reaches the layer's
-                                // feature count the indexer throws, and the empty catch skips that
-                                // edge.
-                                edgeFeature.DataRow["FeatureId"] = fsLayer1.FeatureSet.Features[i].Fid + 1;
+                                // With one diagram for all features, FeatureId repeats the edge
+                                // number.
+                                edgeFeature.DataRow["FeatureId"] = i + 1;
                                 edgeFeature.DataRow["ElementId"] = i + 1;
                             }
                             catch

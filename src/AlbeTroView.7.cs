@@ -125,12 +125,13 @@ namespace AlbeTro
                         return;
                     }
 
-                    // After a failure here, the message is shown and the parameter dialog still
-                    // opens.
+                    // After a failure here, the message is shown and the run stops, so the
+                    // generator never reads a gridgen.in left from an earlier run.
                     rt = createGridParameterFile(path);
                     if (!rt)
                     {
                         MsgBox.Show("Pa", Msg.Error);
+                        return;
                     }
 
                     GridGenForm gridForm = new GridGenForm();
@@ -145,8 +146,9 @@ namespace AlbeTro
                     }
 
                     string cmd = "grid.bat";
-                    cmd = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) + "\\..\\gridgen\\gridgen.exe " 
-                              +  Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) + "\\..\\gridgen\\gridgen.prm";
+                    // Both are named from the working directory (the gridgen folder, below): a full
+                    // path with a space in it would split the command line.
+                    cmd = "gridgen.exe gridgen.prm";
                     Control.Cursor = Cursors.WaitCursor;
                     Application.DoEvents();
                     // The working directory is the gridgen folder, so the generator resolves

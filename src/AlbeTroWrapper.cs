@@ -454,6 +454,7 @@ namespace AlbeTro
         	TimeSeriesForm form = new TimeSeriesForm();
         	if(form.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
         	}
+        	form.Dispose();
         }
     }
 

@@ -74,6 +74,7 @@ namespace AlbeTro
 	                if (areaShapeFile.FeatureType != FeatureType.Polygon)
 	                {
 	                    MsgBox.Show("请选择面类型的Shape文件,并确保有数据.", Msg.Warning);
+	                    areaShapeFile = null;
 	                    areaShapeFileName = string.Empty;
 	                    txtArea.Text = string.Empty;
 
@@ -84,6 +85,7 @@ namespace AlbeTro
 	                if (areaShapeFile.Features.Count != 1)
 	                {
 	                    MsgBox.Show("请选择合适的面类型的Shape文件：里面只包含一个多边形.", Msg.Warning);
+	                    areaShapeFile = null;
 	                    areaShapeFileName = string.Empty;
 	                    txtArea.Text = string.Empty;
 
@@ -110,6 +112,8 @@ namespace AlbeTro
 	       
 	        if (fileDialog.ShowDialog() == DialogResult.OK) {
 	        	pointShapeFileName = fileDialog.FileName;
+	        	// A file that gives no station keeps none from an earlier file.
+	        	preciptationList = null;
 	        	Shapefile shapefilePoint = Shapefile.OpenFile(pointShapeFileName);
 
 	        	
@@ -220,6 +224,7 @@ namespace AlbeTro
                 return;
             }
             List<NetTopologySuite.Geometries.Coordinate> areaCoords = new List<NetTopologySuite.Geometries.Coordinate>();
+            List<NetTopologySuite.Geometries.Geometry> areaParts = new List<NetTopologySuite.Geometries.Geometry>();
 
             if (areaShapeFile.FeatureType == FeatureType.Polygon)
             {
@@ -231,6 +236,11 @@ namespace AlbeTro
                     for (int j = 0; j < areaShapeFile.Features[i].NumGeometries; j++)
                     {
                         IBasicGeometry bg = areaShapeFile.Features[i].GetBasicGeometryN(j);
+                        // The clip uses each part with its own shell and holes; the corners of
+                        // all rings are gathered below only to be counted.
+                        DotSpatial.Topology.Polygon part = (DotSpatial.Topology.Polygon)bg;
+                        var rings = new[] { part.Shell }.Concat(part.Holes).Select(r => NetTopologySuite.Geometries.Geometry.DefaultFactory.CreateLinearRing(r.Coordinates.Select(c => new NetTopologySuite.Geometries.Coordinate(c.X, c.Y)).ToArray())).ToList();
+                        areaParts.Add(NetTopologySuite.Geometries.Geometry.DefaultFactory.CreatePolygon(rings[0], rings.Skip(1).ToArray()));
                         IList<DotSpatial.Topology.Coordinate> cordlist = bg.Coordinates;
                         // The last ring coordinate repeats the first, so it is skipped here. The
                         // ring is closed again once, after all parts are gathered.
@@ -322,7 +332,7 @@ namespace AlbeTro
             Log("Voronoi图: " + newShp);
 
             NetTopologySuite.Geometries.GeometryFactory gf = NetTopologySuite.Geometries.Geometry.DefaultFactory;
-            NetTopologySuite.Geometries.Polygon poly = gf.CreatePolygon(areaCoords.ToArray());
+            NetTopologySuite.Geometries.Geometry poly = gf.BuildGeometry(areaParts).Union();
                 List<NetTopologySuite.Geometries.Geometry> geoList = new List<NetTopologySuite.Geometries.Geometry>();
                 int id = -1;
                 // dataIdx maps a geoList index to a station index. id rises by one each time a
@@ -428,6 +438,13 @@ namespace AlbeTro
                 fs.DataTable.Columns.Add(new DataColumn("weight", typeof(Double)));
 
 
+                // Each calculation starts every station from no area, so a station that owns
+                // no piece this time keeps nothing from an earlier catchment.
+                foreach (PreciptationStation station in preciptationList)
+                {
+                    station.area = 0;
+                    station.weight = 0;
+                }
                 n = 0;
                 // Thiessen.shp is not written when no cell piece survives the clip.
                 if (geoList.Count == 0)

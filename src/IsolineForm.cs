@@ -200,30 +200,31 @@ namespace AlbeTro
         {
             // The table is decoded as the preview reads it (a byte order mark, if any, decides).
             // The first line is a header and is dropped. An empty file throws here, and the
-            // caller's catch reports it.
-            StreamReader sr = new StreamReader(aFile, System.Text.Encoding.Default);
+            // caller's catch reports it; the file is closed either way.
             string[] items;
             List<string[]> dataLst = new List<string[]>();
-            
-            string strline = sr.ReadLine();
-            var ss = strline.Split(new char[] { ',' });
-            strline = sr.ReadLine();
-            while (strline != null)
+            using (StreamReader sr = new StreamReader(aFile, System.Text.Encoding.Default))
             {
-                items = strline.Split(new char[] { ',' });
-                // Rows with fewer than four fields are skipped. Field 0 is ignored, and fields 1
-                // to 3 are x, y and value.
-                if (items.Length < 4)
+                string strline = sr.ReadLine();
+                var ss = strline.Split(new char[] { ',' });
+                strline = sr.ReadLine();
+                while (strline != null)
                 {
+                    items = strline.Split(new char[] { ',' });
+                    // Rows with fewer than four fields are skipped. Field 0 is ignored, and fields 1
+                    // to 3 are x, y and value.
+                    if (items.Length < 4)
+                    {
+                        strline = sr.ReadLine();
+                        continue;
+                    }
+
+                    dataLst.Add(items);
                     strline = sr.ReadLine();
-                    continue;
                 }
 
-                dataLst.Add(items);
-                strline = sr.ReadLine();
+                sr.Close();
             }
-
-            sr.Close();
             // The array is replaced before parsing. A field that fails double.Parse under the
             // current culture throws out of this method, leaving the later columns at zero.
             _discreteData = new double[3, dataLst.Count];
@@ -262,6 +263,8 @@ namespace AlbeTro
                     {
                         pointShapeFileName = openFileDialog.FileName;
                         txtPoint.Text = pointShapeFileName;
+                        // A file that gives no station keeps none from an earlier file.
+                        preciptationStationList = null;
                       
                         Shapefile pointShapeFile = Shapefile.OpenFile(pointShapeFileName);
                         if (pointShapeFile != null)
@@ -310,7 +313,7 @@ namespace AlbeTro
 
                         // An empty station list clears the path and stops before the preview is
                         // built.
-                        if (preciptationStationList.Count == 0)
+                        if (preciptationStationList == null || preciptationStationList.Count == 0)
                         {
                             MsgBox.Show("请选择点类型的Shape文件,并确保有数据.", Msg.Warning);
                             txtPoint.Text = string.Empty;
@@ -445,9 +448,11 @@ namespace AlbeTro
                 bool isSucceed = contourAnalyser.CreateIsoline(areaShapeFileName, _discreteData,
                     interpolateRowCount, interpolateColCount,
                     leftx, bottomy, rightx, topy, isolineValues);
+                // CreateIsoline has already said why it failed; no file is added then.
+                if (!isSucceed)
+                    return;
 
-                // The output names are fixed and placed in the catchment file's folder. With no
-                // catchment chosen, the name is empty and GetDirectoryName throws.
+                // The output names are fixed and placed in the catchment file's folder.
                 Log("等值线文件已经生成。");
 
                 //////////////////////////////////////////////////////////////////////////

@@ -239,7 +239,8 @@ namespace AlbeTro
                     line = line.Replace("\t", @" ");
                     line = line.Replace(",", @" ");
                     line = line.Replace(@"  ", @" ");
-                    String[] lin = line.Split(new Char[] { ' ' });
+                    // Runs of spaces (aligned columns) and a leading space give no empty token.
+                    String[] lin = line.Split(new Char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                     // A row needs at least two tokens before lon/lat are read by position.
                     if (lin.Length < 2)
@@ -394,8 +395,9 @@ namespace AlbeTro
             }
             catch (Exception ex)
             {
-                // Load errors go only to Log, so a failed file read leaves the editor unchanged
-                // without any message.
+                // A failed file read is shown, and the path box no longer names the file.
+                MsgBox.Show(ex.Message, Msg.Error);
+                this.txtInputFile.Text = string.Empty;
                 Log(ex.Message);
             }
         }

@@ -30,10 +30,9 @@ namespace AlbeTro
                 string newfile = Path.ChangeExtension(shpFile, ".prj");
                 if (File.Exists(projectionFile))
                 {
-                    // File.Copy without overwrite throws if the .prj already exists, and the empty
-                    // catch ignores it, so an existing .prj is kept as is. Missing source files
-                    // are skipped silently.
-                    File.Copy(projectionFile, newfile);
+                    // An existing .prj is overwritten, so the file takes the projection it is
+                    // saved with. Missing source files are skipped silently.
+                    File.Copy(projectionFile, newfile, true);
                 }
             }
             catch { }
@@ -232,6 +231,8 @@ namespace AlbeTro
                                 {
                                     f.DataRow[j] = UniqueFId(featureSet, j);
                                 }
+                                // As for lines, the FID is not taken from the attributes.
+                                continue;
                             }
 
                             try
@@ -291,9 +292,9 @@ namespace AlbeTro
 
         /// <summary>
         /// Returns the smallest non-negative integer not yet used in column k. For example, with
-        /// existing values 0, 1 and 3 it returns 2. The search stops at 10000 and returns 10000
-        /// even if that value is taken. It returns -1 on error. Each candidate scans every row, so
-        /// cost grows with rows times candidates.
+        /// existing values 0, 1 and 3 it returns 2. The search stops at the row count n, which is free
+        /// when it is reached: n rows cannot hold all of 0..n. It returns -1 on error. Each
+        /// candidate scans every row, so cost grows with rows times candidates.
         /// </summary>
         private static int UniqueFId(FeatureSet featureSet, int k)
         {
@@ -314,9 +315,9 @@ namespace AlbeTro
                     {
                         break;
                     }
-                    // Upper bound on the search, so the result can duplicate 10000 when all lower
-                    // values are in use.
-                    if (j == 10000)
+                    // Upper bound on the search: n rows hold at most n values, so with 0..n-1 all
+                    // in use, n is free.
+                    if (j == featureSet.DataTable.Rows.Count)
                     {
                         break;
                     }

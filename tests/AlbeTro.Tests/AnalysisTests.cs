@@ -57,6 +57,17 @@ namespace AlbeTro.Tests
 			return file;
 		}
 
+		string Holed(string name, double[][] shell, double[][] hole)
+		{
+			var fs = new FeatureSet(FeatureType.Polygon);
+			fs.Projection = KnownCoordinateSystems.Geographic.World.WGS1984;
+			fs.DataTable.Columns.Add("NAME", typeof(string));
+			fs.AddFeature(new DotSpatial.Topology.Polygon(new LinearRing(Ring(shell)), new[] { new LinearRing(Ring(hole)) })).DataRow["NAME"] = "h";
+			string file = Path.Combine(dir, name + ".shp");
+			fs.SaveAs(file, true);
+			return file;
+		}
+
 		string Points(string name, IEnumerable<object[]> stations)
 		{
 			var fs = new FeatureSet(FeatureType.Point);
@@ -109,16 +120,19 @@ namespace AlbeTro.Tests
 			finally { timer.Stop(); timer.Dispose(); }
 		}
 
-		/// <summary>Answers the file dialog that clicking button opens with file.</summary>
-		static void ChooseFile(Button button, string file)
+		/// <summary>Answers the file dialog that clicking button opens with file; closes the message boxes that
+		/// follow and returns what they said.</summary>
+		static List<string> ChooseFile(Button button, string file)
 		{
+			var said = new List<string>();
 			Nested(button.PerformClick, f => {
 				var name = WorkbenchFixture.All(f).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
 				var open = WorkbenchFixture.All(f).OfType<Button>().FirstOrDefault(b => b.Text == "Open" || b.Text == "Save");
-				if (name == null || open == null) return;
+				if (name == null || open == null) { said.Add(WorkbenchFixture.TextOf(f)); f.Close(); return; }
 				name.Text = file;
 				open.PerformClick();
 			});
+			return said;
 		}
 
 		/// <summary>Clicks button and answers the message boxes it shows (No, else OK); returns their captions.</summary>
@@ -198,6 +212,26 @@ namespace AlbeTro.Tests
 			Assert.Equal(new[] { 1, 1, 1, 2, 2 }, tin.DataSet.Features.Select(f => Convert.ToInt32(f.DataRow["FeatureId"])).OrderBy(i => i));
 		}
 
+		[Fact]
+		public void TrianglesAndThiessenEdgesOfAPolygonWithAHoleLeaveTheHoleOut()
+		{
+			double[][] hole = { new[] { 116.1, 39.86 }, new[] { 116.2, 39.86 }, new[] { 116.2, 39.94 }, new[] { 116.1, 39.94 } };
+			string ring = Holed("ring", Catchment, hole);
+			AddLayer(ring);
+			string cwd = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = dir;
+			try { WorkbenchFixture.Run(() => new TriangleCommand().Run()); }
+			finally { Environment.CurrentDirectory = cwd; }
+			Assert.Equal(CatchmentArea - 0.1 * 0.08, Area(FeatureSet.OpenFile(Path.Combine(dir, "ring_Triangle.shp"))), 9);
+
+			string tin = Path.Combine(dir, "tin.shp"), edges = Path.Combine(dir, "edges.shp");
+			Assert.True(AlbeTroService.TriangleShapeFile(ring, tin));
+			Assert.Equal(CatchmentArea - 0.1 * 0.08, Area(FeatureSet.OpenFile(tin)), 9);
+			Assert.True(AlbeTroService.ThiessenPolygonShapeFile(ring, edges));
+			Assert.DoesNotContain(FeatureSet.OpenFile(edges).Features, e => e.Coordinates.Average(c => c.X) > 116.1 + 1e-4 && e.Coordinates.Average(c => c.X) < 116.2 - 1e-4
+				&& e.Coordinates.Average(c => c.Y) > 39.86 + 1e-4 && e.Coordinates.Average(c => c.Y) < 39.94 - 1e-4);
+		}
+
 		/// <summary>Runs the Thiessen dialog on the files; returns the text of its output box.</summary>
 		string AreaPrecipitation(string area, string stations)
 		{
@@ -214,7 +248,7 @@ namespace AlbeTro.Tests
 
 		static double Mean(string output)
 		{
-			string line = output.Split('\n').First(l => l.StartsWith("面平均降雨量"));
+			string line = output.Split('\n').Last(l => l.StartsWith("面平均降雨量"));
 			return double.Parse(line.Split(' ')[1], CultureInfo.InvariantCulture);
 		}
 
@@ -249,6 +283,43 @@ namespace AlbeTro.Tests
 			Assert.Contains(thiessen.Features, f => (string)f.DataRow["id"] == "S12");
 			Assert.Equal(CatchmentArea, Area(thiessen), 6);
 			Assert.InRange(Mean(output), 69.3, 69.6);   // by sampling: 69.45 (67.44 with the first 11 only)
+		}
+
+		[Fact]
+		public void AreaPrecipitationOfASecondCatchmentWeighsOnlyItsOwnPiecesAndLeavesItsHoleOut()
+		{
+			string area = Polygons("area", Catchment), stations = Points("stations", Stations);
+			// the western strip of the catchment, with a hole across the S1/S3 cell border: S2 and S4 own no piece of it
+			string west = Holed("west", new[] { new[] { 116.0, 39.8 }, new[] { 116.0, 40.0 }, new[] { 116.12, 40.0 }, new[] { 116.12, 39.8 } },
+				new[] { new[] { 116.02, 39.89 }, new[] { 116.02, 39.93 }, new[] { 116.08, 39.93 }, new[] { 116.08, 39.89 } });
+			string output = null;
+			RunForm(() => new Cmd(() => new ThiessenPolygonCommand().Run()), "泰森多边形法计算面平均降雨量", f => {
+				var buttons = WorkbenchFixture.All(f).OfType<Button>().Where(b => b.Text == "...").OrderBy(b => b.Top).ToList();
+				ChooseFile(buttons[0], area);
+				ChooseFile(buttons[1], stations);
+				ClickOk(Find<Button>(f, "面雨量计算"));
+				ChooseFile(buttons[0], west);
+				Assert.Empty(ClickOk(Find<Button>(f, "面雨量计算")).Intersect(new[] { "警告", "错误" }));
+				output = WorkbenchFixture.All(f).OfType<RichTextBox>().OrderBy(b => b.Top).Last().Text;
+			});
+
+			var thiessen = FeatureSet.OpenFile(Path.Combine(dir, "Thiessen.shp"));
+			Assert.Equal(0.12 * 0.2 - 0.06 * 0.04, Area(thiessen), 6);
+			Assert.Equal(thiessen.Features.Sum(f => Convert.ToDouble(f.DataRow["p"]) * Convert.ToDouble(f.DataRow["weight"])), Mean(output), 3);
+		}
+
+		[Fact]
+		public void AStationFileWithoutPointsLeavesNoStationsOfTheFileBefore()
+		{
+			string area = Polygons("area", Catchment);
+			RunForm(() => new Cmd(() => new ThiessenPolygonCommand().Run()), "泰森多边形法计算面平均降雨量", f => {
+				var buttons = WorkbenchFixture.All(f).OfType<Button>().Where(b => b.Text == "...").OrderBy(b => b.Top).ToList();
+				ChooseFile(buttons[0], area);
+				ChooseFile(buttons[1], Points("stations", Stations));
+				Assert.Contains(ChooseFile(buttons[1], area), d => d.Contains("请选择点类型的Shape文件"));
+				ClickOk(Find<Button>(f, "面雨量计算"));
+			});
+			Assert.False(File.Exists(Path.Combine(dir, "Thiessen.shp")));
 		}
 
 		/// <summary>Runs the isoline dialog on the files with the levels; returns the isoline file read back.</summary>
@@ -292,6 +363,24 @@ namespace AlbeTro.Tests
 			// the pieces of each band join without slivers: here no band has a hole
 			var bands = FeatureSet.OpenFile(Path.Combine(dir, "isoline_polygon.shp"));
 			Assert.All(bands.Features, f => Assert.Empty(((DotSpatial.Topology.Polygon)f.BasicGeometry).Holes));
+		}
+
+		[Fact]
+		public void IsolinesThatFailAddNoStaleLayerAndLogNoSuccess()
+		{
+			string area = Polygons("area", Catchment), csv = Path.Combine(dir, "none.csv");
+			Isolines(area, Points("stations", Stations), "15, 35");
+			File.WriteAllLines(csv, new[] { "编号,x,y,降雨量" });
+			string log = null;
+			RunForm(() => new Cmd(() => new IsolineCommand().Run()), "等值线生成", f => {
+				var buttons = WorkbenchFixture.All(f).OfType<Button>().Where(b => b.Text == "...").OrderBy(b => b.Top).ToList();
+				ChooseFile(buttons[0], area);
+				ChooseFile(buttons[1], csv);
+				Assert.Equal(new[] { "警告" }, ClickOk(Find<Button>(f, "等值线计算")));
+				log = WorkbenchFixture.All(f).OfType<RichTextBox>().OrderBy(b => b.Top).Last().Text;
+			});
+			Assert.DoesNotContain("等值线文件已经生成", log);
+			Assert.DoesNotContain("isoline", WorkbenchFixture.Run(() => WorkbenchFixture.View._map.Layers.Select(l => l.LegendText).ToList()));
 		}
 
 		[Fact]
@@ -377,6 +466,15 @@ namespace AlbeTro.Tests
 			Assert.Equal("l1", l.DataRow["NAME"]);
 			Assert.Equal(2, l.Coordinates.Count);
 			Assert.Equal(40.05, l.Coordinates[1].Y, 6);
+		}
+
+		[Fact]
+		public void ImportRowsMayBeAlignedWithRunsOfSpaces()
+		{
+			IMapFeatureLayer points = AddLayer(Points("stations", Stations));
+			Assert.Equal(new[] { "信息" }, Import("经度 纬度 ID RAIN\n 116.1   39.9   S9   12.5\n"));
+			IFeature p = points.DataSet.Features.Last();
+			Assert.Equal(new object[] { "S9", 12.5, 116.1 }, new object[] { p.DataRow["ID"], Convert.ToDouble(p.DataRow["RAIN"]), Math.Round(p.Coordinates[0].X, 6) });
 		}
 
 		[Fact]
