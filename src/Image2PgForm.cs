@@ -62,12 +62,13 @@ namespace AlbeTro
 			string binDir = System.IO.Path.Combine(AlbeTroGlobal.PostGisDir, "bin");
 			// Prepending makes this bin directory's raster2pgsql and psql win over others on PATH;
 			// each call prepends again, so PATH grows with every import.
-			str = binDir + ";" + str ;			
+			str = binDir + System.IO.Path.PathSeparator + str ;			
 			System.Environment.SetEnvironmentVariable("PATH", str);			
 			System.Environment.SetEnvironmentVariable("PGHOME", AlbeTroGlobal.PostGisDir );
 			System.Environment.SetEnvironmentVariable("PGHOST", AlbeTroGlobal.PostGisServer);
 			System.Environment.SetEnvironmentVariable("PGPASSWORD", AlbeTroGlobal.PostGisPwd);
-			System.Environment.SetEnvironmentVariable("PGCLIENTENCODING","GBK");
+			// PGCLIENTENCODING is set by the batch file only: Npgsql would take it for every
+			// connection of this process and send GBK text as UTF-8.
 			
 			imageFileName = txtImage.Text;
 		}
@@ -131,7 +132,9 @@ namespace AlbeTro
 			}			
 			catch (Exception ex) {
 				string str = ex.Message;
-				// Any failure yields null; the caller treats null the same as an empty list.
+				// Any failure is logged and yields null; the caller reports no tables only for an
+				// empty list.
+				Log(str);
 				return null;
 			}			
 		}		
@@ -153,7 +156,7 @@ namespace AlbeTro
 				{			
 					this.cbxTable.Items.AddRange(rows.ToArray());
 					this.cbxTable.SelectedIndex = 0;	
-				}else{
+				}else if (rows != null){
 					Log("数据库中表的数据为空。");
 				}
 			}catch(Exception ex){
@@ -175,13 +178,13 @@ namespace AlbeTro
 					return;
 				}					
 				string binDir = System.IO.Path.Combine(AlbeTroGlobal.PostGisDir, "bin");
-				// The script sets the same variables as setconfig, so psql finds the bin
-				// directory, host and PGPASSWORD when r2p.bat is run on its own.
+				// The script sets the same variables as setconfig but PGPASSWORD, so psql finds the
+				// bin directory and host; the password stays in this process's environment, which
+				// the script inherits, and is written neither to r2p.bat nor to the log.
 				string strHeader = 
 					"set PGHOME="+AlbeTroGlobal.PostGisDir + Environment.NewLine +
 					"set PATH="+binDir+";%path%" + Environment.NewLine +
 					"set PGHOST="+AlbeTroGlobal.PostGisServer + Environment.NewLine +
-					"set PGPASSWORD="+AlbeTroGlobal.PostGisPwd + Environment.NewLine +
 					"set PGCLIENTENCODING=GBK" + Environment.NewLine ;
 				
 				// raster2pgsql emits SQL that psql runs: -I builds a spatial index, -C adds raster
@@ -448,6 +451,8 @@ namespace AlbeTro
 			this.outputRichTextBox.Font = new System.Drawing.Font("SimSun", 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
 			this.outputRichTextBox.Location = new System.Drawing.Point(12, 71);
 			this.outputRichTextBox.Name = "outputRichTextBox";
+			// The batch file is saved from this box: wrapped lines must not be saved as separate lines.
+			this.outputRichTextBox.WordWrap = false;
 			this.outputRichTextBox.Size = new System.Drawing.Size(600, 327);
 			this.outputRichTextBox.TabIndex = 31;
 			this.outputRichTextBox.Text = "";

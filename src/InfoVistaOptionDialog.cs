@@ -169,7 +169,8 @@ namespace AlbeTro
             this.CelButton.Text = "Cancel";
             this.CelButton.Click += new System.EventHandler(this.CelButton_Click);
 
-            this.OkButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+            // OkButton_Click gives the OK result only once the settings are saved.
+            this.OkButton.DialogResult = System.Windows.Forms.DialogResult.None;
             this.OkButton.Font = new System.Drawing.Font("Microsoft Sans Serif",
            9.75F, System.Drawing.FontStyle.Regular,
            System.Drawing.GraphicsUnit.Point,
@@ -479,8 +480,8 @@ namespace AlbeTro
         private void OkButton_Click(object sender, System.EventArgs e)
         {
             // The click saves only the PostGIS settings, and the dialog closes only when saving
-            // succeeds.
-            if (SaveSetting()) Close();
+            // succeeds, with the OK result.
+            if (SaveSetting()) { DialogResult = DialogResult.OK; Close(); }
         }
         ///<summary>
         ///退出参数设置

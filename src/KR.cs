@@ -414,7 +414,7 @@ namespace AlbeTro
             string DirectoryNonexist = "Directory not exist."; xlist.Add(new XPair(DirectoryNonexist, "目录不存在"));
             string FormatWrong = "Format not correct."; xlist.Add(new XPair(FormatWrong, "格式不正确"));
             string DestFolderNonexist = "Dest folder not exist."; xlist.Add(new XPair(DestFolderNonexist, "目标文件夹不存在"));
-            string SrcFolderNonexist = "Source folder not exist."; xlist.Add(new XPair(SrcFolderNonexist, "目标文件夹不存在"));
+            string SrcFolderNonexist = "Source folder not exist."; xlist.Add(new XPair(SrcFolderNonexist, "源文件夹不存在"));
             string SameDirectory = "Directory cannot be same."; xlist.Add(new XPair(SameDirectory, "两个目录不能相同"));
 
             string RoutingCompleted = "Routing finished."; xlist.Add(new XPair(RoutingCompleted, "路径规划任务完成。"));

@@ -62,12 +62,11 @@ namespace AlbeTro
         }
 
         /// <summary>
-        /// The field starts true while DefaultValue says false, so the grid shows this as changed
-        /// from default at start and Reset sets it to false.
+        /// DefaultValue(true) matches the field, so a false value is saved and Reset restores true.
         /// </summary>
         private bool autoSave = true;
         [TypeConverter(typeof(MyBooleanConverter)),
-         Category("全局设置"), DisplayName("自动存盘"), Description("自动存盘"), DefaultValue(false)]
+         Category("全局设置"), DisplayName("自动存盘"), Description("自动存盘"), DefaultValue(true)]
         public bool AutoSave
         {
             get { return this.autoSave; }
@@ -276,10 +275,10 @@ namespace AlbeTro
         }
 
         /// <summary>
-        /// Not initialised, so it starts at the enum's zero value; OptionConverter shows its
-        /// Description text where a member has one and its name otherwise.
+        /// Starts at None, as GetDgvAutoSizeColumnMode does: zero is not a member of this enum.
+        /// OptionConverter shows its Description text where a member has one and its name otherwise.
         /// </summary>
-        private DataGridViewAutoSizeColumnsMode m_DataGridViewAutoSizeColumnsMode;
+        private DataGridViewAutoSizeColumnsMode m_DataGridViewAutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
         /// <summary>
         /// DataGridView列宽调整模式
         /// </summary>

@@ -51,9 +51,9 @@ namespace AlbeTro
 		private Color listViewAlterBackColor = Color.White;
 		private bool  gridLine = true;
 		/// <summary>
-		/// Left at the enum's zero value until set, since it has no initialiser.
+		/// Starts at None, as GetDgvAutoSizeColumnMode does: zero is not a member of this enum.
 		/// </summary>
-		private DataGridViewAutoSizeColumnsMode m_DataGridViewAutoSizeColumnsMode;
+		private DataGridViewAutoSizeColumnsMode m_DataGridViewAutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 		private int listViewHeight = 400;
 		private bool bListViewAutoSort = false;
 		private bool bListViewEnablePreview = false;

@@ -164,7 +164,8 @@ namespace AlbeTro
 		public IList<string> GetTableNames(string connectionString)
 		{
 			// Only tables in the public schema are listed, and spatial_ref_sys is left out. The
-			// result is null on any error and empty when no other table exists.
+			// result is null on any error, whose message is logged, and empty when no other table
+			// exists.
 			try{
 				List<string> retValue = new List<string>();
 	
@@ -195,6 +196,7 @@ namespace AlbeTro
 			}
 			catch(Exception ex){
 				string msg = ex.Message;
+				Log(msg);
 				return null;
 			}
 		}
