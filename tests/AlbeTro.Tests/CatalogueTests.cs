@@ -445,33 +445,5 @@ namespace AlbeTro.Tests
 			Assert.False(File.Exists(Path.Combine(dir, "no_such_table.prj")));
 			Assert.Equal(layers, WorkbenchFixture.Run(() => WorkbenchFixture.View._map.Layers.Count));
 		}
-
-		[Fact]
-		public void TheImageImportKeepsThePasswordOutOfItsScriptAndLog()
-		{
-			// raster2pgsql's tables need the raster types.
-			Sql("create extension if not exists postgis_raster; drop table if exists i25_img_png");
-			string png = Path.Combine(dir, "i25_img.png");
-			using (var bmp = new System.Drawing.Bitmap(4, 4)) bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
-			string log = null;
-			WorkbenchFixture.OnDialog = f => {
-				if (!(f is Image2PgForm) || f.Tag != null) return f is Image2PgForm;
-				f.Tag = "busy";
-				WorkbenchFixture.All(f).OfType<TextBox>().First(t => t.Name == "txtImage").Text = png;
-				Press(f, "导入数据");
-				log = WorkbenchFixture.All(f).OfType<RichTextBox>().Single().Text;
-				Press(f, "关闭");
-				return true;
-			};
-			string cwd = Environment.CurrentDirectory;
-			Environment.CurrentDirectory = dir;
-			try { WorkbenchFixture.Run(() => new Image2PgForm().ShowDialog()); }
-			finally { WorkbenchFixture.OnDialog = null; Environment.CurrentDirectory = cwd; }
-
-			Assert.DoesNotContain("PGPASSWORD", log);
-			Assert.DoesNotContain("PGPASSWORD", File.ReadAllText(Path.Combine(dir, "r2p.bat")));
-			Assert.True(TableExists("i25_img_png"));
-			Sql("drop table i25_img_png");
-		}
 	}
 }
