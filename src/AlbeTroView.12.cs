@@ -271,10 +271,10 @@ namespace AlbeTro
 			}
 			catch (Exception)
 			{
+				// The file could not be written.
 				return false;
 			}
 
-			// False when the file could not be written.
 			return true;
 		}
 	}

@@ -222,8 +222,6 @@ namespace AlbeTro
                     dataLst.Add(items);
                     strline = sr.ReadLine();
                 }
-
-                sr.Close();
             }
             // The array is replaced before parsing. A field that fails double.Parse under the
             // current culture throws out of this method, leaving the later columns at zero.
