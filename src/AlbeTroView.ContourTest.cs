@@ -1,4 +1,4 @@
-// Dead test code of AlbeTroView.3.cs, moved here unchanged; kept out of the build (README): nothing calls it,
+// Dead test code of AlbeTroView.ProjectWebMap.cs, moved here unchanged; kept out of the build (README): nothing calls it,
 // and AlbeTroContour has no TestContour.
 using System.Windows.Forms;
 

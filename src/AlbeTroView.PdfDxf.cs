@@ -1,4 +1,4 @@
-// Kept out of the build (see README): AlbeTroView members moved unchanged from AlbeTroView.5.cs. They need
+// Kept out of the build (see README): AlbeTroView members moved unchanged from AlbeTroView.Tools.cs. They need
 // iTextSharp, netDxf and Teigha, which no registry serves, and nothing reaches them.
 using System;
 using System.Collections.Generic;

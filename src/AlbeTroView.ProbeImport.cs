@@ -1,5 +1,5 @@
-// Kept out of the build (see README): AlbeTroView members moved unchanged from AlbeTroView.4.cs. They need
-// ImportProbeForm, ImportLineFromCSV and ImportPointForm, which exist nowhere (4.cs imported KsEdit, KUtils,
+// Kept out of the build (see README): AlbeTroView members moved unchanged from AlbeTroView.Edit.cs. They need
+// ImportProbeForm, ImportLineFromCSV and ImportPointForm, which exist nowhere (Edit.cs imported KsEdit, KUtils,
 // DataManager and AlbeTro.KCache, which no registry serves), and nothing calls them.
 using System;
 using System.Windows.Forms;

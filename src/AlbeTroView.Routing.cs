@@ -1,4 +1,4 @@
-// Kept out of the build (see README): AlbeTroView members moved unchanged from AlbeTroView.9.cs. They need
+// Kept out of the build (see README): AlbeTroView members moved unchanged from AlbeTroView.LineVertices.cs. They need
 // the router AlbeTro.Routing.KsRoute (QuickGraph, GeoAPI), which exists nowhere, and nothing calls them.
 using System;
 using System.Collections.Generic;
