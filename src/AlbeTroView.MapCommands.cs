@@ -189,7 +189,7 @@ namespace AlbeTro
 
         /// <summary>
         /// Adds a shapefile or an image and selects it. conStr is the PostGIS connection string of
-        /// a layer exported from the database ("" for a plain file); SaveProject reads it from di.
+        /// a layer exported from the database ("" for a plain file); SaveProject reads it from _layerConnections.
         /// </summary>
         public void AddLayer(string fileName, string conStr)
         {
@@ -199,7 +199,7 @@ namespace AlbeTro
             else
                 layer = AddRasterFile(fileName);
             if (layer == null) return;
-            di[layer] = conStr;
+            _layerConnections[layer] = conStr;
             SelectLegendAddedItem();
         }
 
@@ -742,7 +742,7 @@ namespace AlbeTro
         {
             IMapLayer layer = e.Layer as IMapLayer;
             if (layer != null)
-                di.Remove(layer);
+                _layerConnections.Remove(layer);
             ShowLayerInPads(_map == null ? null : _map.Layers.SelectedLayer);
         }
 

@@ -824,9 +824,9 @@ namespace AlbeTro
                                 {
                                     Shp2PgForm frm = new Shp2PgForm();
                                     string connstr = "";
-                                    if (di.Keys.Contains(item))
+                                    if (_layerConnections.Keys.Contains(item))
                                     {
-                                        di.TryGetValue(item, out connstr);
+                                        _layerConnections.TryGetValue(item, out connstr);
                                     }
                                     // The upload result is only logged. A failed upload does not
                                     // make the save fail.

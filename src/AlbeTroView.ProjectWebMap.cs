@@ -168,18 +168,19 @@ namespace AlbeTro
                                 featureLayer.DataSet.SaveAs(fileNamePath, true);
                                 if (AlbeTroGlobal.IsPostGIS)
                                 {
-                                    string pgTableName = "";
-                                    // With no table name registered for this layer in di,
-                                    // pgTableName stays an empty string and is passed on as-is.
-                                    if (di.Keys.Contains(layer))
+                                    string connStr = "";
+                                    // With no PostGIS connection registered for this layer in
+                                    // _layerConnections, connStr stays an empty string and is passed
+                                    // on as-is.
+                                    if (_layerConnections.Keys.Contains(layer))
                                     {
-                                        di.TryGetValue(layer, out pgTableName);		///获取图层具体名称
+                                        _layerConnections.TryGetValue(layer, out connStr);		///获取图层具体名称
                                     }
                                     Shp2PgForm frm = new Shp2PgForm();
                                     // The import overwrites the target table with the shapefile
                                     // just saved, using UTF-8. Success or failure goes only to the
                                     // log, and the project save continues either way.
-                                    bool ok=frm.ImportShapeAsOverwrite(pgTableName, fileNamePath, "UTF-8");
+                                    bool ok=frm.ImportShapeAsOverwrite(connStr, fileNamePath, "UTF-8");
                                     if (ok)
                                     {
                                         MsgBox.Show("成功导入PostGIS:"+ fileNamePath, Msg.Log);

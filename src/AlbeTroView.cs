@@ -169,7 +169,7 @@ namespace AlbeTro
         private string _ClipBoardLonLat = string.Empty;
         private string _ClipBoardXY = string.Empty;
 
-        private Dictionary<IMapLayer, string> di = new Dictionary<IMapLayer, string>();
+        private Dictionary<IMapLayer, string> _layerConnections = new Dictionary<IMapLayer, string>();
 
         public AlbeTroView()
         {
