@@ -724,13 +724,13 @@ namespace AlbeTro
                             IFeatureSet fs = layer.FeatureSet;
                             DataColumn[] cs = fs.GetColumns();
 
-                            // GetLineData and IsolatedLine fill the instance list ig2 that is read
-                            // below.
+                            // GetLineData and IsolatedLine fill the instance list isolatedLines
+                            // that is read below.
                             GetLineData(fs);
                             IsolatedLine();
 
-                            ic = ig2.Count;
-                            foreach (var f in ig2)
+                            ic = isolatedLines.Count;
+                            foreach (var f in isolatedLines)
                             {
                                 var dr = f.DataRow;
                                 string log1 = string.Empty;
@@ -758,9 +758,9 @@ namespace AlbeTro
 
                 // The shared lists are reset so the next run starts empty. An exception or early
                 // return before this point leaves them filled.
-                ig = new List<IFeature>();
-                ig1 = new List<IFeature>();
-                ig2 = new List<IFeature>();
+                remainingLines = new List<IFeature>();
+                connectedLines = new List<IFeature>();
+                isolatedLines = new List<IFeature>();
             }
             catch (Exception ex)
             {

@@ -365,8 +365,8 @@ namespace AlbeTro
         /// <param name="featureSet"></param>
         private void GetLineData(IFeatureSet featureSet)
         {
-            // Fills ig with every feature that has at least two coordinates. Shorter ones are
-            // logged by index and left out.
+            // Fills remainingLines with every feature that has at least two coordinates. Shorter
+            // ones are logged by index and left out.
             for (int i = 0; i < featureSet.Features.Count; i++)
             {    
                 DataRow dr1 = featureSet.Features[i].DataRow;
@@ -377,20 +377,20 @@ namespace AlbeTro
                     continue;
                 }
 
-                ig.Add(featureSet.Features[i]);
+                remainingLines.Add(featureSet.Features[i]);
             }
          
         }
 
         /// <summary>
-        /// Works through ig. Each pass moves the current feature's connected group (ig1) and
-        /// isolated lines (ig2) out of ig.
+        /// Works through remainingLines. Each pass moves the current feature's connected group
+        /// (connectedLines) and isolated lines (isolatedLines) out of remainingLines.
         /// </summary>
         private void IsolatedLine()
         {
-            for (int i = 0; i < ig.Count; i++)
+            for (int i = 0; i < remainingLines.Count; i++)
             {
-                IFeature ft = ig[i];
+                IFeature ft = remainingLines[i];
                 IBasicGeometry gt1 = ft.GetBasicGeometryN(0);
                 if(gt1.Coordinates.Count<2)
                 {
@@ -398,33 +398,33 @@ namespace AlbeTro
                     continue;                    
                 }
                 GetLine(ft, i);
-                // Touching features are followed through the work list igNext rather than by
-                // recursion, so a long chain cannot overflow the stack. ig is unchanged until the
-                // list is empty, so the stored indices still hold.
-                while (igNext.Count > 0)
+                // Touching features are followed through the work list linesToVisit rather than
+                // by recursion, so a long chain cannot overflow the stack. remainingLines is
+                // unchanged until the list is empty, so the stored indices still hold.
+                while (linesToVisit.Count > 0)
                 {
-                    KeyValuePair<IFeature, int> next = igNext[igNext.Count - 1];
-                    igNext.RemoveAt(igNext.Count - 1);
+                    KeyValuePair<IFeature, int> next = linesToVisit[linesToVisit.Count - 1];
+                    linesToVisit.RemoveAt(linesToVisit.Count - 1);
                     GetLine(next.Key, next.Value);
                 }
-                foreach (var t in ig1)
+                foreach (var t in connectedLines)
                 {
-                    if (ig.Contains(t))
-                        ig.Remove(t);
+                    if (remainingLines.Contains(t))
+                        remainingLines.Remove(t);
                 }
-                // ig1 is reset per pass, but ig2 keeps accumulating across passes as the list of
-                // isolated lines.
-                ig1 = new List<IFeature>();
-                foreach (var t in ig2)
+                // connectedLines is reset per pass, but isolatedLines keeps accumulating across
+                // passes.
+                connectedLines = new List<IFeature>();
+                foreach (var t in isolatedLines)
                 {
-                    if (ig.Contains(t))
-                        ig.Remove(t);
+                    if (remainingLines.Contains(t))
+                        remainingLines.Remove(t);
                 }
-                if (ig.Count < 1)
+                if (remainingLines.Count < 1)
                 {
                     break;
                 }
-                if (!ig.Contains(ft))
+                if (!remainingLines.Contains(ft))
                 {
                     // When the current feature was removed, the next one has shifted into index i,
                     // so i is stepped back to visit it.
@@ -435,8 +435,8 @@ namespace AlbeTro
 
         /// <summary>
         /// Treats each feature as the straight segment from its first to its last coordinate;
-        /// middle vertices are ignored. Touching features not yet in ig1 are added to it and put
-        /// on igNext, which IsolatedLine works through.
+        /// middle vertices are ignored. Touching features not yet in connectedLines are added to it
+        /// and put on linesToVisit, which IsolatedLine works through.
         /// </summary>
         private void GetLine(IFeature ft, int i)
         {
@@ -444,17 +444,17 @@ namespace AlbeTro
             Coordinate gt1_s = gt1.Coordinates[0];
             Coordinate gt1_e = gt1.Coordinates[gt1.Coordinates.Count - 1];
             bool gt1_unlinked = true;
-            for (int j = 0; j < ig.Count; j++)
+            for (int j = 0; j < remainingLines.Count; j++)
             {
                 if (j == i)
                 {
                     continue;
                 }
-                IFeature ft2 = ig[j];
+                IFeature ft2 = remainingLines[j];
                 IBasicGeometry gt2 = ft2.GetBasicGeometryN(0);
                 // Features already placed in either result list are not revisited, which stops the
                 // walk from looping on cycles.
-                if (ig1.Contains(gt2) || ig2.Contains(gt2))
+                if (connectedLines.Contains(gt2) || isolatedLines.Contains(gt2))
                 {
                     continue;
                 }
@@ -468,22 +468,22 @@ namespace AlbeTro
                 if (intersect(gt1_s, gt1_e, gt2_s, gt2_e))
                 {
                     gt1_unlinked = false;
-                    if (!ig1.Contains(ft2))
+                    if (!connectedLines.Contains(ft2))
                     {
-                        ig1.Add(ft2);
-                        igNext.Add(new KeyValuePair<IFeature, int>(ft2, j));
+                        connectedLines.Add(ft2);
+                        linesToVisit.Add(new KeyValuePair<IFeature, int>(ft2, j));
                     }
                 }
             }
-            // A feature that touches no other remaining segment goes to ig2 as isolated. Otherwise
-            // it joins the connected group ig1.
+            // A feature that touches no other remaining segment goes to isolatedLines. Otherwise it
+            // joins the connected group, connectedLines.
             if (gt1_unlinked)
             {
-                ig2.Add(ft);
+                isolatedLines.Add(ft);
             }
             else
             {
-                ig1.Add(ft);
+                connectedLines.Add(ft);
             }
         }
 

@@ -206,10 +206,10 @@ namespace AlbeTro
         #endregion
         int found = 0;
         int outrange = 0;
-        private List<IFeature> ig = new List<IFeature>();
-        private List<IFeature> ig1 = new List<IFeature>();
-        private List<IFeature> ig2 = new List<IFeature>();
-        private List<KeyValuePair<IFeature, int>> igNext = new List<KeyValuePair<IFeature, int>>();
+        private List<IFeature> remainingLines = new List<IFeature>();
+        private List<IFeature> connectedLines = new List<IFeature>();
+        private List<IFeature> isolatedLines = new List<IFeature>();
+        private List<KeyValuePair<IFeature, int>> linesToVisit = new List<KeyValuePair<IFeature, int>>();
 
         private bool AddPointToLineFlag = false;
 
