@@ -304,9 +304,9 @@ namespace AlbeTro
 					
 					dx = dx * cosys;
 					dist = Math.Sqrt(dx * dx + dy * dy);
-					// The result so far is in degrees and is scaled by RadiusOfEarth into ground
+					// The result so far is in degrees and is scaled by MetersPerDegree into ground
 					// distance.
-					dist = dist * RadiusOfEarth;
+					dist = dist * MetersPerDegree;
 				}
 				else
 				{
@@ -337,7 +337,7 @@ namespace AlbeTro
 					// Degrees squared are converted to square meters, as the projected branch
 					// gives, with a fixed factor that does not depend on latitude, so the scale
 					// is set by the meters per degree at the equator.
-					area *= RadiusOfEarth * RadiusOfEarth;  // 111319.5 ^ 2
+					area *= MetersPerDegree * MetersPerDegree;  // 111319.5 ^ 2
 				}
 				else
 					area *= Map.Projection.Unit.Meters * Map.Projection.Unit.Meters;

@@ -78,7 +78,7 @@ namespace AlbeTro
         /// <summary>
         /// This is metres per degree along the equator, roughly 40,075,016 m divided by 360.
         /// </summary>
-        private const double RadiusOfEarth = 111319.5;
+        private const double MetersPerDegree = 111319.5;
 
 
         /// <summary>
