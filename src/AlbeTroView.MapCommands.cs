@@ -609,17 +609,17 @@ namespace AlbeTro
         /// <summary>
         /// The scale bar in the lower left corner of the map.
         /// </summary>
-        private void addLogoControl()
+        private void AddScaleBar()
         {
             try
             {
-                if (_scalarControl == null || _scalarControl.IsDisposed || _scalarControl.Parent != _map)
+                if (_scaleBar == null || _scaleBar.IsDisposed || _scaleBar.Parent != _map)
                 {
-                    _scalarControl = new MapScaleControllerView(_map);
-                    _scalarControl.Size = new Size(200, 40);
-                    _map.Controls.Add(_scalarControl);
+                    _scaleBar = new MapScaleControllerView(_map);
+                    _scaleBar.Size = new Size(200, 40);
+                    _map.Controls.Add(_scaleBar);
                 }
-                _scalarControl.BringToFront();
+                _scaleBar.BringToFront();
                 _map_SizeChanged(_map, EventArgs.Empty);
             }
             catch (Exception ex)
@@ -630,10 +630,10 @@ namespace AlbeTro
 
         private void _map_SizeChanged(object sender, EventArgs e)
         {
-            if (_scalarControl != null && _map != null)
+            if (_scaleBar != null && _map != null)
             {
-                _scalarControl.Location = new System.Drawing.Point(10, _map.ClientSize.Height - _scalarControl.Height - 10);
-                _scalarControl.Invalidate();
+                _scaleBar.Location = new System.Drawing.Point(10, _map.ClientSize.Height - _scaleBar.Height - 10);
+                _scaleBar.Invalidate();
             }
         }
 
@@ -644,8 +644,8 @@ namespace AlbeTro
         {
             try
             {
-                if (_scalarControl != null && !_scalarControl.IsDisposed)
-                    _scalarControl.OnMainMapExtentChanged(sender);
+                if (_scaleBar != null && !_scaleBar.IsDisposed)
+                    _scaleBar.OnMainMapExtentChanged(sender);
                 AlbeTroOverviewPad overview = AlbeTroService.GetAlbeTroOverviewPad();
                 if (overview != null && overview._overviewMap != null)
                 {

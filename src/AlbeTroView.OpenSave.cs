@@ -423,7 +423,7 @@ namespace AlbeTro
                     // as modified.
                     PrimaryFile.IsDirty = false;
 
-                    addLogoControl();
+                    AddScaleBar();
                     _map.SizeChanged -= new EventHandler(_map_SizeChanged);
                     // Same remove-then-add pattern, so only one SizeChanged handler stays
                     // attached.

@@ -67,7 +67,7 @@ namespace AlbeTro
         public static System.Windows.Forms.Panel _panel = new System.Windows.Forms.Panel();
 
 
-        MapScaleControllerView _scalarControl;
+        MapScaleControllerView _scaleBar;
 
 
         AddLineFromProj afp;
@@ -617,7 +617,7 @@ namespace AlbeTro
                 //缩放地图
                 ZoomToChina();
 
-                addLogoControl();
+                AddScaleBar();
 
                 // Each handler is removed before it is added, so calling NewFile again leaves one
                 // subscription and not two. This relies on delegates to the same method comparing
