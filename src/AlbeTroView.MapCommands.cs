@@ -568,13 +568,13 @@ namespace AlbeTro
         public void AddLineShapeByCoord()
         {
             if (_map == null) return;
-            if (afp == null || afp.IsDisposed)
+            if (addLineForm == null || addLineForm.IsDisposed)
             {
-                afp = new AddLineFromProj();
-                afp.FormClosed += delegate { AddLineFromprjFlag = false; };
+                addLineForm = new AddLineFromProj();
+                addLineForm.FormClosed += delegate { AddLineFromprjFlag = false; };
             }
             AddLineFromprjFlag = true;
-            afp.Show();
+            addLineForm.Show();
         }
 
         public void AddPointShapeByCoord()

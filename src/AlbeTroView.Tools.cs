@@ -201,7 +201,7 @@ namespace AlbeTro
 					return;
 				}
 				SpatialAdjustment();
-				sa.Text = "地理配准";
+				spatialAdjustForm.Text = "地理配准";
 			}
 			catch (Exception ex)
 			{
@@ -219,10 +219,10 @@ namespace AlbeTro
 				if (_map == null) return;
 				
 				Control.Cursor = Cursors.Cross;
-				sa = new AlbeTroSpatialAdjustmentForm();
+				spatialAdjustForm = new AlbeTroSpatialAdjustmentForm();
 				AlbeTroSAM = true;
-				sa.hideStu = false;
-				sa.Show();
+				spatialAdjustForm.hideStu = false;
+				spatialAdjustForm.Show();
 			}
 			catch (Exception ex)
 			{

@@ -70,10 +70,10 @@ namespace AlbeTro
         MapScaleControllerView _scaleBar;
 
 
-        AddLineFromProj afp;
+        AddLineFromProj addLineForm;
         AddPointByCoordForm addPointCoordForm;
 
-        AlbeTroSpatialAdjustmentForm sa;
+        AlbeTroSpatialAdjustmentForm spatialAdjustForm;
 
         /// <summary>
         /// This is metres per degree along the equator, roughly 40,075,016 m divided by 360.
@@ -354,7 +354,7 @@ namespace AlbeTro
             if (AlbeTroSAM)
             {
                 #region SpatialAdjustMent
-                if (sa != null)
+                if (spatialAdjustForm != null)
                 {
                     // The coordinate text reaches the dialogs through the clipboard as well as
                     // through their fields. An empty string is skipped, because the clipboard is
@@ -365,10 +365,10 @@ namespace AlbeTro
                     // The dialog is only re-shown while its hidden flag is set, and the flag is
                     // cleared right after. Clicks made while the dialog is already visible
                     // therefore only update the clipboard.
-                    if (sa.hideStu)
+                    if (spatialAdjustForm.hideStu)
                     {
-                        sa.Show();
-                        sa.hideStu = false;
+                        spatialAdjustForm.Show();
+                        spatialAdjustForm.hideStu = false;
                     }
                 }
                 #endregion
@@ -377,21 +377,21 @@ namespace AlbeTro
             if (AddLineFromprjFlag)
             {
                 #region AddLineFromProj
-                if (afp != null)
+                if (addLineForm != null)
                 {
                     if (!string.IsNullOrEmpty(_ClipBoardLonLat))
                         Clipboard.SetText(_ClipBoardLonLat);
 
-                    if (afp.hideStu)
+                    if (addLineForm.hideStu)
                     {
                         string[] coor = _ClipBoardLonLat.Replace("  ", " ").Split(' ');
                         if (coor.Length > 1)
                         {
-                            afp.x = coor[0];
-                            afp.y = coor[1];
+                            addLineForm.x = coor[0];
+                            addLineForm.y = coor[1];
                         }
-                        afp.Show();
-                        afp.hideStu = false;
+                        addLineForm.Show();
+                        addLineForm.hideStu = false;
                     }
                 }
                 #endregion
