@@ -111,8 +111,8 @@ namespace AlbeTro
 				_route_y1 = arg.GeographicLocation.Y;
 				
 				if (AddPointToLineFlag) {
-					AddPointToLineFlag_route_x1 = arg.GeographicLocation.X;
-					AddPointToLineFlag_route_y1 = arg.GeographicLocation.Y;
+					AddPointToLineX = arg.GeographicLocation.X;
+					AddPointToLineY = arg.GeographicLocation.Y;
 					AddPointToLineExecute();
 				}
 				

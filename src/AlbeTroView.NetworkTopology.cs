@@ -615,7 +615,7 @@ namespace AlbeTro
                 }
                 if (!this.AddPointToLineFlag)
                 {
-                    this.AddPointToLineFlag_route_x1 = this.AddPointToLineFlag_route_y1 = 0;
+                    this.AddPointToLineX = this.AddPointToLineY = 0;
                     AddPointToLineFlag = true;
                     return;
                 }
@@ -647,7 +647,7 @@ namespace AlbeTro
 
                 // A zero in either stored coordinate is taken to mean no map click has been
                 // recorded yet.
-                if (this.AddPointToLineFlag_route_x1== 0 || this.AddPointToLineFlag_route_y1 == 0)
+                if (this.AddPointToLineX== 0 || this.AddPointToLineY == 0)
                 {
                     MsgBox.Show(KR.Get("请用鼠标左键点击地图添加坐标点!"), Msg.Info);
                     return;
@@ -668,7 +668,7 @@ namespace AlbeTro
                         NetTopologySuite.Geometries.GeometryFactory gf = new NetTopologySuite.Geometries.GeometryFactory();
                         NetTopologySuite.IO.WKTReader wktReader = new NetTopologySuite.IO.WKTReader(gf);
                         NetTopologySuite.Geometries.Geometry line = wktReader.Read(ls.ToString());
-                        NetTopologySuite.Geometries.Geometry point = gf.CreatePoint(new NetTopologySuite.Geometries.Coordinate(this.AddPointToLineFlag_route_x1, this.AddPointToLineFlag_route_y1));
+                        NetTopologySuite.Geometries.Geometry point = gf.CreatePoint(new NetTopologySuite.Geometries.Coordinate(this.AddPointToLineX, this.AddPointToLineY));
                         NetTopologySuite.Operation.Distance.DistanceOp op = new NetTopologySuite.Operation.Distance.DistanceOp(line, point);
                         if (op.Distance() < distance)
                         {
@@ -741,7 +741,7 @@ namespace AlbeTro
                 // The mode and stored click are cleared even when no segment was found, so the
                 // next insert needs a new click.
                 this.AddPointToLineFlag = false;
-                this.AddPointToLineFlag_route_x1 = this.AddPointToLineFlag_route_y1 = 0;
+                this.AddPointToLineX = this.AddPointToLineY = 0;
             }
             catch (Exception ex)
             {

@@ -218,8 +218,8 @@ namespace AlbeTro
         private double _route_x2 = 0;
         private double _route_y2 = 0;
 
-        private double AddPointToLineFlag_route_x1 = 0;
-        private double AddPointToLineFlag_route_y1 = 0;
+        private double AddPointToLineX = 0;
+        private double AddPointToLineY = 0;
 
 		#region Methods
 		/// <summary>
