@@ -495,7 +495,7 @@ namespace AlbeTro
 
                                 // The flag is set when the point does touch a line; a point is
                                 // reported when it stays false.
-                                bool isolated = false;
+                                bool connected = false;
                                 MapLineLayer lineLayer = hLines[selectedLineLayer] as MapLineLayer;
                                 if (lineLayer != null)
                                 {
@@ -521,7 +521,7 @@ namespace AlbeTro
                                                 Coordinate end = line.Coordinates[line.Coordinates.Count - 1];
                                                 if (Equal(p, start) || Equal(p, end))
                                                 {
-                                                    isolated = true;
+                                                    connected = true;
                                                     break;
                                                 }
                                             }
@@ -530,7 +530,7 @@ namespace AlbeTro
                                 }
                                 // If the line layer is missing or is not of type Line, no point
                                 // can match, and every point is reported.
-                                if (!isolated)
+                                if (!connected)
                                 {
                                     ++itemc;
                                     Log("" + itemc + "\t孤立点 " + j);

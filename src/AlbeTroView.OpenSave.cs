@@ -266,12 +266,12 @@ namespace AlbeTro
                                             if (GetXmlLayerType(xn2).Contains("MapLineLayer"))
                                             {
                                                 string fileName = GetXmlLayerFile(xn2);
-                                                MapLineLayer pointLayer = this.AddShapeFile(fileName) as MapLineLayer;
-                                                if (pointLayer != null)
+                                                MapLineLayer lineLayer = this.AddShapeFile(fileName) as MapLineLayer;
+                                                if (lineLayer != null)
                                                 {
-                                                    pointLayer.IsVisible = GetXmlLayerVisible(xn2);
+                                                    lineLayer.IsVisible = GetXmlLayerVisible(xn2);
 
-                                                    if (pointLayer.FeatureSet != null) pointLayer.FeatureSet.IndexMode = false;
+                                                    if (lineLayer.FeatureSet != null) lineLayer.FeatureSet.IndexMode = false;
 
                                                     //labelLayer
                                                     string LabelSymbolizer = GetXmlLabelSymbolizer(xn2);
@@ -281,8 +281,8 @@ namespace AlbeTro
                                                         MapLabelLayer labelLayer2 = xmlDeserializer.Deserialize<MapLabelLayer>(LabelSymbolizer);
                                                         if (labelLayer2 != null)
                                                         {
-                                                            pointLayer.LabelLayer = labelLayer2;
-                                                            pointLayer.ShowLabels = true;
+                                                            lineLayer.LabelLayer = labelLayer2;
+                                                            lineLayer.ShowLabels = true;
                                                         }
                                                     }
 
@@ -294,7 +294,7 @@ namespace AlbeTro
                                                         LineSymbolizer lineSymbolizer = xmlDeserializer.Deserialize<LineSymbolizer>(Symbolizer);
                                                         if (lineSymbolizer != null)
                                                         {
-                                                            pointLayer.Symbolizer = lineSymbolizer;
+                                                            lineLayer.Symbolizer = lineSymbolizer;
                                                         }
                                                     }
 
@@ -306,7 +306,7 @@ namespace AlbeTro
                                                         LineScheme scheme = xmlDeserializer.Deserialize<LineScheme>(Symbology);
                                                         if (scheme != null)
                                                         {
-                                                            pointLayer.Symbology = scheme;
+                                                            lineLayer.Symbology = scheme;
                                                         }
                                                     }
                                                 }
