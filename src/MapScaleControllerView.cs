@@ -22,20 +22,20 @@ namespace AlbeTro
         /// <returns></returns>
         public static double MillimetersToPixelsWidth(double length)
         {
-            // Returns length times the index 8 value over the index 4 value; with 300 and 1200, a
-            // length of 10 gives 40.
+            // Returns length times the screen's width in pixels (index 8) over its width in
+            // millimetres (index 4); with 1200 and 300, a length of 10 gives 40.
             Panel panel = new Panel();
             Graphics graphics = Graphics.FromHwnd(panel.Handle);
             IntPtr hdc = graphics.GetHdc();
 
-            int h = GetDeviceCaps(hdc, 4);
-            int physicalWidth = GetDeviceCaps(hdc, 8);
+            int widthMillimeters = GetDeviceCaps(hdc, 4);
+            int widthPixels = GetDeviceCaps(hdc, 8);
 
             graphics.ReleaseHdc(hdc);
             graphics.Dispose();
             panel.Dispose();
 
-            return (double)physicalWidth / (double)h * (double)length;
+            return (double)widthPixels / (double)widthMillimeters * length;
         }
         /// <summary>
         /// 毫米转像素的单位因子
@@ -78,13 +78,13 @@ namespace AlbeTro
             Graphics g = this.CreateGraphics();
             //获取设备的物理宽度，毫米 (from the DPI: gdi32's GetDeviceCaps exists on Windows only, and
             // the device context it needed was never released)
-            int horizontalDPI = (int)(Screen.PrimaryScreen.Bounds.Width * 25.4 / g.DpiX);//毫米
+            int screenWidthMillimeters = (int)(Screen.PrimaryScreen.Bounds.Width * 25.4 / g.DpiX);//毫米
             //获取屏幕的水平分辨率
             int horizontalResolution = Screen.PrimaryScreen.Bounds.Width;//像素（通常和物理宽度不等 ,屏幕分辨率设置越高，两个值就越相近）
             g.Dispose();
             // Example: 344 mm over a 1920 px primary screen gives about 5.58 px per mm here.
-            millimeterPerPixel = horizontalDPI / (double)horizontalResolution;
-            pixelPerMillimeter = horizontalResolution / (double)horizontalDPI;
+            millimeterPerPixel = screenWidthMillimeters / (double)horizontalResolution;
+            pixelPerMillimeter = horizontalResolution / (double)screenWidthMillimeters;
             Initialize();
         }
 
@@ -217,7 +217,7 @@ namespace AlbeTro
         private void DrawScale(Graphics g, DotSpatial.Controls.Map mapCtrl)//绘制比例尺
         {
             //位置转换因子
-            Rectangle vec = mapCtrl.RectangleToClient(this.RectangleToScreen(this.ClientRectangle));
+            Rectangle boundsOnMap = mapCtrl.RectangleToClient(this.RectangleToScreen(this.ClientRectangle));
 
             GraphicsPath gp = new GraphicsPath();
             StringFormat sf = new StringFormat(StringFormatFlags.NoWrap);
@@ -225,7 +225,7 @@ namespace AlbeTro
 
             using (Region clip = new Region(this.ClientRectangle))
                 g.Clip = clip;//!!!关键必须要加的裁剪区域
-            g.DrawImage(mapCtrl.BufferedImage, new Point(-vec.Left, -vec.Top));//将地图画进主视口里面
+            g.DrawImage(mapCtrl.BufferedImage, new Point(-boundsOnMap.Left, -boundsOnMap.Top));//将地图画进主视口里面
 
             // Drawn after the map image so the bar and text sit on top.
             using (Pen pen = new Pen(Color.Black, 2))
