@@ -7,14 +7,14 @@ namespace AlbeTro
 
     public class StaticImageFunction : MapFunction
     {
-        private StaticImageLayer baiduLayer;
+        private StaticImageLayer imageLayer;
         private Point firstPoint;
         private Point lastPoint;
 
         public StaticImageFunction(IMap mapCtrl, StaticImageLayer layer)
             : base(mapCtrl)
         {
-            baiduLayer = layer;
+            imageLayer = layer;
         }
         /// <summary>
         /// Each wheel event steps one level whatever the Delta size; clamping after the step keeps
@@ -24,16 +24,16 @@ namespace AlbeTro
         {
             if (e.Delta > 0)
             {
-                baiduLayer.ZoomLevel++;
+                imageLayer.ZoomLevel++;
             }
             else
             {
-                baiduLayer.ZoomLevel--;
+                imageLayer.ZoomLevel--;
             }
-            if (baiduLayer.ZoomLevel < 3)
-                baiduLayer.ZoomLevel = 3;
-            if (baiduLayer.ZoomLevel > 19)
-                baiduLayer.ZoomLevel = 19;
+            if (imageLayer.ZoomLevel < 3)
+                imageLayer.ZoomLevel = 3;
+            if (imageLayer.ZoomLevel > 19)
+                imageLayer.ZoomLevel = 19;
             base.OnMouseWheel(e);
         }
         protected override void OnMouseDown(GeoMouseArgs e)
