@@ -125,16 +125,15 @@ namespace AlbeTro
                                     {
                                         try
                                         {
-                                            XmlNode xn12 = (XmlNode)xn1;
                                             // Values are read by position, in the order MinX,
                                             // MinY, MaxX, MaxY. They are parsed with the current
                                             // culture, the same culture saveMapViewExtents formats
                                             // with. A file written with a comma decimal separator
                                             // reads back only under a culture that uses one too.
-                                            double minx = Convert.ToDouble(xn12.ChildNodes[0].InnerText);
-                                            double miny = Convert.ToDouble(xn12.ChildNodes[1].InnerText);
-                                            double maxx = Convert.ToDouble(xn12.ChildNodes[2].InnerText);
-                                            double maxy = Convert.ToDouble(xn12.ChildNodes[3].InnerText);
+                                            double minx = Convert.ToDouble(xn1.ChildNodes[0].InnerText);
+                                            double miny = Convert.ToDouble(xn1.ChildNodes[1].InnerText);
+                                            double maxx = Convert.ToDouble(xn1.ChildNodes[2].InnerText);
+                                            double maxy = Convert.ToDouble(xn1.ChildNodes[3].InnerText);
                                             // If any value fails to parse, the catch below keeps
                                             // the extent ZoomToChina set.
                                             _map.ViewExtents = new Extent(minx, miny, maxx, maxy);
@@ -149,11 +148,10 @@ namespace AlbeTro
                                     {
                                         try
                                         {
-                                            XmlNode xn12 = (XmlNode)xn1;
                                             // The value is the integer written by saveMisc. A
                                             // non-numeric value lands in the empty catch, and no
                                             // basemap switch happens.
-                                            this._CurWebMapType = Convert.ToInt32(xn12.InnerText);
+                                            this._CurWebMapType = Convert.ToInt32(xn1.InnerText);
 
                                             if (wininet.IsConnectedToInternet())
                                             {
@@ -183,7 +181,7 @@ namespace AlbeTro
                                         // children is one layer entry.
                                         for (int i = 0; i < xn1.ChildNodes.Count; i++)
                                         {
-                                            XmlNode xn2 = (XmlNode)xn1.ChildNodes[i];
+                                            XmlNode xn2 = xn1.ChildNodes[i];
                                             string LegendText = GetXmlLayerLegendText(xn2);
 
                                             // Keeps the UI responsive between layers. The cursor
