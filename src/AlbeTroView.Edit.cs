@@ -67,13 +67,6 @@ namespace AlbeTro
                 }
                 for (int loop1 = 0; loop1 < fs.Features.Count; loop1++)
                 {
-                    IFeature ff = fs.Features[loop1];
-                    string geomType = ff.GeometryType;
-                    FeatureType featureType = ff.FeatureType;
-                    int num_points = ff.NumPoints;
-                    int num_geometyr = ff.NumGeometries;
-                    int num_c = ff.Coordinates.Count;
-
                     // Only line features are split. The segments of every part of a multi-part
                     // line are written out in order.
                     if (fs.Features[loop1].FeatureType == FeatureType.Line)
@@ -148,13 +141,7 @@ namespace AlbeTro
                     // skipped.
                     if (selIndex < 0 || selIndex >= curLayer.DataSet.Features.Count)
                         continue;
-                    IFeature fe = curLayer.DataSet.Features[selIndex];
 
-                    string geomType = selFe.GeometryType;
-                    FeatureType featureType = selFe.FeatureType;
-                    int num_points = selFe.NumPoints;//只有2个点的话就不用打断了；
-                    int num_geometyr = selFe.NumGeometries;
-                    int num_c = selFe.Coordinates.Count;
                     if (selFe.FeatureType == FeatureType.Line)
                     {
                         int num_pt = selFe.NumPoints;//只有2个点的话就不用打断了；
@@ -219,7 +206,6 @@ namespace AlbeTro
                                     feature.Coordinates.Add(coodinate_b);
 
                                     feature.DataRow = curLayer.DataSet.DataTable.NewRow();//添加属性值
-                                    DataColumn[] columns = curLayer.DataSet.GetColumns();
                                     for (int iColumn = 0; iColumn < curLayer.DataSet.DataTable.Columns.Count; iColumn++)
                                     {
                                         if (curLayer.DataSet.DataTable.Columns[iColumn].ColumnName.Contains("OBJECTID"))
