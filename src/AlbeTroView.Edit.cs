@@ -627,21 +627,21 @@ namespace AlbeTro
             IMapFeatureLayer _canCutFeatureLayer = _map.Layers.SelectedLayer as IMapFeatureLayer;
             if (_canCutFeatureLayer == null)
                 return;
-            IList<DotSpatial.Symbology.ILayer> _layer2 = _map.MapFrame.GetLayers();
-            IList<DotSpatial.Symbology.ILayer> _layers = new List<DotSpatial.Symbology.ILayer>();
-            for (int loop1 = 0; loop1 < _layer2.Count; loop1++)
+            IList<DotSpatial.Symbology.ILayer> mapLayers = _map.MapFrame.GetLayers();
+            IList<DotSpatial.Symbology.ILayer> targetLayers = new List<DotSpatial.Symbology.ILayer>();
+            for (int loop1 = 0; loop1 < mapLayers.Count; loop1++)
             {
                 // Layers titled "地名" or containing "天地" are left out of the choice, and so is the
                 // source layer itself. A layer that only shares the source's legend text is hidden
                 // as well.
-                if (_layer2[loop1].LegendText != "地名" && _layer2[loop1].LegendText.Contains("天地") == false &&
-                   _layer2[loop1].LegendText != _canCutFeatureLayer.LegendText)
+                if (mapLayers[loop1].LegendText != "地名" && mapLayers[loop1].LegendText.Contains("天地") == false &&
+                   mapLayers[loop1].LegendText != _canCutFeatureLayer.LegendText)
                 {
-                    _layers.Add(_layer2[loop1]);
+                    targetLayers.Add(mapLayers[loop1]);
                 }
 
             }
-            DotSpatial.Symbology.Forms.SelectLayer selForm = new DotSpatial.Symbology.Forms.SelectLayer(_layers);
+            DotSpatial.Symbology.Forms.SelectLayer selForm = new DotSpatial.Symbology.Forms.SelectLayer(targetLayers);
             if (selForm.ShowDialog() != DialogResult.OK)
             {
                 return;
@@ -688,11 +688,11 @@ namespace AlbeTro
                     {
                         // Attributes are matched by column name and not by position. A destination
                         // column with no counterpart in the source stays empty.
-                        int he = sels[i].DataRow.Table.Columns.IndexOf(destinationLayer.DataSet.DataTable.Columns[iColumn].ColumnName);
-                        if (he >= 0 && he < sels[i].DataRow.Table.Columns.Count)
+                        int sourceColumn = sels[i].DataRow.Table.Columns.IndexOf(destinationLayer.DataSet.DataTable.Columns[iColumn].ColumnName);
+                        if (sourceColumn >= 0 && sourceColumn < sels[i].DataRow.Table.Columns.Count)
                         {
                             destinationLayer.DataSet.DataTable.Rows[destinationLayer.DataSet.DataTable.Rows.Count - 1][iColumn] =
-                                                sels[i].DataRow[he];
+                                                sels[i].DataRow[sourceColumn];
                         }
                     }
 
