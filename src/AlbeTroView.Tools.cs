@@ -213,7 +213,6 @@ namespace AlbeTro
 			// The working directory is saved here and restored at the end, whether or not the form
 			// opened.
 			string curDir = Directory.GetCurrentDirectory();
-			string ksAppDir = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath),"..\\"));
 			try
 			{
 				if (_map == null) return;

@@ -303,7 +303,7 @@ namespace AlbeTro
                     _map.MapFrame.ProjectionModeReproject = ActionMode.PromptOnce;
                     Helper.GdalConfiguration();
 
-                    string qwre = DataManager.DefaultDataManager.ToString();
+                    DataManager.DefaultDataManager.ToString();
                 }
 
 
