@@ -46,8 +46,8 @@ namespace AlbeTro
                 // saving throws; errors are shown as a message, not rethrown.
                 Control.Cursor = Cursors.WaitCursor;
 
-                DotSpatial.Controls.IMapLayer newLayer = _map.Layers.SelectedLayer;
-                DotSpatial.Symbology.FeatureLayer shapeLayer = newLayer as DotSpatial.Symbology.FeatureLayer;
+                DotSpatial.Controls.IMapLayer selectedLayer = _map.Layers.SelectedLayer;
+                DotSpatial.Symbology.FeatureLayer shapeLayer = selectedLayer as DotSpatial.Symbology.FeatureLayer;
                 if (shapeLayer != null)
                 {
                     // A layer that is none of the handled types falls through both branches and
@@ -136,7 +136,7 @@ namespace AlbeTro
                         // The output path is built from the legend text alone, so it is relative
                         // to the process working directory, and an existing file of that name is
                         // overwritten.
-                        string outPath = newLayer.LegendText + "_Triangle.shp";
+                        string outPath = selectedLayer.LegendText + "_Triangle.shp";
                         outPutFeatureSet.SaveAs(outPath, true);
 
                         // Adding the file and then selecting the added legend item must follow
@@ -210,7 +210,7 @@ namespace AlbeTro
                             feature.DataRow["FeatureId"] = l + 1;
                             feature.DataRow["ElementId"] = l + 1;
                         }
-                        string outPath = newLayer.LegendText + "_Triangle.shp";
+                        string outPath = selectedLayer.LegendText + "_Triangle.shp";
                         outPutFeatureSet.SaveAs(outPath, true);
                         AddShapeFile(outPath);
                         SelectLegendAddedItem();
