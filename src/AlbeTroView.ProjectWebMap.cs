@@ -142,13 +142,13 @@ namespace AlbeTro
                             XmlSerializer serializer = new DotSpatial.Serialization.XmlSerializer();
 
                             ///符号化信息
-                            string msybolizer = TrimXml(serializer.Serialize(featureLayer.Symbolizer));
+                            string symbolizerXml = TrimXml(serializer.Serialize(featureLayer.Symbolizer));
                             ///分类信息
-                            string msybology = string.Empty;
+                            string symbologyXml = string.Empty;
                             if (featureLayer.Symbology != null)
                             {
                                 XmlSerializer serializer2 = new DotSpatial.Serialization.XmlSerializer();
-                                msybology = TrimXml(serializer2.Serialize(featureLayer.Symbology));
+                                symbologyXml = TrimXml(serializer2.Serialize(featureLayer.Symbology));
                             }
                             ///标注信息
                             string labLayer = string.Empty;
@@ -206,8 +206,8 @@ namespace AlbeTro
                                 "<Visible>" + layer.IsVisible + "</Visible>" +//可视
                                 "<LegendText>" + layer.LegendText + "</LegendText>" +//图例文字
                                 "<file>" + fileNamePath + "</file>" +//文件名
-                                "<Symbolizer>" + msybolizer + "</Symbolizer>" +//符号化信息
-                                "<Symbology>" + msybology + "</Symbology>" +
+                                "<Symbolizer>" + symbolizerXml + "</Symbolizer>" +//符号化信息
+                                "<Symbology>" + symbologyXml + "</Symbology>" +
                                 "<LabelLayer>" + labLayer + "</LabelLayer>" +
                                 "</layer>";
                         }
@@ -274,7 +274,7 @@ namespace AlbeTro
                         {
                             XmlSerializer serializer = new DotSpatial.Serialization.XmlSerializer();
 
-                            string sybolizer = TrimXml(serializer.Serialize(rasterLayer.Symbolizer));
+                            string symbolizerXml = TrimXml(serializer.Serialize(rasterLayer.Symbolizer));
 
                             ///保存成XML字符串
                             clayer = "<layer>" +
@@ -283,7 +283,7 @@ namespace AlbeTro
                                 "<Visible>" + layer.IsVisible + "</Visible>" +
                                 "<LegendText>" + layer.LegendText + "</LegendText>" +
                                 "<file>" + rasterLayer.DataSet.Filename + "</file>" +
-                                "<Symbolizer>" + sybolizer + "</Symbolizer>" +
+                                "<Symbolizer>" + symbolizerXml + "</Symbolizer>" +
                                 "</layer>";
 
                         }
