@@ -392,7 +392,7 @@ namespace AlbeTro
 
                                 // InnerText is every text node of the document run together with
                                 // no separators: numbers, paths and legend names alike.
-                                Set2WebMapVisible(xmlDoc.InnerText);
+                                RestoreWebMapVisibility(xmlDoc.InnerText);
                             }
                         }
                     }

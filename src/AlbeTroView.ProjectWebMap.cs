@@ -856,7 +856,7 @@ namespace AlbeTro
             catch { }
             return true;
         }
-        private void Set2WebMapVisible(string xmlText)
+        private void RestoreWebMapVisibility(string xmlText)
         {
             // Saved visibility is applied only while online.
             if (wininet.IsConnectedToInternet())
@@ -934,7 +934,7 @@ namespace AlbeTro
 
 
         #region Test
-        private void temp()
+        private void AddTestStatusStrip()
         {
             // This adds a status strip with a progress panel fixed at 50 percent to the shell.
             SpatialStatusStrip ssb = new SpatialStatusStrip();
