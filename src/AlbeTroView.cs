@@ -25,7 +25,6 @@ using DotSpatial.Projections;
 using AlbeTro.WelvaFen;
 using ICSharpCode.SharpDevelop.Internal.Templates;
 using Npgsql;
-using System.Collections.Generic;
 using DotSpatial.Serialization;
 using System.Net.Mail;
 using Microsoft.SqlServer.Server;
