@@ -446,9 +446,9 @@ namespace AlbeTro
                     refreshMenuItem.Click += new System.EventHandler(this.refreshMenuItem_Click);
                     rightMenu.Items.Add(refreshMenuItem);
 
-                    ToolStripMenuItem datgMenuItem = new ToolStripMenuItem("数据库详细信息");
-                    datgMenuItem.Click += new System.EventHandler(this.dotaMenuItem_Click);
-                    rightMenu.Items.Add(datgMenuItem);
+                    ToolStripMenuItem dataInfoMenuItem = new ToolStripMenuItem("数据库详细信息");
+                    dataInfoMenuItem.Click += new System.EventHandler(this.dataInfoMenuItem_Click);
+                    rightMenu.Items.Add(dataInfoMenuItem);
 
                     rightMenu.Show(_treeview, e.X, e.Y);
                 }
@@ -888,7 +888,7 @@ namespace AlbeTro
             }
         }
 
-        private void dotaMenuItem_Click(object sender, EventArgs e)
+        private void dataInfoMenuItem_Click(object sender, EventArgs e)
         {
             TreeNode treeNode = _treeview.SelectedNode;
             if (treeNode == null) return;
