@@ -595,10 +595,10 @@ namespace AlbeTro
                     }
                 }
 
-                GroupNode rootNode = new GroupNode(name);
+                GroupNode groupNode = new GroupNode(name);
                 // The new group goes under the selected node, which can be the root or another
                 // group.
-                TreeNode node = AddTreeNode(_treeview.SelectedNode, name, IconKeyList[1], rootNode, "");
+                TreeNode node = AddTreeNode(_treeview.SelectedNode, name, IconKeyList[1], groupNode, "");
                 _prevNode = node;
                 _treeview.SelectedNode = node;
 
