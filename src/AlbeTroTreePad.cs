@@ -1161,8 +1161,8 @@ namespace AlbeTro
                         {
                             GroupNode groupNode = new GroupNode(name);
                             TreeNode tn = AddTreeNode(treeNode, name, IconKeyList[1], tag: groupNode, toolTipText: "");
-                            // If the group name is a duplicate, tn is null; the recursion then
-                            // throws on it and the group's children are skipped.
+                            // If the group name is a duplicate, tn is null; AddTreeNode then adds
+                            // nothing under it, so the group's children are skipped.
                             LoadNodeRecursively(node, tn);
                         }
                         else if (type == NodeType.LinkDir)
