@@ -196,8 +196,8 @@ namespace AlbeTro
         public double newPointX = 0.0;
         public double newPointY = 0.0;
         private Timer timer1 = new Timer();
-        private AlbeTroView KGV = null;
-        private int ZoomLever = 0;
+        private AlbeTroView _dragView = null;
+        private int ZoomLevel = 0;
         private int ZoomNum = 0;
 
         private double _lon = 120.0;
@@ -560,8 +560,8 @@ namespace AlbeTro
         }
 
         /// <summary>
-        /// This tick needs KGV, which MouseDown sets and MouseUp clears. The timer runs only
-        /// between those two events, so KGV is not null here.
+        /// This tick needs _dragView, which MouseDown sets and MouseUp clears. The timer runs
+        /// only between those two events, so _dragView is not null here.
         /// </summary>
         private void timer1_Tick(object sender, EventArgs e)
         {
@@ -573,13 +573,13 @@ namespace AlbeTro
             // Each 100 ms tick shifts the main map by a tenth of the cursor's pixel movement since
             // the last tick, in main-map pixels. Example: a 30 px drag to the right moves X by −3
             // pixel widths. Screen Y grows downward, so the Y delta is added.
-            double pixel = KGV._map.ViewExtents.Width / KGV._map.Width;
-            KGV._map.ViewExtents.X = KGV._map.ViewExtents.X - deltaX / 10 * pixel;
-            KGV._map.ViewExtents.Y = KGV._map.ViewExtents.Y + deltaY / 10 * pixel;
-            Extent e2 = KGV._map.ViewExtents;
+            double pixel = _dragView._map.ViewExtents.Width / _dragView._map.Width;
+            _dragView._map.ViewExtents.X = _dragView._map.ViewExtents.X - deltaX / 10 * pixel;
+            _dragView._map.ViewExtents.Y = _dragView._map.ViewExtents.Y + deltaY / 10 * pixel;
+            Extent e2 = _dragView._map.ViewExtents;
             // The extent is assigned back to itself so that the main map sees a ViewExtents set
             // and redraws; changing X and Y alone does not do this.
-            KGV._map.ViewExtents = e2;
+            _dragView._map.ViewExtents = e2;
 
             // The baseline is re-read after the move, so the next tick measures only new cursor
             // movement.
@@ -590,12 +590,12 @@ namespace AlbeTro
         private void _overviewMap_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             // A press with no main view returns before the timer starts, so the tick never runs
-            // without KGV.
-            KGV = AlbeTroService.GetAlbeTroView();
-            if (KGV == null) return;
+            // without _dragView.
+            _dragView = AlbeTroService.GetAlbeTroView();
+            if (_dragView == null) return;
 
-            // ZoomLever is stored here and not read anywhere in this file.
-            ZoomLever = KGV._map.ChinaRayZoomLevel;
+            // ZoomLevel is stored here and not read anywhere in this file.
+            ZoomLevel = _dragView._map.ChinaRayZoomLevel;
 
             // 开始计时
             oldPointX = _panel.PointToClient(System.Windows.Forms.Control.MousePosition).X;
@@ -606,7 +606,7 @@ namespace AlbeTro
 
         private void _overviewMap_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            KGV = null;
+            _dragView = null;
             // Stop() and Enabled = false have the same effect. Both are set so the pan stops even
             // if one call is removed.
             timer1.Stop();
