@@ -684,12 +684,9 @@ namespace AlbeTro
                 double[] xy = { x, y, 0 };
                 double[] xy2 = new double[1];
 
-                ProjectionInfo fromIn = src;
-                ProjectionInfo toIn = dst;
-
                 // ReprojectPoints writes the projected values back into xy, so the method returns
                 // xy itself; xy2 is never read.
-                Reproject.ReprojectPoints(xy, xy2, fromIn, toIn, 0, 1);
+                Reproject.ReprojectPoints(xy, xy2, src, dst, 0, 1);
 
                 return xy;
             }
