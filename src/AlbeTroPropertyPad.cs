@@ -46,8 +46,6 @@ namespace AlbeTro
             // Turns on the input method editor so Chinese text can be typed into grid cells.
             _propertyGrid.ImeMode = ImeMode.On;
 
-            Font oldfont = _propertyGrid.Font;
-            Font newfont = new Font(oldfont.Name, oldfont.Size + 2, FontStyle.Regular);//提高默认字号
             _propertyGrid.Font = new Font("Microsoft YaHei", 10.5f, FontStyle.Regular);
             _panel.Controls.Add(_propertyGrid);
 
