@@ -50,9 +50,8 @@ namespace AlbeTro
             {
                 if (control != null)
                 {
-                    Font oldfont = control.Font;
-                    oldfont = new Font(System.Drawing.FontFamily.GenericSansSerif, 10, FontStyle.Regular);
-                    control.Font = new Font(oldfont.Name, oldfont.Size, FontStyle.Regular);
+                    Font font = new Font(System.Drawing.FontFamily.GenericSansSerif, 10, FontStyle.Regular);
+                    control.Font = new Font(font.Name, font.Size, FontStyle.Regular);
                 }
             }
             catch (Exception ex) { }
