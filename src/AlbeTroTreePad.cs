@@ -322,7 +322,7 @@ namespace AlbeTro
                             {
                                 // A linked folder that no longer exists is left empty and gets no
                                 // error.
-                                LoadDirFileRecursively(dir, e.Node.Nodes);
+                                LoadDirFiles(dir, e.Node.Nodes);
                             }
                         }
                         _treeview.SelectedNode.ExpandAll();
@@ -365,7 +365,7 @@ namespace AlbeTro
                         if (e.Node.Tag is FolderNode)
                         {
                             string dir = (e.Node.Tag as FolderNode).Directory;
-                            LoadDirFileRecursively(dir, e.Node.Nodes);
+                            LoadDirFiles(dir, e.Node.Nodes);
 
                             _treeview.SelectedNode.ExpandAll();
                         }
@@ -679,7 +679,7 @@ namespace AlbeTro
                     Control.Cursor = Cursors.WaitCursor;
 
                     // Fills only the first level; subfolders fill in when they are clicked.
-                    LoadDirFileRecursively(dlg.SelectedPath, node.Nodes);
+                    LoadDirFiles(dlg.SelectedPath, node.Nodes);
                 }
 
                 Application.DoEvents();
@@ -700,7 +700,7 @@ namespace AlbeTro
         /// ignores case (".SHP" matches). A folder that cannot be read (removed since it was listed,
         /// or without rights) is reported and lists nothing.
         /// </summary>
-        private void LoadDirFileRecursively(string path, TreeNodeCollection treeNodeCollection)
+        private void LoadDirFiles(string path, TreeNodeCollection treeNodeCollection)
         {
             string[] files, dirs;
             try
