@@ -451,7 +451,7 @@ namespace AlbeTro
                             featureLayer.DataSet.Filename = oldFile;
                         IMapLayer newlayer = _overviewMap.Layers.Add(savePath);
                         this.ZoomToOverviewLayer(newlayer);
-                        this.DrawRectangle2(newlayer as ILayer);
+                        this.DrawLayerRectangle(newlayer as ILayer);
 
                         // The layer is then reprojected back to the main map's projection. The
                         // zoom is repeated after DoEvents so it applies once the pending redraw
@@ -492,7 +492,7 @@ namespace AlbeTro
                     if (!AlbeTroService.GetAlbeTroOverviewPad().GetMap().Layers.Contains(ml))
                         AlbeTroService.GetAlbeTroOverviewPad().GetMap().Layers.Add(ml);
                     AlbeTroService.GetAlbeTroOverviewPad().ZoomToOverviewLayer(ml);
-                    this.DrawRectangle2(ml as ILayer);
+                    this.DrawLayerRectangle(ml as ILayer);
                 }
             }
             catch (Exception ex)
@@ -779,8 +779,8 @@ namespace AlbeTro
                 AlbeTroView ksView = AlbeTroService.GetAlbeTroView();
                 if (ksView != null)
                 {
-                    // The main view's corners are turned into this map's projection. DrawRectangle2
-                    // needs the feature that this method sets.
+                    // The main view's corners are turned into this map's projection.
+                    // DrawLayerRectangle needs the feature that this method sets.
                     _polygonFeatureSet.Features.Clear();
 
                     double[] xy = ConvertCoords(ksView._map.ViewExtents.MinX, ksView._map.ViewExtents.MinY, ksView._map.Projection, _overviewMap.Projection);
@@ -824,7 +824,7 @@ namespace AlbeTro
             }
         }
 
-        public void DrawRectangle2(ILayer layer)
+        public void DrawLayerRectangle(ILayer layer)
         {
             try
             {
