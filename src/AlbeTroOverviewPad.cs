@@ -700,13 +700,8 @@ namespace AlbeTro
         {
             try
             {
-                String locationX = String.Format("XLoc: {0:.#####}", e.Location.X);
-                String locationY = String.Format("YLoc: {0:.#####}", e.Location.Y);
-                String geoX = String.Format("X: {0:.#####}", e.GeographicLocation.X);
-                String geoY = String.Format("Y: {0:.#####}", e.GeographicLocation.Y);
-
                 // The overview's Web Mercator point, turned into the main map's coordinates for
-                // the double click. The formatted strings above are built but not used.
+                // the double click.
                 double[] xy = ConvertCoords(e.GeographicLocation.X, e.GeographicLocation.Y, _overviewMap.Projection, AlbeTroService.GetAlbeTroView()._map.Projection);
                 _lon = xy[0];
                 _lat = xy[1];
