@@ -196,8 +196,8 @@ namespace AlbeTro
         public double newPointX = 0.0;
         public double newPointY = 0.0;
         private Timer timer1 = new Timer();
-        private AlbeTroView KGV = null;
-        private int ZoomLever = 0;
+        private AlbeTroView _dragView = null;
+        private int ZoomLevel = 0;
         private int ZoomNum = 0;
 
         private double _lon = 120.0;
@@ -451,7 +451,7 @@ namespace AlbeTro
                             featureLayer.DataSet.Filename = oldFile;
                         IMapLayer newlayer = _overviewMap.Layers.Add(savePath);
                         this.ZoomToOverviewLayer(newlayer);
-                        this.DrawRectangle2(newlayer as ILayer);
+                        this.DrawLayerRectangle(newlayer as ILayer);
 
                         // The layer is then reprojected back to the main map's projection. The
                         // zoom is repeated after DoEvents so it applies once the pending redraw
@@ -492,7 +492,7 @@ namespace AlbeTro
                     if (!AlbeTroService.GetAlbeTroOverviewPad().GetMap().Layers.Contains(ml))
                         AlbeTroService.GetAlbeTroOverviewPad().GetMap().Layers.Add(ml);
                     AlbeTroService.GetAlbeTroOverviewPad().ZoomToOverviewLayer(ml);
-                    this.DrawRectangle2(ml as ILayer);
+                    this.DrawLayerRectangle(ml as ILayer);
                 }
             }
             catch (Exception ex)
@@ -560,8 +560,8 @@ namespace AlbeTro
         }
 
         /// <summary>
-        /// This tick needs KGV, which MouseDown sets and MouseUp clears. The timer runs only
-        /// between those two events, so KGV is not null here.
+        /// This tick needs _dragView, which MouseDown sets and MouseUp clears. The timer runs
+        /// only between those two events, so _dragView is not null here.
         /// </summary>
         private void timer1_Tick(object sender, EventArgs e)
         {
@@ -573,13 +573,13 @@ namespace AlbeTro
             // Each 100 ms tick shifts the main map by a tenth of the cursor's pixel movement since
             // the last tick, in main-map pixels. Example: a 30 px drag to the right moves X by −3
             // pixel widths. Screen Y grows downward, so the Y delta is added.
-            double pixel = KGV._map.ViewExtents.Width / KGV._map.Width;
-            KGV._map.ViewExtents.X = KGV._map.ViewExtents.X - deltaX / 10 * pixel;
-            KGV._map.ViewExtents.Y = KGV._map.ViewExtents.Y + deltaY / 10 * pixel;
-            Extent e2 = KGV._map.ViewExtents;
+            double pixel = _dragView._map.ViewExtents.Width / _dragView._map.Width;
+            _dragView._map.ViewExtents.X = _dragView._map.ViewExtents.X - deltaX / 10 * pixel;
+            _dragView._map.ViewExtents.Y = _dragView._map.ViewExtents.Y + deltaY / 10 * pixel;
+            Extent e2 = _dragView._map.ViewExtents;
             // The extent is assigned back to itself so that the main map sees a ViewExtents set
             // and redraws; changing X and Y alone does not do this.
-            KGV._map.ViewExtents = e2;
+            _dragView._map.ViewExtents = e2;
 
             // The baseline is re-read after the move, so the next tick measures only new cursor
             // movement.
@@ -590,12 +590,12 @@ namespace AlbeTro
         private void _overviewMap_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             // A press with no main view returns before the timer starts, so the tick never runs
-            // without KGV.
-            KGV = AlbeTroService.GetAlbeTroView();
-            if (KGV == null) return;
+            // without _dragView.
+            _dragView = AlbeTroService.GetAlbeTroView();
+            if (_dragView == null) return;
 
-            // ZoomLever is stored here and not read anywhere in this file.
-            ZoomLever = KGV._map.ChinaRayZoomLevel;
+            // ZoomLevel is stored here and not read anywhere in this file.
+            ZoomLevel = _dragView._map.ChinaRayZoomLevel;
 
             // 开始计时
             oldPointX = _panel.PointToClient(System.Windows.Forms.Control.MousePosition).X;
@@ -606,7 +606,7 @@ namespace AlbeTro
 
         private void _overviewMap_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            KGV = null;
+            _dragView = null;
             // Stop() and Enabled = false have the same effect. Both are set so the pan stops even
             // if one call is removed.
             timer1.Stop();
@@ -684,12 +684,9 @@ namespace AlbeTro
                 double[] xy = { x, y, 0 };
                 double[] xy2 = new double[1];
 
-                ProjectionInfo fromIn = src;
-                ProjectionInfo toIn = dst;
-
                 // ReprojectPoints writes the projected values back into xy, so the method returns
                 // xy itself; xy2 is never read.
-                Reproject.ReprojectPoints(xy, xy2, fromIn, toIn, 0, 1);
+                Reproject.ReprojectPoints(xy, xy2, src, dst, 0, 1);
 
                 return xy;
             }
@@ -703,13 +700,8 @@ namespace AlbeTro
         {
             try
             {
-                String locationX = String.Format("XLoc: {0:.#####}", e.Location.X);
-                String locationY = String.Format("YLoc: {0:.#####}", e.Location.Y);
-                String geoX = String.Format("X: {0:.#####}", e.GeographicLocation.X);
-                String geoY = String.Format("Y: {0:.#####}", e.GeographicLocation.Y);
-
                 // The overview's Web Mercator point, turned into the main map's coordinates for
-                // the double click. The formatted strings above are built but not used.
+                // the double click.
                 double[] xy = ConvertCoords(e.GeographicLocation.X, e.GeographicLocation.Y, _overviewMap.Projection, AlbeTroService.GetAlbeTroView()._map.Projection);
                 _lon = xy[0];
                 _lat = xy[1];
@@ -782,8 +774,8 @@ namespace AlbeTro
                 AlbeTroView ksView = AlbeTroService.GetAlbeTroView();
                 if (ksView != null)
                 {
-                    // The main view's corners are turned into this map's projection. DrawRectangle2
-                    // needs the feature that this method sets.
+                    // The main view's corners are turned into this map's projection.
+                    // DrawLayerRectangle needs the feature that this method sets.
                     _polygonFeatureSet.Features.Clear();
 
                     double[] xy = ConvertCoords(ksView._map.ViewExtents.MinX, ksView._map.ViewExtents.MinY, ksView._map.Projection, _overviewMap.Projection);
@@ -827,7 +819,7 @@ namespace AlbeTro
             }
         }
 
-        public void DrawRectangle2(ILayer layer)
+        public void DrawLayerRectangle(ILayer layer)
         {
             try
             {

@@ -322,7 +322,7 @@ namespace AlbeTro
                             {
                                 // A linked folder that no longer exists is left empty and gets no
                                 // error.
-                                LoadDirFileRecursively(dir, e.Node.Nodes);
+                                LoadDirFiles(dir, e.Node.Nodes);
                             }
                         }
                         _treeview.SelectedNode.ExpandAll();
@@ -365,7 +365,7 @@ namespace AlbeTro
                         if (e.Node.Tag is FolderNode)
                         {
                             string dir = (e.Node.Tag as FolderNode).Directory;
-                            LoadDirFileRecursively(dir, e.Node.Nodes);
+                            LoadDirFiles(dir, e.Node.Nodes);
 
                             _treeview.SelectedNode.ExpandAll();
                         }
@@ -446,9 +446,9 @@ namespace AlbeTro
                     refreshMenuItem.Click += new System.EventHandler(this.refreshMenuItem_Click);
                     rightMenu.Items.Add(refreshMenuItem);
 
-                    ToolStripMenuItem datgMenuItem = new ToolStripMenuItem("数据库详细信息");
-                    datgMenuItem.Click += new System.EventHandler(this.dotaMenuItem_Click);
-                    rightMenu.Items.Add(datgMenuItem);
+                    ToolStripMenuItem dataInfoMenuItem = new ToolStripMenuItem("数据库详细信息");
+                    dataInfoMenuItem.Click += new System.EventHandler(this.dataInfoMenuItem_Click);
+                    rightMenu.Items.Add(dataInfoMenuItem);
 
                     rightMenu.Show(_treeview, e.X, e.Y);
                 }
@@ -595,10 +595,10 @@ namespace AlbeTro
                     }
                 }
 
-                GroupNode rootNode = new GroupNode(name);
+                GroupNode groupNode = new GroupNode(name);
                 // The new group goes under the selected node, which can be the root or another
                 // group.
-                TreeNode node = AddTreeNode(_treeview.SelectedNode, name, IconKeyList[1], rootNode, "");
+                TreeNode node = AddTreeNode(_treeview.SelectedNode, name, IconKeyList[1], groupNode, "");
                 _prevNode = node;
                 _treeview.SelectedNode = node;
 
@@ -679,7 +679,7 @@ namespace AlbeTro
                     Control.Cursor = Cursors.WaitCursor;
 
                     // Fills only the first level; subfolders fill in when they are clicked.
-                    LoadDirFileRecursively(dlg.SelectedPath, node.Nodes);
+                    LoadDirFiles(dlg.SelectedPath, node.Nodes);
                 }
 
                 Application.DoEvents();
@@ -700,7 +700,7 @@ namespace AlbeTro
         /// ignores case (".SHP" matches). A folder that cannot be read (removed since it was listed,
         /// or without rights) is reported and lists nothing.
         /// </summary>
-        private void LoadDirFileRecursively(string path, TreeNodeCollection treeNodeCollection)
+        private void LoadDirFiles(string path, TreeNodeCollection treeNodeCollection)
         {
             string[] files, dirs;
             try
@@ -888,7 +888,7 @@ namespace AlbeTro
             }
         }
 
-        private void dotaMenuItem_Click(object sender, EventArgs e)
+        private void dataInfoMenuItem_Click(object sender, EventArgs e)
         {
             TreeNode treeNode = _treeview.SelectedNode;
             if (treeNode == null) return;
@@ -1161,8 +1161,8 @@ namespace AlbeTro
                         {
                             GroupNode groupNode = new GroupNode(name);
                             TreeNode tn = AddTreeNode(treeNode, name, IconKeyList[1], tag: groupNode, toolTipText: "");
-                            // If the group name is a duplicate, tn is null; the recursion then
-                            // throws on it and the group's children are skipped.
+                            // If the group name is a duplicate, tn is null; AddTreeNode then adds
+                            // nothing under it, so the group's children are skipped.
                             LoadNodeRecursively(node, tn);
                         }
                         else if (type == NodeType.LinkDir)
