@@ -302,7 +302,7 @@ namespace AlbeTro
 				setconfig();				
 				string binDir = Path.Combine(AlbeTroGlobal.PostGisDir, "bin");
 				
-				string CRCU = "set PGHOME=" + EscapeBatch(AlbeTroGlobal.PostGisDir) + System.Environment.NewLine +
+				string setLines = "set PGHOME=" + EscapeBatch(AlbeTroGlobal.PostGisDir) + System.Environment.NewLine +
 					"set PATH=" + EscapeBatch(binDir) + ";%path%" + System.Environment.NewLine +
 					"set PGHOST=" + EscapeBatch(AlbeTroGlobal.PostGisServer) + System.Environment.NewLine +
 					"set PGPASSWORD=" + EscapeBatch(AlbeTroGlobal.PostGisPwd) + System.Environment.NewLine +
@@ -320,7 +320,7 @@ namespace AlbeTro
 					" " + QuoteArg("public." + shapeTable);
 				// The set lines come first so that the variables are in place before pgsql2shp
 				// runs.
-				sqlscript = CRCU + sqlscript;
+				sqlscript = setLines + sqlscript;
 				string retStr = string.Empty;
 				string dir = shapeDir;
 				string tmpbat = Path.Combine(shapeDir, "p2s.bat");
@@ -387,7 +387,7 @@ namespace AlbeTro
 				setconfig();				
 				string binDir = Path.Combine(AlbeTroGlobal.PostGisDir, "bin");
 				
-				string CRCU = "set PGHOME=" + EscapeBatch(AlbeTroGlobal.PostGisDir) + System.Environment.NewLine +
+				string setLines = "set PGHOME=" + EscapeBatch(AlbeTroGlobal.PostGisDir) + System.Environment.NewLine +
 					"set PATH=" + EscapeBatch(binDir) + ";%path%" + System.Environment.NewLine +
 					"set PGHOST=" + EscapeBatch(AlbeTroGlobal.PostGisServer) + System.Environment.NewLine +
 					"set PGPASSWORD=" + EscapeBatch(AlbeTroGlobal.PostGisPwd) + System.Environment.NewLine +
@@ -401,7 +401,7 @@ namespace AlbeTro
 					" -P " + QuoteArg(ld.Pwd) +
 					" " + QuoteArg(ld.Database) +
 					" " + QuoteArg("public." + shapeTable);
-				sqlscript = CRCU + sqlscript;
+				sqlscript = setLines + sqlscript;
 				string retStr = string.Empty;
 				string dir = shapeDir;
 				string tmpbat = Path.Combine(shapeDir, "p2s.bat");

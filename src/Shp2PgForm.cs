@@ -154,7 +154,7 @@ namespace AlbeTro
 				if(File.Exists(cpgFile) && File.ReadAllText(cpgFile).Trim().Length > 0)
 					encoding = File.ReadAllText(cpgFile).Trim();
 				
-				string CRCU = "set PGHOME=" + Pg2ShpForm.EscapeBatch(AlbeTroGlobal.PostGisDir) + System.Environment.NewLine +
+				string setLines = "set PGHOME=" + Pg2ShpForm.EscapeBatch(AlbeTroGlobal.PostGisDir) + System.Environment.NewLine +
 					"set PATH=" + Pg2ShpForm.EscapeBatch(binDir) + ";%path%" + System.Environment.NewLine +
 					"set PGHOST=" + Pg2ShpForm.EscapeBatch(server) + System.Environment.NewLine +
 					"set PGPASSWORD=" + Pg2ShpForm.EscapeBatch(pwd) + System.Environment.NewLine;
@@ -173,7 +173,7 @@ namespace AlbeTro
 				// Only the command is logged; the set lines hold the password.
 				Log(sqlscript);
 				// Written without a byte order mark: the system code page on Windows, UTF-8 on Mono.
-				File.WriteAllBytes(tmpbat, Encoding.Default.GetBytes(CRCU + sqlscript));
+				File.WriteAllBytes(tmpbat, Encoding.Default.GetBytes(setLines + sqlscript));
 				int exitCode = Helper.RunCommand(tmpbat, out retStr, shapeDir);
 				File.Delete(tmpbat);
 				Log(retStr);
