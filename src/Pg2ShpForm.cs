@@ -195,8 +195,7 @@ namespace AlbeTro
 				return retValue;
 			}
 			catch(Exception ex){
-				string msg = ex.Message;
-				Log(msg);
+				Log(ex.Message);
 				return null;
 			}
 		}
@@ -207,21 +206,21 @@ namespace AlbeTro
 				cbxTable.Items.Clear();
 				
 				this.Cursor = Cursors.WaitCursor;
-				string para = "User ID="+ AlbeTroGlobal.PostGisUser + ";Password=" + AlbeTroGlobal.PostGisPwd + ";Server=" + AlbeTroGlobal.PostGisServer + ";Port=" + AlbeTroGlobal.PostGisPort + ";Database=" + AlbeTroGlobal.PostGisDatabase + ";";
+				string connString = "User ID="+ AlbeTroGlobal.PostGisUser + ";Password=" + AlbeTroGlobal.PostGisPwd + ";Server=" + AlbeTroGlobal.PostGisServer + ";Port=" + AlbeTroGlobal.PostGisPort + ";Database=" + AlbeTroGlobal.PostGisDatabase + ";";
 				
 				Log("连接数据库...");
-				if(!AlbeTroPgHelper.ConnectToDataBase(para))
+				if(!AlbeTroPgHelper.ConnectToDataBase(connString))
 				{
 					Log("无法连接到数据库!");
 					return;
 				}
 				Log("已经连上数据库。");
-				IList<string> ary = GetTableNames(para);
+				IList<string> tables = GetTableNames(connString);
 				// A first table is selected only when the list is not empty, so SelectedItem can
 				// stay null.
-				if(ary != null && ary.Count > 0)
+				if(tables != null && tables.Count > 0)
 				{
-					cbxTable.Items.AddRange(ary.ToArray());
+					cbxTable.Items.AddRange(tables.ToArray());
 					cbxTable.SelectedIndex = 0;
 				}
 			}
@@ -276,7 +275,7 @@ namespace AlbeTro
 				outputRichTextBox.Text = string.Empty;
 				
 				string postGisConString = "";
-				bool r = this.PostGisToShape(postGisConString, txtShp.Text, cbxTable.SelectedItem.ToString());
+				this.PostGisToShape(postGisConString, txtShp.Text, cbxTable.SelectedItem.ToString());
 			}
 			catch(Exception ex){
 				MsgBox.Show(ex.Message,Msg.Error);
@@ -322,14 +321,13 @@ namespace AlbeTro
 				// runs.
 				sqlscript = setLines + sqlscript;
 				string retStr = string.Empty;
-				string dir = shapeDir;
 				string tmpbat = Path.Combine(shapeDir, "p2s.bat");
 				// The batch file is saved from the text box, so the script must be logged before
 				// SaveFile. The box must hold nothing else at this point; btnExport_Click clears
 				// it first.
 				Log(sqlscript);
 				outputRichTextBox.SaveFile(tmpbat, RichTextBoxStreamType.PlainText);
-				int exitCode = Helper.RunCommand(tmpbat, out retStr, dir);
+				int exitCode = Helper.RunCommand(tmpbat, out retStr, shapeDir);
 				Log(retStr);
 				File.Delete(tmpbat);
 				// A failed export stops here: no .prj is copied and no layer is added.
@@ -403,11 +401,10 @@ namespace AlbeTro
 					" " + QuoteArg("public." + shapeTable);
 				sqlscript = setLines + sqlscript;
 				string retStr = string.Empty;
-				string dir = shapeDir;
 				string tmpbat = Path.Combine(shapeDir, "p2s.bat");
 				Log(sqlscript);
 				outputRichTextBox.SaveFile(tmpbat, RichTextBoxStreamType.PlainText);
-				int exitCode = Helper.RunCommand(tmpbat, out retStr, dir);
+				int exitCode = Helper.RunCommand(tmpbat, out retStr, shapeDir);
 				if(exitCode != 0)
 				{
 					// The batch file is removed on this early return as well.
