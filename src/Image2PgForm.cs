@@ -40,14 +40,14 @@ namespace AlbeTro
 			InitializeComponent();						
 		}
 		
-		public Image2PgForm(string shpfileDir)
+		public Image2PgForm(string imageFile)
 		{
 			//
 			// The InitializeComponent() call is required for Windows Forms designer support.
 			//
 			InitializeComponent();
 			
-			txtImage.Text = shpfileDir;			
+			txtImage.Text = imageFile;			
 		}		
 		private void Image2PgForm_Load(object sender, EventArgs e)
 		{
@@ -106,8 +106,7 @@ namespace AlbeTro
 		{
 			try{
 				List<string> tableNames = new List<string>();
-				var connString = connectionString;
-				using (var conn=new NpgsqlConnection(connString)) {
+				using (var conn=new NpgsqlConnection(connectionString)) {
 					conn.Open();
 					
 					String sql = "select tablename from pg_tables where schemaname = 'public';";
@@ -116,9 +115,9 @@ namespace AlbeTro
 							while (reader.Read()) {
 								// spatial_ref_sys is PostGIS metadata, not a user table, so it is
 								// left out of the list.
-								string tableNamecur = "spatial_ref_sys";
+								string sysTable = "spatial_ref_sys";
 								string tableName = reader.GetString(0);
-								if (tableName != tableNamecur) {
+								if (tableName != sysTable) {
 									tableNames.Add(tableName);
 								}								
 							}
@@ -131,10 +130,9 @@ namespace AlbeTro
 				return tableNames;
 			}			
 			catch (Exception ex) {
-				string str = ex.Message;
 				// Any failure is logged and yields null; the caller reports no tables only for an
 				// empty list.
-				Log(str);
+				Log(ex.Message);
 				return null;
 			}			
 		}		
@@ -151,12 +149,12 @@ namespace AlbeTro
 				}
 				Log("成功连上数据库。");
 				
-				IList<string> rows = GetTableNames(connString);
-				if ((rows != null) && (rows.Count > 0))
+				IList<string> tableNames = GetTableNames(connString);
+				if ((tableNames != null) && (tableNames.Count > 0))
 				{			
-					this.cbxTable.Items.AddRange(rows.ToArray());
+					this.cbxTable.Items.AddRange(tableNames.ToArray());
 					this.cbxTable.SelectedIndex = 0;	
-				}else if (rows != null){
+				}else if (tableNames != null){
 					Log("数据库中表的数据为空。");
 				}
 			}catch(Exception ex){
@@ -203,17 +201,16 @@ namespace AlbeTro
 				sqlCommand = strHeader + sqlCommand ;
 								
 				string strResult = string.Empty;
-				string batchFile = shapeDir;			
 				// shapeDir stays empty in this class, so r2p.bat resolves against the process's
 				// current directory.
 				string batchName = System.IO.Path.Combine(shapeDir, "r2p.bat");
 				Log(sqlCommand);
 				// The batch file is written from the log box, so its whole content is the one Log
-				// at 193 after the clear at 162; any Log added between those two lines would
-				// become a line of the script.
+				// just above, after the clear at the top of this method; any Log added between the
+				// two would become a line of the script.
 				outputRichTextBox.SaveFile(batchName, RichTextBoxStreamType.PlainText);
 				
-				int result = Helper.RunCommand(batchName, out strResult, batchFile);
+				Helper.RunCommand(batchName, out strResult, shapeDir);
 				Log(strResult);
 			}catch(Exception ex){
 				MsgBox.Show(ex.Message, Msg.Error); 
@@ -348,10 +345,10 @@ namespace AlbeTro
 					string sql = "select content from RAW where id = '175d76ee-4b92-4522-a165-0f4b37a50b31'";
 					Log(sql);
 					using (var command = new NpgsqlCommand(sql, conn)) {
-						string contenter = (string)command.ExecuteScalar();
+						string content = (string)command.ExecuteScalar();
 						
 						//解码成字节流
-						bytes = Convert.FromBase64String(contenter);
+						bytes = Convert.FromBase64String(content);
 					}
 					conn.Close ();
 				}
