@@ -14,8 +14,7 @@ namespace AlbeTro
             // AlbeTroView.
             if (workbenchWindow != null && !workbenchWindow.ActiveViewContent.IsViewOnly)
             {
-                AlbeTroView sgw = workbenchWindow.ActiveViewContent as AlbeTroView;
-                return sgw;
+                return workbenchWindow.ActiveViewContent as AlbeTroView;
             }
             return null;
         }
