@@ -7,7 +7,6 @@ using ICSharpCode.Core;
 using DotSpatial.Projections;
 using DotSpatial.Symbology;
 using DotSpatial.Data;
-using uintptr_t = System.IntPtr;
 using Npgsql;
 using Props = ICSharpCode.Core.Properties;
 
