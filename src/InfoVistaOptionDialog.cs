@@ -57,7 +57,7 @@ namespace AlbeTro
             else option = new OptionsSettingsEnglish();
             // The grid is bound before LoadSetting fills in the values, so it shows the loaded
             // values only after it refreshes.
-            OptionsPropertyGrid.SelectedObject = (object)option;
+            OptionsPropertyGrid.SelectedObject = option;
             LoadSetting();
             // LoadResource runs after the settings load and sets the title from the resource
             // string. DoLocalize sets it again on Load.
@@ -363,8 +363,8 @@ namespace AlbeTro
             // The default data file lives in an xml folder beside the startup folder's parent, for
             // example bin\..\xml\FenreLin.xml.
             string defaultFilename = System.IO.Path.GetFullPath(Application.StartupPath + @"\..\xml\" + InfoVistaConst.InfoVistaXmlFileName);
-            option1.DefaultFileName = Convert.ToString(properties.Get<string>("InfoVista.DefaultFileName", defaultFilename));
-            option1.ApplicationType = Convert.ToString(properties.Get<string>("InfoVista.ApplicationType", "Normal"));
+            option1.DefaultFileName = properties.Get<string>("InfoVista.DefaultFileName", defaultFilename);
+            option1.ApplicationType = properties.Get<string>("InfoVista.ApplicationType", "Normal");
             // The font size is parsed with the current culture, matching SaveSetting1's
             // Size.ToString(). Files moved between cultures that use different decimal marks fail
             // to parse.
@@ -385,9 +385,9 @@ namespace AlbeTro
             option1.ShowListViewItemIcon = Convert.ToBoolean(properties.Get<string>("InfoVista.ShowListViewItemIcon", "true"));
             option1.ListViewAutoSort = Convert.ToBoolean(properties.Get<string>("InfoVista.ListViewAutoSort", "false"));
             option1.ListViewEnablePreview = Convert.ToBoolean(properties.Get<string>("InfoVista.ListViewEnablePreview", "false"));
-            string xvalue = Convert.ToString(properties.Get<string>("InfoVista.DataGridViewAutoSizeColumnsMode", "None"));
+            string xvalue = properties.Get<string>("InfoVista.DataGridViewAutoSizeColumnsMode", "None");
             option1.DGVAutoSizeColumnsMode = GetDgvAutoSizeColumnMode(xvalue);
-            xvalue = Convert.ToString(properties.Get<string>("InfoVista.GridViewEditMode", "InEdit"));
+            xvalue = properties.Get<string>("InfoVista.GridViewEditMode", "InEdit");
             // An unrecognized edit-mode name leaves GridViewEditMode at its existing value.
             if (xvalue == "InEdit") option1.GridViewEditMode = EnumGridViewEditMode.InEdit;
             else if (xvalue == "DialogEdit") option1.GridViewEditMode = EnumGridViewEditMode.DialogEdit;
@@ -400,11 +400,11 @@ namespace AlbeTro
             option1.ShowStartPage = Convert.ToBoolean(properties.Get<string>("InfoVista.ShowStartPage", "true"));
             option1.AutoUpdateNotify = Convert.ToBoolean(properties.Get<string>("InfoVista.AutoUpdateNotify", "true"));
             option1.MonitorClipBoard = Convert.ToBoolean(properties.Get<string>("InfoVista.MonitorClipBoard", "false"));
-            option1.DataBaseServer = Convert.ToString(properties.Get<string>("InfoVista.DataBaseServer", "localhost"));
-            option1.DataBaseName = Convert.ToString(properties.Get<string>("InfoVista.DataBaseName", "kssms"));
-            option1.DataBaseUser = Convert.ToString(properties.Get<string>("InfoVista.DataBaseUser", "sa"));
-            option1.PortName = Convert.ToString(properties.Get<string>("InfoVista.PortName", "COM1"));
-            option1.Separator = Convert.ToString(properties.Get<string>("InfoVista.Separator", InfoVistaConst.Separator));
+            option1.DataBaseServer = properties.Get<string>("InfoVista.DataBaseServer", "localhost");
+            option1.DataBaseName = properties.Get<string>("InfoVista.DataBaseName", "kssms");
+            option1.DataBaseUser = properties.Get<string>("InfoVista.DataBaseUser", "sa");
+            option1.PortName = properties.Get<string>("InfoVista.PortName", "COM1");
+            option1.Separator = properties.Get<string>("InfoVista.Separator", InfoVistaConst.Separator);
             option1.Nvarchar = Convert.ToInt32(properties.Get<string>("InfoVista.Nvarchar", "128"));
             // Nvarchar is clamped to 1–4000, so a stored 0 becomes 1 and 8000 becomes 4000.
             if (option1.Nvarchar < 1) option1.Nvarchar = 1;
