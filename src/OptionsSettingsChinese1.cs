@@ -144,7 +144,7 @@ namespace AlbeTro
         public Font TreeViewFont
         {
             get { return treeViewFont; }
-            set { treeViewFont = (Font)value; }
+            set { treeViewFont = value; }
         }
 
         Color treeViewForeColor = Color.Black;
@@ -152,7 +152,7 @@ namespace AlbeTro
         public Color TreeViewForeColor
         {
             get { return treeViewForeColor; }
-            set { treeViewForeColor = (Color)value; }
+            set { treeViewForeColor = value; }
         }
 
         Color treeViewBackColor = Color.White;
@@ -160,7 +160,7 @@ namespace AlbeTro
         public Color TreeViewBackColor
         {
             get { return treeViewBackColor; }
-            set { treeViewBackColor = (Color)value; }
+            set { treeViewBackColor = value; }
         }
 
         private bool treeViewReadOnly= false;
@@ -169,7 +169,7 @@ namespace AlbeTro
         public bool TreeViewReadOnly
         {
             get { return treeViewReadOnly; }
-            set { treeViewReadOnly = (bool)value; }
+            set { treeViewReadOnly = value; }
         }
 
 
@@ -179,7 +179,7 @@ namespace AlbeTro
         public bool TreeViewExpandAll
         {
             get { return treeViewExpandAll; }
-            set { treeViewExpandAll = (bool)value; }
+            set { treeViewExpandAll = value; }
         }
 
         private bool listViewReadOnly= false;
@@ -188,7 +188,7 @@ namespace AlbeTro
         public bool ListViewReadOnly
         {
             get { return listViewReadOnly; }
-            set { listViewReadOnly = (bool)value; }
+            set { listViewReadOnly = value; }
         }
 
         Font listViewFont = new Font("Arial", 10, FontStyle.Regular);
@@ -196,7 +196,7 @@ namespace AlbeTro
         public Font ListViewFont
         {
             get { return listViewFont; }
-            set { listViewFont = (Font)value; }
+            set { listViewFont = value; }
         }
 
         Color listViewForeColor = Color.Black;
@@ -204,7 +204,7 @@ namespace AlbeTro
         public Color ListViewForeColor
         {
             get { return listViewForeColor; }
-            set { listViewForeColor = (Color)value; }
+            set { listViewForeColor = value; }
         }
 
         Color listViewBackColor = Color.White;
@@ -212,7 +212,7 @@ namespace AlbeTro
         public Color ListViewBackColor
         {
             get { return listViewBackColor; }
-            set { listViewBackColor = (Color)value; }
+            set { listViewBackColor = value; }
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace AlbeTro
         public Color ListViewAlterBackColor
         {
             get { return listViewAlterBackColor; }
-            set { listViewAlterBackColor = (Color)value; }
+            set { listViewAlterBackColor = value; }
         }
 
         private bool gridLine = true;
@@ -326,7 +326,7 @@ namespace AlbeTro
         public string DataBaseServer
         {
             get { return dataBaseServer; }
-            set { dataBaseServer = (string)value; }
+            set { dataBaseServer = value; }
         }
 
         private string dataBaseName = "kssms";
@@ -334,7 +334,7 @@ namespace AlbeTro
         public string DataBaseName
         {
             get { return dataBaseName; }
-            set { dataBaseName = (string)value; }
+            set { dataBaseName = value; }
         }
 
         private string dataBaseUser = "sa";
@@ -342,7 +342,7 @@ namespace AlbeTro
         public string DataBaseUser
         {
             get { return dataBaseUser; }
-            set { dataBaseUser = (string)value; }
+            set { dataBaseUser = value; }
         }
         #endregion
 
@@ -355,7 +355,7 @@ namespace AlbeTro
         public string PortName
         {
             get { return gsmModemPortName; }
-            set { gsmModemPortName = (string)value; }
+            set { gsmModemPortName = value; }
         }
         #endregion
 
@@ -374,7 +374,7 @@ namespace AlbeTro
         public string Separator
         {
             get { return separator; }
-            set { separator = (string)value; }
+            set { separator = value; }
         }
 
         /// <summary>
