@@ -73,13 +73,13 @@ namespace AlbeTro
             set { this.autoSave = value; }
         }
 
-        private bool bnableDragAndDrop = false;
+        private bool bEnableDragAndDrop = false;
         [TypeConverter(typeof(MyBooleanConverter)),
          Category("全局设置"), DisplayName("支持拖拽动作"), Description("只读模式下支持拖拽动作"), DefaultValue(false)]
         public bool EnableDragAndDrop
         {
-            get { return bnableDragAndDrop; }
-            set { bnableDragAndDrop = value; }
+            get { return bEnableDragAndDrop; }
+            set { bEnableDragAndDrop = value; }
         }
 
         private bool loadLastLoadedFile = false;
