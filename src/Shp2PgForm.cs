@@ -134,8 +134,8 @@ namespace AlbeTro
 			// The table is dropped here rather than with shp2pgsql -d, whose DropGeometryColumn
 			// call fails on a missing table and would stop psql (ON_ERROR_STOP).
 			string table = Path.GetFileNameWithoutExtension(shpFile).Replace("\"", "\"\"");
-			string conn = "User ID=" + user + ";Password=" + pwd + ";Server=" + server + ";Port=" + port + ";Database=" + database + ";";
-			Log(PgForm.RunPostGisSql(conn, "DROP TABLE IF EXISTS \"public\".\"" + table + "\""));
+			string connString = "User ID=" + user + ";Password=" + pwd + ";Server=" + server + ";Port=" + port + ";Database=" + database + ";";
+			Log(PgForm.RunPostGisSql(connString, "DROP TABLE IF EXISTS \"public\".\"" + table + "\""));
 			return ShapeToPostGis(shpFile, encoding);
 		}
 		
@@ -189,8 +189,8 @@ namespace AlbeTro
 		
 		private bool TableExists(string table)
 		{
-			string conn = "User ID=" + user + ";Password=" + pwd + ";Server=" + server + ";Port=" + port + ";Database=" + database + ";";
-			using (NpgsqlConnection connection = new NpgsqlConnection(conn))
+			string connString = "User ID=" + user + ";Password=" + pwd + ";Server=" + server + ";Port=" + port + ";Database=" + database + ";";
+			using (NpgsqlConnection connection = new NpgsqlConnection(connString))
 			using (NpgsqlCommand command = new NpgsqlCommand("select count(*) from pg_tables where schemaname = 'public' and tablename = @table", connection))
 			{
 				command.Parameters.AddWithValue("table", table);
