@@ -573,8 +573,7 @@ namespace AlbeTro
                 // always has content.
                 if (!window.ActiveViewContent.IsViewOnly)
                 {
-                    AlbeTroView view = window.ActiveViewContent as AlbeTroView;
-                    return view;
+                    return window.ActiveViewContent as AlbeTroView;
                 }
             }
             return null;
@@ -650,8 +649,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroLayerPad));
             if (pd != null)
             {
-                AlbeTroLayerPad lp = (AlbeTroLayerPad)pd.PadContent;
-                return lp;
+                return (AlbeTroLayerPad)pd.PadContent;
             }
             return null;
         }
@@ -661,8 +659,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroPropertyPad));
             if (pd != null)
             {
-                AlbeTroPropertyPad pp = (AlbeTroPropertyPad)pd.PadContent;
-                return pp;
+                return (AlbeTroPropertyPad)pd.PadContent;
             }
             return null;
         }
@@ -672,8 +669,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroOverviewPad));
             if (pd != null)
             {
-                AlbeTroOverviewPad op = (AlbeTroOverviewPad)pd.PadContent;
-                return op;
+                return (AlbeTroOverviewPad)pd.PadContent;
             }
             return null;
         }
@@ -683,8 +679,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroAttributePad));
             if (pd != null)
             {
-                AlbeTroAttributePad fp = (AlbeTroAttributePad)pd.PadContent;
-                return fp;
+                return (AlbeTroAttributePad)pd.PadContent;
             }
             return null;
         }
@@ -694,8 +689,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(FeaturePropertyPad));
             if (pd != null)
             {
-                FeaturePropertyPad fp = (FeaturePropertyPad)pd.PadContent;
-                return fp;
+                return (FeaturePropertyPad)pd.PadContent;
             }
             return null;
         }
@@ -705,8 +699,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(FeatureImagePad));
             if (pd != null)
             {
-                FeatureImagePad fp = (FeatureImagePad)pd.PadContent;
-                return fp;
+                return (FeatureImagePad)pd.PadContent;
             }
             return null;
         }
@@ -716,8 +709,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroSymbologyPad));
             if (pd != null)
             {
-                AlbeTroSymbologyPad sp = (AlbeTroSymbologyPad)pd.PadContent;
-                return sp;
+                return (AlbeTroSymbologyPad)pd.PadContent;
             }
             return null;
         }
@@ -730,8 +722,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroPad));
             if(pd != null)
             {
-                AlbeTroPad gp = (AlbeTroPad)pd.PadContent;
-                return gp;
+                return (AlbeTroPad)pd.PadContent;
             }
             return null;
         }
@@ -741,8 +732,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroTreePad));
             if (pd != null)
             {
-                AlbeTroTreePad tp = (AlbeTroTreePad)pd.PadContent;
-                return tp;
+                return (AlbeTroTreePad)pd.PadContent;
             }
             return null;
         }
