@@ -421,11 +421,11 @@ namespace AlbeTro
                                 renderData.IsEnabled = true;
                                 // Points.Data holds x,y pairs side by side. Indices.Data holds two
                                 // vertex indices per edge.
-                                var pts_temp = renderData.Points.Data;
-                                var pts_temp2 = renderData.Indices.Data;
+                                var points = renderData.Points.Data;
+                                var indices = renderData.Indices.Data;
 
                                 // Two indices per edge, so a 20-entry index array gives 10 edges.
-                                int count = pts_temp2.Length / 2;
+                                int count = indices.Length / 2;
                                 PointF p1 = new PointF();
                                 PointF p2 = new PointF();
                                 for (int k = 0; k < count; k++)
@@ -439,12 +439,12 @@ namespace AlbeTro
                                         // doubling it. Example: edge k = 3 reads indices [6] and
                                         // [7]. If those are 4 and 9, p1 comes from points [8],[9]
                                         // and p2 from [18],[19].
-                                        int xindex = 2 * pts_temp2[2 * k];
-                                        int yindex = 2 * pts_temp2[2 * k + 1];
-                                        p1.X = pts_temp[xindex];
-                                        p1.Y = pts_temp[xindex + 1];
-                                        p2.X = pts_temp[yindex];
-                                        p2.Y = pts_temp[yindex + 1];
+                                        int offset1 = 2 * indices[2 * k];
+                                        int offset2 = 2 * indices[2 * k + 1];
+                                        p1.X = points[offset1];
+                                        p1.Y = points[offset1 + 1];
+                                        p2.X = points[offset2];
+                                        p2.Y = points[offset2 + 1];
 
                                         IList<Coordinate> coordinates = new List<Coordinate>();
                                         Coordinate item = new Coordinate(p1.X, p1.Y);
@@ -510,22 +510,22 @@ namespace AlbeTro
                         renderData.SetPoints(voronoiBase.Vertices.ToArray());
                         renderData.SetMesh(voronoiBase.Edges);
                         renderData.IsEnabled = true;
-                        var pts_temp = renderData.Points.Data;
-                        var pts_temp2 = renderData.Indices.Data;
+                        var points = renderData.Points.Data;
+                        var indices = renderData.Indices.Data;
 
-                        int count = pts_temp2.Length / 2;
+                        int count = indices.Length / 2;
                         PointF p1 = new PointF();
                         PointF p2 = new PointF();
                         for (int k = 0; k < count; k++)
                         {
                             try
                             {
-                                int xindex = 2 * pts_temp2[2 * k];
-                                int yindex = 2 * pts_temp2[2 * k + 1];
-                                p1.X = pts_temp[xindex];
-                                p1.Y = pts_temp[xindex + 1];
-                                p2.X = pts_temp[yindex];
-                                p2.Y = pts_temp[yindex + 1];
+                                int offset1 = 2 * indices[2 * k];
+                                int offset2 = 2 * indices[2 * k + 1];
+                                p1.X = points[offset1];
+                                p1.Y = points[offset1 + 1];
+                                p2.X = points[offset2];
+                                p2.Y = points[offset2 + 1];
 
                                 IList<Coordinate> coordinates = new List<Coordinate>();
                                 Coordinate item = new Coordinate(p1.X, p1.Y);
