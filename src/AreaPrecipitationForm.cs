@@ -310,9 +310,9 @@ namespace AlbeTro
             foreach (NetTopologySuite.Geometries.Geometry geo in polyList.Geometries)
             {
                 IList<DotSpatial.Topology.Coordinate> coordArray = new List<DotSpatial.Topology.Coordinate>();
-                for (int i = 0; i < ((NetTopologySuite.Geometries.Geometry)geo).Coordinates.Count() ; i++)
+                for (int i = 0; i < geo.Coordinates.Count() ; i++)
                 {
-                    DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(((NetTopologySuite.Geometries.Geometry)geo).Coordinates[i].X, ((NetTopologySuite.Geometries.Geometry)geo).Coordinates[i].Y);
+                    DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(geo.Coordinates[i].X, geo.Coordinates[i].Y);
                     coordArray.Add(c);
                 }
                  
@@ -342,15 +342,15 @@ namespace AlbeTro
                 foreach (NetTopologySuite.Geometries.Geometry geo in polyList.Geometries)
                 {
                      IList<DotSpatial.Topology.Coordinate> coordArray = new List<DotSpatial.Topology.Coordinate>();
-                    for (int i = 0; i < ((NetTopologySuite.Geometries.Geometry)geo).Coordinates.Count(); i++)
+                    for (int i = 0; i < geo.Coordinates.Count(); i++)
                     {
-                        DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(((NetTopologySuite.Geometries.Geometry)geo).Coordinates[i].X, ((NetTopologySuite.Geometries.Geometry)geo).Coordinates[i].Y);
+                        DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(geo.Coordinates[i].X, geo.Coordinates[i].Y);
                         coordArray.Add(c);
                     }
                     
                      // Cell rings from the diagram are closed, so their coordinates build a
                      // polygon directly.
-                     NetTopologySuite.Geometries.Polygon poly1 = NetTopologySuite.Geometries.Geometry.DefaultFactory.CreatePolygon(((NetTopologySuite.Geometries.Geometry)geo).Coordinates);
+                     NetTopologySuite.Geometries.Polygon poly1 = NetTopologySuite.Geometries.Geometry.DefaultFactory.CreatePolygon(geo.Coordinates);
 
                     // A Voronoi cell contains its own site, so the station inside the cell is its
                     // owner. A cell with no station inside is skipped and adds no area.
@@ -368,7 +368,7 @@ namespace AlbeTro
                     // station gets no piece.
                     if (poly.Contains(poly1))
                     {
-                        geoIntesect = (NetTopologySuite.Geometries.Geometry)poly1;
+                        geoIntesect = poly1;
                         if (geoIntesect != null && !geoIntesect.IsEmpty)
                         {
                             id++;
@@ -384,10 +384,10 @@ namespace AlbeTro
                         {
                             NetTopologySuite.Geometries.Geometry geoTest = poly1.Intersection(poly);
                             
-                            geoIntesect = (NetTopologySuite.Geometries.Geometry)geoTest;
+                            geoIntesect = geoTest;
                                 if (geoTest.OgcGeometryType == NetTopologySuite.Geometries.OgcGeometryType.Polygon)
                                 {
-                                    geoIntesect =(NetTopologySuite.Geometries.Geometry) geoTest;
+                                    geoIntesect = geoTest;
                                     if (geoIntesect != null && !geoIntesect.IsEmpty)
                                   {
                                       id++;
@@ -458,9 +458,9 @@ namespace AlbeTro
                         NetTopologySuite.Geometries.Geometry g = geoList[i];
                         IList<DotSpatial.Topology.Coordinate> coordArray = new List<DotSpatial.Topology.Coordinate>();
                       
-                        for (int j = 0; j < ((NetTopologySuite.Geometries.Geometry)g).Coordinates.Count(); j++)
+                        for (int j = 0; j < g.Coordinates.Count(); j++)
                         {
-                            DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(((NetTopologySuite.Geometries.Geometry)g).Coordinates[j].X, ((NetTopologySuite.Geometries.Geometry)geoList[i]).Coordinates[j].Y);
+                            DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(g.Coordinates[j].X, geoList[i].Coordinates[j].Y);
                             coordArray.Add(c);
                         }
                         IFeature f = new Feature(FeatureType.Polygon, coordArray);
@@ -469,7 +469,7 @@ namespace AlbeTro
                         // A station can own several pieces, so its area is the sum over all pieces
                         // mapped to it, and every piece's row carries the station totals. Example:
                         // pieces of 3 and 1 in a catchment of 8 give area 4 and weight 0.5.
-                        int idx = (int) dataIdx[i];
+                        int idx = dataIdx[i];
 
                         Double areasum = 0;
                         foreach (var item in dataIdx)
@@ -478,9 +478,9 @@ namespace AlbeTro
                             {
                                 IList<DotSpatial.Topology.Coordinate> coordArray1 = new List<DotSpatial.Topology.Coordinate>();
                                 NetTopologySuite.Geometries.Geometry g1 = geoList[item.Key];
-                                for (int j = 0; j < ((NetTopologySuite.Geometries.Geometry)g1).Coordinates.Count() ; j++)
+                                for (int j = 0; j < g1.Coordinates.Count() ; j++)
                                 {
-                                    DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(((NetTopologySuite.Geometries.Geometry)g1).Coordinates[j].X, ((NetTopologySuite.Geometries.Geometry)g1).Coordinates[j].Y);
+                                    DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(g1.Coordinates[j].X, g1.Coordinates[j].Y);
                                     coordArray1.Add(c);
                                 }
                                 IFeature f1 = new Feature(FeatureType.Polygon, coordArray1);
@@ -519,9 +519,9 @@ namespace AlbeTro
                                 {
                                     IList<DotSpatial.Topology.Coordinate> coordArray1 = new List<DotSpatial.Topology.Coordinate>();
                                     NetTopologySuite.Geometries.Geometry g1 = geoList[item.Key];
-                                    for (int j = 0; j < ((NetTopologySuite.Geometries.Geometry)g1).Coordinates.Count(); j++)
+                                    for (int j = 0; j < g1.Coordinates.Count(); j++)
                                     {
-                                        DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(((NetTopologySuite.Geometries.Geometry)g1).Coordinates[j].X, ((NetTopologySuite.Geometries.Geometry)g1).Coordinates[j].Y);
+                                        DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(g1.Coordinates[j].X, g1.Coordinates[j].Y);
                                         coordArray1.Add(c);
                                     }
                                     IFeature f1 = new Feature(FeatureType.Polygon, coordArray1);
