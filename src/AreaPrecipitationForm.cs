@@ -301,10 +301,10 @@ namespace AlbeTro
             voroNoiGenerator.SetSites(coordList.ToArray());
             NetTopologySuite.Geometries.GeometryCollection polyList = (NetTopologySuite.Geometries.GeometryCollection)voroNoiGenerator.GetDiagram(NetTopologySuite.Geometries.Geometry.DefaultFactory);
 
-            FeatureSet fsTin = new FeatureSet(FeatureType.Polygon);
-            fsTin.Projection = _projection;
-            fsTin.DataTable.Columns.Add(new DataColumn("FeatureId", typeof(Int32)));
-            fsTin.DataTable.Columns.Add(new DataColumn("ElementId", typeof(Int32)));
+            FeatureSet fsVoronoi = new FeatureSet(FeatureType.Polygon);
+            fsVoronoi.Projection = _projection;
+            fsVoronoi.DataTable.Columns.Add(new DataColumn("FeatureId", typeof(Int32)));
+            fsVoronoi.DataTable.Columns.Add(new DataColumn("ElementId", typeof(Int32)));
 
             int n = 0;
             foreach (NetTopologySuite.Geometries.Geometry geo in polyList.Geometries)
@@ -317,7 +317,7 @@ namespace AlbeTro
                 }
                  
                 IFeature f = new Feature(FeatureType.Polygon, coordArray);
-                fsTin.Features.Add(f);
+                fsVoronoi.Features.Add(f);
                 // FeatureId and ElementId both carry the 1-based cell order.
                 f.DataRow["FeatureId"] = n+1;
                 f.DataRow["ElementId"] = n+1;
@@ -328,7 +328,7 @@ namespace AlbeTro
             // voronoi.shp, Thiessen.shp and Thiessen_Line.shp.
             String newShp = Path.Combine(Path.GetDirectoryName(areaShapeFileName), "voronoi.shp");
 
-            fsTin.SaveAs(newShp, true);
+            fsVoronoi.SaveAs(newShp, true);
             Log("Voronoi图: " + newShp);
 
             NetTopologySuite.Geometries.GeometryFactory gf = NetTopologySuite.Geometries.Geometry.DefaultFactory;
