@@ -103,11 +103,11 @@ namespace AlbeTro
 		{
 			
 			System.IO.DirectoryInfo direc= new DirectoryInfo(Application.StartupPath);
-			string service=direc+"\\GIS相关模板.xlsx";
+			string templateFile=direc+"\\GIS相关模板.xlsx";
 			unvell.ReoGrid.ReoGridControl gridControl=new ReoGridControl();
 			try
 			{
-				gridControl.Load(service);
+				gridControl.Load(templateFile);
 			}
 			catch(Exception)
 			{
