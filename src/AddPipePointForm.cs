@@ -360,7 +360,6 @@ namespace AlbeTro
 		/// </summary>
 		private char GetPipePointType(string PipeTypeName)
         {
-            char type = (char)0;
             int index = 0;
             for (int i = 0; i < pointSymbolList.Length; ++i)
             {
@@ -370,8 +369,7 @@ namespace AlbeTro
                     break;
                 }
             }
-            type = pointSymbolList[index].Charactor;
-            return type;
+            return pointSymbolList[index].Charactor;
         }
 		
 		/// <summary>
