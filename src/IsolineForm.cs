@@ -196,7 +196,7 @@ namespace AlbeTro
         }
         
 
-        private void ReadCVSData(string aFile)
+        private void ReadCsvData(string aFile)
         {
             // The table is decoded as the preview reads it (a byte order mark, if any, decides).
             // The first line is a header and is dropped. An empty file throws here, and the
@@ -253,7 +253,7 @@ namespace AlbeTro
                         pointRichTextBox.Text = sr.ReadToEnd();
                         sr.Close();
 
-                        ReadCVSData(csvFileName);
+                        ReadCsvData(csvFileName);
                        
                     }
 
