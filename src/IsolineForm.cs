@@ -296,11 +296,8 @@ namespace AlbeTro
                                         // feature keeps only its last point.
                                         for (int k = 0; k < lst.Count; k++)
                                         {
-                                            var coord = lst[k];
-                                            var x = coord.X;
-                                            var y = coord.Y;
-                                            obj.x = x;
-                                            obj.y = y;
+                                            obj.x = lst[k].X;
+                                            obj.y = lst[k].Y;
                                         }
                                     }
 
@@ -398,8 +395,7 @@ namespace AlbeTro
                     {
                         // Leading spaces as in the default text parse fine. An empty entry, such
                         // as from a trailing comma, throws, and the catch below reports it.
-                        double d = Convert.ToDouble(ss[k]);
-                        isolineValues[k] = d;
+                        isolineValues[k] = Convert.ToDouble(ss[k]);
                     }
                 }
 
@@ -464,7 +460,7 @@ namespace AlbeTro
                 _view.ZoomToLayer(ilayer_po);
 
                 // The line layer is added after the polygon layer so that it sits above it.
-                IMapLayer ilayer = _map.AddLayer(isolinefullName);
+                _map.AddLayer(isolinefullName);
                 
             }
             catch (Exception ex)
