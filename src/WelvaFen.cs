@@ -141,7 +141,7 @@ namespace AlbeTro
             }
         }
 
-        private void WelvaFenForm_Load(object sender, EventArgs e)
+        private void ImportShapeForm_Load(object sender, EventArgs e)
         {
             try
             {
@@ -664,7 +664,7 @@ namespace AlbeTro
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "批量导入节点/管线到当前图层";
-            this.Load += new System.EventHandler(this.WelvaFenForm_Load);
+            this.Load += new System.EventHandler(this.ImportShapeForm_Load);
             this.Resize += new System.EventHandler(this.ImportShapeForm_Resize);
             this.groupBoxRight.ResumeLayout(false);
             this.groupBox3.ResumeLayout(false);
