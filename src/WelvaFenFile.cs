@@ -455,8 +455,6 @@ namespace AlbeTro
                 FeatureSet featureSet = new FeatureSet(FeatureType.Line);
                 for (int i = 0; i < columnNameList.Count; i++)
                 {
-                    DataColumn dataColumn = new DataColumn();
-                    
                     // Columns here are added by name only, so every attribute column is stored as
                     // text, unlike Line2ShapeEx.
                     featureSet.DataTable.Columns.Add(columnNameList[i]);
@@ -577,7 +575,6 @@ namespace AlbeTro
                 FeatureSet featureSet = new FeatureSet(FeatureType.Polygon);
                 for (int i = 0; i < columnNameList.Count; i++)
                 {
-                    DataColumn dataColumn = new DataColumn();
                     featureSet.DataTable.Columns.Add(columnNameList[i]);
                 }
 
@@ -934,8 +931,7 @@ namespace AlbeTro
                 {
                     return 0;
                 }
-                double t = Convert.ToDouble(s);
-                return t;
+                return Convert.ToDouble(s);
             }
             catch
             {
