@@ -417,9 +417,8 @@ namespace AlbeTro
                             
 
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                           String s= ex.Message;
                             geoIntesect = null;
                         }
                     }
@@ -606,7 +605,6 @@ namespace AlbeTro
                     }
                     catch
                     {
-                        int kMax = i;
                     }
                 }
                 String shp2 = Path.Combine(Path.GetDirectoryName(areaShapeFileName), "Thiessen_Line.shp");
