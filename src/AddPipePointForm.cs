@@ -103,11 +103,11 @@ namespace AlbeTro
 		{
 			
 			System.IO.DirectoryInfo direc= new DirectoryInfo(Application.StartupPath);
-			string service=direc+"\\GIS相关模板.xlsx";
+			string templateFile=direc+"\\GIS相关模板.xlsx";
 			unvell.ReoGrid.ReoGridControl gridControl=new ReoGridControl();
 			try
 			{
-				gridControl.Load(service);
+				gridControl.Load(templateFile);
 			}
 			catch(Exception)
 			{
@@ -360,7 +360,6 @@ namespace AlbeTro
 		/// </summary>
 		private char GetPipePointType(string PipeTypeName)
         {
-            char type = (char)0;
             int index = 0;
             for (int i = 0; i < pointSymbolList.Length; ++i)
             {
@@ -370,8 +369,7 @@ namespace AlbeTro
                     break;
                 }
             }
-            type = pointSymbolList[index].Charactor;
-            return type;
+            return pointSymbolList[index].Charactor;
         }
 		
 		/// <summary>

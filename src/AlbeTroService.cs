@@ -421,11 +421,11 @@ namespace AlbeTro
                                 renderData.IsEnabled = true;
                                 // Points.Data holds x,y pairs side by side. Indices.Data holds two
                                 // vertex indices per edge.
-                                var pts_temp = renderData.Points.Data;
-                                var pts_temp2 = renderData.Indices.Data;
+                                var points = renderData.Points.Data;
+                                var indices = renderData.Indices.Data;
 
                                 // Two indices per edge, so a 20-entry index array gives 10 edges.
-                                int count = pts_temp2.Length / 2;
+                                int count = indices.Length / 2;
                                 PointF p1 = new PointF();
                                 PointF p2 = new PointF();
                                 for (int k = 0; k < count; k++)
@@ -439,12 +439,12 @@ namespace AlbeTro
                                         // doubling it. Example: edge k = 3 reads indices [6] and
                                         // [7]. If those are 4 and 9, p1 comes from points [8],[9]
                                         // and p2 from [18],[19].
-                                        int xindex = 2 * pts_temp2[2 * k];
-                                        int yindex = 2 * pts_temp2[2 * k + 1];
-                                        p1.X = pts_temp[xindex];
-                                        p1.Y = pts_temp[xindex + 1];
-                                        p2.X = pts_temp[yindex];
-                                        p2.Y = pts_temp[yindex + 1];
+                                        int offset1 = 2 * indices[2 * k];
+                                        int offset2 = 2 * indices[2 * k + 1];
+                                        p1.X = points[offset1];
+                                        p1.Y = points[offset1 + 1];
+                                        p2.X = points[offset2];
+                                        p2.Y = points[offset2 + 1];
 
                                         IList<Coordinate> coordinates = new List<Coordinate>();
                                         Coordinate item = new Coordinate(p1.X, p1.Y);
@@ -510,22 +510,22 @@ namespace AlbeTro
                         renderData.SetPoints(voronoiBase.Vertices.ToArray());
                         renderData.SetMesh(voronoiBase.Edges);
                         renderData.IsEnabled = true;
-                        var pts_temp = renderData.Points.Data;
-                        var pts_temp2 = renderData.Indices.Data;
+                        var points = renderData.Points.Data;
+                        var indices = renderData.Indices.Data;
 
-                        int count = pts_temp2.Length / 2;
+                        int count = indices.Length / 2;
                         PointF p1 = new PointF();
                         PointF p2 = new PointF();
                         for (int k = 0; k < count; k++)
                         {
                             try
                             {
-                                int xindex = 2 * pts_temp2[2 * k];
-                                int yindex = 2 * pts_temp2[2 * k + 1];
-                                p1.X = pts_temp[xindex];
-                                p1.Y = pts_temp[xindex + 1];
-                                p2.X = pts_temp[yindex];
-                                p2.Y = pts_temp[yindex + 1];
+                                int offset1 = 2 * indices[2 * k];
+                                int offset2 = 2 * indices[2 * k + 1];
+                                p1.X = points[offset1];
+                                p1.Y = points[offset1 + 1];
+                                p2.X = points[offset2];
+                                p2.Y = points[offset2 + 1];
 
                                 IList<Coordinate> coordinates = new List<Coordinate>();
                                 Coordinate item = new Coordinate(p1.X, p1.Y);
@@ -573,8 +573,7 @@ namespace AlbeTro
                 // always has content.
                 if (!window.ActiveViewContent.IsViewOnly)
                 {
-                    AlbeTroView view = window.ActiveViewContent as AlbeTroView;
-                    return view;
+                    return window.ActiveViewContent as AlbeTroView;
                 }
             }
             return null;
@@ -650,8 +649,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroLayerPad));
             if (pd != null)
             {
-                AlbeTroLayerPad lp = (AlbeTroLayerPad)pd.PadContent;
-                return lp;
+                return (AlbeTroLayerPad)pd.PadContent;
             }
             return null;
         }
@@ -661,8 +659,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroPropertyPad));
             if (pd != null)
             {
-                AlbeTroPropertyPad pp = (AlbeTroPropertyPad)pd.PadContent;
-                return pp;
+                return (AlbeTroPropertyPad)pd.PadContent;
             }
             return null;
         }
@@ -672,8 +669,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroOverviewPad));
             if (pd != null)
             {
-                AlbeTroOverviewPad op = (AlbeTroOverviewPad)pd.PadContent;
-                return op;
+                return (AlbeTroOverviewPad)pd.PadContent;
             }
             return null;
         }
@@ -683,8 +679,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroAttributePad));
             if (pd != null)
             {
-                AlbeTroAttributePad fp = (AlbeTroAttributePad)pd.PadContent;
-                return fp;
+                return (AlbeTroAttributePad)pd.PadContent;
             }
             return null;
         }
@@ -694,8 +689,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(FeaturePropertyPad));
             if (pd != null)
             {
-                FeaturePropertyPad fp = (FeaturePropertyPad)pd.PadContent;
-                return fp;
+                return (FeaturePropertyPad)pd.PadContent;
             }
             return null;
         }
@@ -705,8 +699,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(FeatureImagePad));
             if (pd != null)
             {
-                FeatureImagePad fp = (FeatureImagePad)pd.PadContent;
-                return fp;
+                return (FeatureImagePad)pd.PadContent;
             }
             return null;
         }
@@ -716,8 +709,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroSymbologyPad));
             if (pd != null)
             {
-                AlbeTroSymbologyPad sp = (AlbeTroSymbologyPad)pd.PadContent;
-                return sp;
+                return (AlbeTroSymbologyPad)pd.PadContent;
             }
             return null;
         }
@@ -730,8 +722,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroPad));
             if(pd != null)
             {
-                AlbeTroPad gp = (AlbeTroPad)pd.PadContent;
-                return gp;
+                return (AlbeTroPad)pd.PadContent;
             }
             return null;
         }
@@ -741,8 +732,7 @@ namespace AlbeTro
             PadDescriptor pd = WorkbenchSingleton.Workbench.GetPad(typeof(AlbeTroTreePad));
             if (pd != null)
             {
-                AlbeTroTreePad tp = (AlbeTroTreePad)pd.PadContent;
-                return tp;
+                return (AlbeTroTreePad)pd.PadContent;
             }
             return null;
         }

@@ -301,23 +301,23 @@ namespace AlbeTro
             voroNoiGenerator.SetSites(coordList.ToArray());
             NetTopologySuite.Geometries.GeometryCollection polyList = (NetTopologySuite.Geometries.GeometryCollection)voroNoiGenerator.GetDiagram(NetTopologySuite.Geometries.Geometry.DefaultFactory);
 
-            FeatureSet fsTin = new FeatureSet(FeatureType.Polygon);
-            fsTin.Projection = _projection;
-            fsTin.DataTable.Columns.Add(new DataColumn("FeatureId", typeof(Int32)));
-            fsTin.DataTable.Columns.Add(new DataColumn("ElementId", typeof(Int32)));
+            FeatureSet fsVoronoi = new FeatureSet(FeatureType.Polygon);
+            fsVoronoi.Projection = _projection;
+            fsVoronoi.DataTable.Columns.Add(new DataColumn("FeatureId", typeof(Int32)));
+            fsVoronoi.DataTable.Columns.Add(new DataColumn("ElementId", typeof(Int32)));
 
             int n = 0;
             foreach (NetTopologySuite.Geometries.Geometry geo in polyList.Geometries)
             {
                 IList<DotSpatial.Topology.Coordinate> coordArray = new List<DotSpatial.Topology.Coordinate>();
-                for (int i = 0; i < ((NetTopologySuite.Geometries.Geometry)geo).Coordinates.Count() ; i++)
+                for (int i = 0; i < geo.Coordinates.Count() ; i++)
                 {
-                    DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(((NetTopologySuite.Geometries.Geometry)geo).Coordinates[i].X, ((NetTopologySuite.Geometries.Geometry)geo).Coordinates[i].Y);
+                    DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(geo.Coordinates[i].X, geo.Coordinates[i].Y);
                     coordArray.Add(c);
                 }
                  
                 IFeature f = new Feature(FeatureType.Polygon, coordArray);
-                fsTin.Features.Add(f);
+                fsVoronoi.Features.Add(f);
                 // FeatureId and ElementId both carry the 1-based cell order.
                 f.DataRow["FeatureId"] = n+1;
                 f.DataRow["ElementId"] = n+1;
@@ -328,7 +328,7 @@ namespace AlbeTro
             // voronoi.shp, Thiessen.shp and Thiessen_Line.shp.
             String newShp = Path.Combine(Path.GetDirectoryName(areaShapeFileName), "voronoi.shp");
 
-            fsTin.SaveAs(newShp, true);
+            fsVoronoi.SaveAs(newShp, true);
             Log("Voronoi图: " + newShp);
 
             NetTopologySuite.Geometries.GeometryFactory gf = NetTopologySuite.Geometries.Geometry.DefaultFactory;
@@ -342,15 +342,15 @@ namespace AlbeTro
                 foreach (NetTopologySuite.Geometries.Geometry geo in polyList.Geometries)
                 {
                      IList<DotSpatial.Topology.Coordinate> coordArray = new List<DotSpatial.Topology.Coordinate>();
-                    for (int i = 0; i < ((NetTopologySuite.Geometries.Geometry)geo).Coordinates.Count(); i++)
+                    for (int i = 0; i < geo.Coordinates.Count(); i++)
                     {
-                        DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(((NetTopologySuite.Geometries.Geometry)geo).Coordinates[i].X, ((NetTopologySuite.Geometries.Geometry)geo).Coordinates[i].Y);
+                        DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(geo.Coordinates[i].X, geo.Coordinates[i].Y);
                         coordArray.Add(c);
                     }
                     
                      // Cell rings from the diagram are closed, so their coordinates build a
                      // polygon directly.
-                     NetTopologySuite.Geometries.Polygon poly1 = NetTopologySuite.Geometries.Geometry.DefaultFactory.CreatePolygon(((NetTopologySuite.Geometries.Geometry)geo).Coordinates);
+                     NetTopologySuite.Geometries.Polygon poly1 = NetTopologySuite.Geometries.Geometry.DefaultFactory.CreatePolygon(geo.Coordinates);
 
                     // A Voronoi cell contains its own site, so the station inside the cell is its
                     // owner. A cell with no station inside is skipped and adds no area.
@@ -368,7 +368,7 @@ namespace AlbeTro
                     // station gets no piece.
                     if (poly.Contains(poly1))
                     {
-                        geoIntesect = (NetTopologySuite.Geometries.Geometry)poly1;
+                        geoIntesect = poly1;
                         if (geoIntesect != null && !geoIntesect.IsEmpty)
                         {
                             id++;
@@ -384,10 +384,10 @@ namespace AlbeTro
                         {
                             NetTopologySuite.Geometries.Geometry geoTest = poly1.Intersection(poly);
                             
-                            geoIntesect = (NetTopologySuite.Geometries.Geometry)geoTest;
+                            geoIntesect = geoTest;
                                 if (geoTest.OgcGeometryType == NetTopologySuite.Geometries.OgcGeometryType.Polygon)
                                 {
-                                    geoIntesect =(NetTopologySuite.Geometries.Geometry) geoTest;
+                                    geoIntesect = geoTest;
                                     if (geoIntesect != null && !geoIntesect.IsEmpty)
                                   {
                                       id++;
@@ -417,9 +417,8 @@ namespace AlbeTro
                             
 
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                           String s= ex.Message;
                             geoIntesect = null;
                         }
                     }
@@ -458,9 +457,9 @@ namespace AlbeTro
                         NetTopologySuite.Geometries.Geometry g = geoList[i];
                         IList<DotSpatial.Topology.Coordinate> coordArray = new List<DotSpatial.Topology.Coordinate>();
                       
-                        for (int j = 0; j < ((NetTopologySuite.Geometries.Geometry)g).Coordinates.Count(); j++)
+                        for (int j = 0; j < g.Coordinates.Count(); j++)
                         {
-                            DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(((NetTopologySuite.Geometries.Geometry)g).Coordinates[j].X, ((NetTopologySuite.Geometries.Geometry)geoList[i]).Coordinates[j].Y);
+                            DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(g.Coordinates[j].X, geoList[i].Coordinates[j].Y);
                             coordArray.Add(c);
                         }
                         IFeature f = new Feature(FeatureType.Polygon, coordArray);
@@ -469,7 +468,7 @@ namespace AlbeTro
                         // A station can own several pieces, so its area is the sum over all pieces
                         // mapped to it, and every piece's row carries the station totals. Example:
                         // pieces of 3 and 1 in a catchment of 8 give area 4 and weight 0.5.
-                        int idx = (int) dataIdx[i];
+                        int idx = dataIdx[i];
 
                         Double areasum = 0;
                         foreach (var item in dataIdx)
@@ -478,9 +477,9 @@ namespace AlbeTro
                             {
                                 IList<DotSpatial.Topology.Coordinate> coordArray1 = new List<DotSpatial.Topology.Coordinate>();
                                 NetTopologySuite.Geometries.Geometry g1 = geoList[item.Key];
-                                for (int j = 0; j < ((NetTopologySuite.Geometries.Geometry)g1).Coordinates.Count() ; j++)
+                                for (int j = 0; j < g1.Coordinates.Count() ; j++)
                                 {
-                                    DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(((NetTopologySuite.Geometries.Geometry)g1).Coordinates[j].X, ((NetTopologySuite.Geometries.Geometry)g1).Coordinates[j].Y);
+                                    DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(g1.Coordinates[j].X, g1.Coordinates[j].Y);
                                     coordArray1.Add(c);
                                 }
                                 IFeature f1 = new Feature(FeatureType.Polygon, coordArray1);
@@ -519,9 +518,9 @@ namespace AlbeTro
                                 {
                                     IList<DotSpatial.Topology.Coordinate> coordArray1 = new List<DotSpatial.Topology.Coordinate>();
                                     NetTopologySuite.Geometries.Geometry g1 = geoList[item.Key];
-                                    for (int j = 0; j < ((NetTopologySuite.Geometries.Geometry)g1).Coordinates.Count(); j++)
+                                    for (int j = 0; j < g1.Coordinates.Count(); j++)
                                     {
-                                        DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(((NetTopologySuite.Geometries.Geometry)g1).Coordinates[j].X, ((NetTopologySuite.Geometries.Geometry)g1).Coordinates[j].Y);
+                                        DotSpatial.Topology.Coordinate c = new DotSpatial.Topology.Coordinate(g1.Coordinates[j].X, g1.Coordinates[j].Y);
                                         coordArray1.Add(c);
                                     }
                                     IFeature f1 = new Feature(FeatureType.Polygon, coordArray1);
@@ -606,7 +605,6 @@ namespace AlbeTro
                     }
                     catch
                     {
-                        int kMax = i;
                     }
                 }
                 String shp2 = Path.Combine(Path.GetDirectoryName(areaShapeFileName), "Thiessen_Line.shp");
