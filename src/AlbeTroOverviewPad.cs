@@ -467,9 +467,8 @@ namespace AlbeTro
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String name = (ex.Message);
             }
         }
 
@@ -495,9 +494,8 @@ namespace AlbeTro
                     this.DrawLayerRectangle(ml as ILayer);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String name = (ex.Message);
             }
         }
 
@@ -507,9 +505,8 @@ namespace AlbeTro
             {
                 _overviewMap.FunctionMode = DotSpatial.Controls.FunctionMode.Pan;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String name = (ex.Message);
             }
         }
 
@@ -519,9 +516,8 @@ namespace AlbeTro
             {
                 _overviewMap.FunctionMode = DotSpatial.Controls.FunctionMode.ZoomIn;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String name = (ex.Message);
             }
         }
 
@@ -531,9 +527,8 @@ namespace AlbeTro
             {
                 _overviewMap.FunctionMode = DotSpatial.Controls.FunctionMode.ZoomOut;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String name = (ex.Message);
             }
         }
 
@@ -553,9 +548,8 @@ namespace AlbeTro
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String name = (ex.Message);
             }
         }
 
@@ -813,9 +807,8 @@ namespace AlbeTro
                     _overviewMap.ResetBuffer();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String name = (ex.Message);
             }
         }
 
@@ -854,9 +847,8 @@ namespace AlbeTro
                     _overviewMap.ResetBuffer();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String name = (ex.Message);
             }
         }
     }

@@ -474,11 +474,9 @@ namespace AlbeTro
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // Errors are caught and only kept in a local, so the caller is never told about a
-                // failure.
-                string s = ex.Message;
+                // Errors are caught and dropped, so the caller is never told about a failure.
             }
         }
         /// <summary>

@@ -253,9 +253,8 @@ namespace AlbeTro
 				}
 				return false;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-			    string msg = ex.Message;
 				return false;
 			}
 		}

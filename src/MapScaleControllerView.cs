@@ -248,11 +248,10 @@ namespace AlbeTro
                 DrawScale(e.Graphics, mapCtrl);
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Exceptions are dropped so painting never throws; whatever was drawn before the
                 // failure stays.
-                string s = ex.Message;
             }
         }
         /// <summary>
